@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Student360Mobile.CustomControls
+{
+    public class ExtendedWebView : WebView
+    {
+        public ExtendedWebView()
+        {
+        }
+    }
+}

@@ -1,0 +1,52 @@
+namespace Student360Mobile.Enumerations
+{
+	public static class FrmaProgramsEnum
+	{
+		public const int SNAP = 1;
+		public const int TANF = 2;
+		public const int FDPIR = 3;
+		public const int McKinneyVento = 4;
+		public const int MEP = 5;
+		public const int RunawayYouth = 6;
+	}
+
+	public static class FrmaAdultIncomeTypesEnum
+	{
+        public const int Military = 1;
+        public const int Employment = 2;
+        public const int PublicAssistance = 3;
+        public const int AlimonyChildSupport = 4;
+        public const int Benefits = 5;
+        public const int Retirement = 6;
+        public const int Other = 7;
+    }
+
+	public static class FrmaPagesEnum
+	{
+        public const int BeforeYouBegin = 1;
+        public const int ThingsYouWillNeed = 2;
+        public const int Signature = 3;
+        public const int StudentsInTheHousehold = 4;
+        public const int AssistancePrograms = 5;
+        public const int FosterCare = 6;
+        public const int YourChildrenCanAlsoQualify = 7;
+        public const int ContinueorSubmit = 8;
+        public const int OtherChildrenInTheHousehold = 9;
+        public const int TheNextFewQuestionsAreAboutYourChildrensIncome = 10;
+        public const int DoesStudentHaveIncomeFromAnyOfTheFollowingSources = 11;
+        public const int WhatAdultsLiveInYourHousehold = 12;
+        public const int TheNextQuestionsAreAllAboutNameOfAdult = 13;
+        public const int MilitaryIncome = 14;
+        public const int EarningsFromWork = 15;
+        public const int IncomeFromPublicAssistance = 16;
+        public const int IncomeFromAlimonyorChildSupport = 17;
+        public const int IncomeFromBenefits = 18;
+        public const int RetirementIncome = 19;
+        public const int OtherSourcesofIncome = 20;
+        public const int AlmostDone = 21;
+        public const int UseofInformationUSDANonDescrimination = 22;
+        public const int SharingInformationwithOtherPrograms = 23;
+        public const int CertifyandSubmit = 24;
+        public const int Thankyou = 25;
+    }
+}

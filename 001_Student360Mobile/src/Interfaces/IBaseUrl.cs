@@ -1,0 +1,7 @@
+namespace Student360Mobile.Interfaces
+{
+    public interface IBaseUrl
+    {
+        string Get();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Student360Mobile.Models
+{
+    public class FreeReducedMealAppAdultIncomeSubType
+    {
+        public int ID { get; set; }
+        public int AdultIncomeTypeID { get; set; }        
+        public string Name { get; set; }        
+        public string ShortName { get; set; }
+    }
+}
