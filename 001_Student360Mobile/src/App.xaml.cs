@@ -14,7 +14,7 @@ namespace Student360Mobile
     {
         public static string DbLocation { get; set; }
 
-        public App(string dbLocation = "")
+        public App(string dbLocation = "") : this()
         {
             DbLocation = dbLocation;
         }
@@ -35,7 +35,6 @@ namespace Student360Mobile
                 Resx.AppResources.Culture = ci;
                 DependencyService.Get<Interfaces.ILocalize>().SetLocale(ci);
             }
-            InitializeComponent();
 
             Utilities.DebugTrace("Initializing app");
             GetMainPage();

@@ -3,7 +3,6 @@ using Plugin.FilePicker.Abstractions;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Student360Mobile.CustomControls;
-using Student360Mobile.DataServices;
 using Student360Mobile.Helpers;
 using Student360Mobile.Models;
 using Student360Mobile.Resx;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Timers;
 using Student360Mobile;
-using Student360Mobile.Pages.Templates;
 using Student360Mobile.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -89,7 +89,7 @@ namespace Student360Mobile
                     BorderColor = Color.Black,
                     TextColor = Color.Black,
                     BackgroundColor = Color.Transparent,
-                    CommandParameter = item.Code,
+                    Value = item.Code,
                 };
                 rbt.CheckedChanged += Rbt_CheckedChanged;
                 rbt.IsChecked = (!string.IsNullOrEmpty(ctrl.Value) && ctrl.Value == item.Code ? true : false);

@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using Xamarin.Forms.Xaml;
 using Student360Mobile.CustomControls;
 using System.Drawing;
-using Student360Mobile.Controls;
 using System.Web;
 using Student360Mobile.Services;
 

@@ -3,24 +3,15 @@ using Forms9Patch;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Plugin.Media;
-using Student360Mobile.AppResource;
-using Student360Mobile.Controls;
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
-using Student360Mobile.Resources;
 using Student360Mobile.Services;
-using Student360Mobile.Singlton;
-using Student360Mobile.ViewModel;
-using Student360Mobile.Common;
-using Student360Mobile.CustomControls.CalendarView;
-using Student360Mobile.CustomControls.RadioButton;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Location = Xamarin.Essentials.Location;
 
 namespace Student360Mobile
 {
@@ -352,7 +343,7 @@ namespace Student360Mobile
 
         }
 
-    void RenderFormAndPrepareForSave(EFormData formToRender, EFormTab ETab, EFormPage EPage, EFormRow ERow, EFormColumn ECol)
+    void RenderFormAndPrepareForSave(EFormData formToRender, EFormTab ETab = null, EFormPage EPage = null, EFormRow ERow = null, EFormColumn ECol = null)
         {
             {
                 if (ETab == null && EPage == null && ERow == null && ECol == null)

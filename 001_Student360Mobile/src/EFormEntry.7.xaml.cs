@@ -3,7 +3,6 @@ using System.Linq;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using Student360Mobile.Base;
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
@@ -181,10 +180,10 @@ namespace Student360Mobile
                         {
                             rdoBoolean.IsChecked = false;
                         } 
-                        else if (rdoBoolean.CommandParameter != null && !string.IsNullOrEmpty(rdoBoolean.CommandParameter.ToString())
+                        else if (rdoBoolean.Value != null && !string.IsNullOrEmpty(rdoBoolean.Value.ToString())
                             && !string.IsNullOrEmpty(childEFormControl.DefaultValue))
                         {
-                            rdoBoolean.IsChecked = rdoBoolean.CommandParameter.ToString() == childEFormControl.DefaultValue;
+                            rdoBoolean.IsChecked = rdoBoolean.Value.ToString() == childEFormControl.DefaultValue;
                         }
                     }
                     else if (chidControl.GetType() == typeof(Switch) && NeedRefreshChildren)

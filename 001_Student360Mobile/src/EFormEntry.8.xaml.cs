@@ -6,10 +6,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Student360Mobile.CustomControls;
 using Acr.UserDialogs;
-using Student360Mobile.EFormModels;
 using Student360Mobile.Helpers;
 using System.Web;
-using Student360Mobile.Constants;
 using Student360Mobile.Models;
 
 namespace Student360Mobile

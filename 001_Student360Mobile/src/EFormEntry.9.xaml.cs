@@ -1,11 +1,11 @@
+using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Acr.UserDialogs;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Student360Mobile.Common;
 using Student360Mobile.Interfaces;
 using Student360Mobile.Models;
-using Student360Mobile.Controler;
 using Student360Mobile.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -13,8 +13,6 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Plugin.FilePicker;
 using Student360Mobile.Resx;
-using HtmlLabel.Forms.Plugin.Abstractions;
-using Xamarin.Forms.BehaviorsPack.Sample;
 using Forms9Patch;
 
 [assembly: InternalsVisibleTo("Student360Mobile.UnitTests")]
@@ -23,21 +21,36 @@ namespace Student360Mobile
 {
     public partial class EFormEntry : ContentPage
     {
+        // Elements that InitializeComponent (EFormEntry.8) builds in code.
+        Grid FormGrid, StudentHeaderGrid;
+        RowDefinition TitleRow, StudentHeaderRow, FormDetailsRow, FormFooterRow, RowHeader;
+        StackLayout formStack, LeftIconStack, RightIconStack, SaveFinishLaterStack, SubmitButtonStack;
+        Label CancelMaterialIcon, FormNameLabel, FormTitleLabel, LeftMaterialLabel, LeftMetarialIcon, RightMaterialLabel, RightMetarialIcon,
+            SaveFinishLaterMetarialIcon, SaveFinishLaterMetarialLabel, StudentNameLine1, StudentNameLine2, SubmitMaterialIcon;
+        Xamarin.Forms.Image StudentImage;
+
         /// <summary>
-        /// Constructor only loads the XAML; everything else on the page is wired from there.
+        /// A radio button of a "radiobuttons" control was checked: its Value is the option code.
+        /// Ignored while DisableChildControl resets buttons and when the value is already set (initial render).
         /// </summary>
-        public EFormEntry()
+        private void Rbt_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
-            InitializeComponent();
+            var rbt = (RadioButton)sender;
+            var ctrl = formControls.Where(o => o.Id.ToString() == rbt.ClassId).FirstOrDefault();
+            if (!e.Value || blnInDisableChildControlMode || ctrl == null || ctrl.Value == rbt.Value?.ToString())
+                return;
+            ctrl.Value = rbt.Value?.ToString();
+            CallControlChanged(ctrl);
         }
 
         /// <summary>
-        /// Public wrapper so code outside the page, such as unit tests, can push a control change
-        /// through ControlValueChanged.
+        /// Tapping an option's row (button and text) checks its radio button.
         /// </summary>
-        public void CallControlChanged(EFormControl ctrl)
+        private void radioBtnContainer_Tapped(object sender, EventArgs e)
         {
-            ControlValueChanged(ctrl);
+            var rbt = ((StackLayout)sender).Children.OfType<RadioButton>().FirstOrDefault();
+            if (rbt != null && rbt.IsEnabled)
+                rbt.IsChecked = true;
         }
     }
 }

@@ -194,7 +194,7 @@ namespace Student360Mobile
                     }
                 }
 
-                mergeFieldsValues = await Globals.SisService.GetMergeFieldValues(mergeFieldsList, this.eformItem.Student_ID, this.eformItem.ParentMem_ID, Globals.SelectedSchool?.Id ?? 0, EFormYearId, incidentID, ep_hash,
+                mergeFieldsValues = await Globals.SisService.GetMergeFieldValues(mergeFieldsList, this.eformItem.Student_ID, this.eformItem.ParentMem_ID, Globals.SelectedSchool?.SchoolID ?? 0, EFormYearId, incidentID, ep_hash,
                     (this.eformItem != null ? this.eformItem.NonresidentParents : false));
 
             }

@@ -4,7 +4,7 @@ using System.Linq;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
 using Student360Mobile.CustomControls;
-using Student360Mobile.Models.UserPreferences;
+using static Student360Mobile.Models.UserPreferences;
 
 namespace Student360Mobile
 {
@@ -16,6 +16,8 @@ namespace Student360Mobile
     public static class Globals
     {
         public static string CopyrightYear { get; set; }
+        // Marital status lookup id that family registration preselects; none unless a district sets one.
+        public static string DefaultMaritalStatus { get; set; }
         public static HostType CurrentHost { get; set; }
         public static CurrentVersion CurrentVersion { get; set; }
         public static bool DisplayAssignments { get; set; }
@@ -86,6 +88,12 @@ namespace Student360Mobile
         public static List<Year> YearsC360ForV9Teachers { get; set; }
         public static List<Year> EnrollmentYearsV10 { get; set; }
         public static MultiSelectComboOptions MultiSelectComboData { get; set; }
+        // MessagingCenter messages that CommonMultiSelectCombo sends.
+        public static class EventList
+        {
+            public const string MULTICOMBOCOMPLETE = Enumerations.MessagingCenterMessage.MultiComboComplete;
+            public const string MULTICOMBOBUTTONMODECOMPLETE = Enumerations.MessagingCenterMessage.MultiComboButtonModeComplete;
+        }
         public static List<StaffAssignedPortals> StaffAssignedPortal { get; set; }
         public static FamilyRegistrationDTO FamilyRegistration { get; set; }
         public static List<FamilyRegistrationStudentDTO> FamilyRegistrationStudentList { get; set; }

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Resources;
 using Student360Mobile.Interfaces;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile
 {

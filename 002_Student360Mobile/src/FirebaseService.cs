@@ -7,7 +7,7 @@ using Firebase.Messaging;
 using Student360Mobile.Droid;
 using Xamarin.Essentials;
 
-[Service]
+[Service(Exported = false)]
 [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
 [IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]
 public class FirebaseService : FirebaseMessagingService

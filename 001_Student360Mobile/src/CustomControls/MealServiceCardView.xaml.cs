@@ -1,14 +1,22 @@
+using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Student360Mobile.Models;
+using Student360Mobile.ViewModels;
 
 namespace Student360Mobile.CustomControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MealServiceCardView : ContentView
 	{
-		public MealServiceCardView ()
+		CardMealServiceViewModel vm;
+
+		public MealServiceCardView(List<CardMealService> services, StudentSummaryCard card)
 		{
-			InitializeComponent ();
+			InitializeComponent();
+
+			vm = new CardMealServiceViewModel(services?.FirstOrDefault(), card);
+			BindingContext = vm;
 		}
 	}
 }

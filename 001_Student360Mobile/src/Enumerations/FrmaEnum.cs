@@ -49,4 +49,30 @@ namespace Student360Mobile.Enumerations
         public const int CertifyandSubmit = 24;
         public const int Thankyou = 25;
     }
+
+	/// <summary>
+	/// Year.Status values (0 past, 1 current, 2 future).
+	/// </summary>
+	public static class Statuses
+	{
+        public const int Past = 0;
+    }
+
+	/// <summary>
+	/// The application pages (by Order) that the form's income and summary code names.
+	/// </summary>
+	public static class FMPages
+	{
+        public const int Page_ChildrenSummaryList = FrmaPagesEnum.OtherChildrenInTheHousehold;
+        public const int Page_Income_CurrentChildStudent = FrmaPagesEnum.DoesStudentHaveIncomeFromAnyOfTheFollowingSources;
+        public const int Page_AdultsSummaryList = FrmaPagesEnum.WhatAdultsLiveInYourHousehold;
+        public const int Page_Income_Wages_Adult = FrmaPagesEnum.MilitaryIncome;
+        public const int Page_Income_SocialSecurity_Pensions_Adult = FrmaPagesEnum.EarningsFromWork;
+        public const int Page_Income_RetirementDisability_Adult = FrmaPagesEnum.IncomeFromPublicAssistance;
+        public const int Page_Income_Alimony_ChildSupport_Adult = FrmaPagesEnum.IncomeFromAlimonyorChildSupport;
+        public const int Page_Income_SelfEmployment_Farming_Adult = FrmaPagesEnum.IncomeFromBenefits;
+        public const int Page_Income_Other_Adult = FrmaPagesEnum.RetirementIncome;
+        public const int Page_Income_NotAny_Adult = FrmaPagesEnum.OtherSourcesofIncome;
+        public const int Page_ConsentForm = FrmaPagesEnum.CertifyandSubmit;
+    }
 }

@@ -11,7 +11,8 @@ namespace Student360Mobile.Enumerations
 		SelectStudent, 
         ExternalLinks,
         StaffEforms,
-        StudentEforms
+        StudentEforms,
+        Classes
 	}
 
 	public static class MessagingCenterMessage

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Student360Mobile.Models;
-using Student360Mobile.IFonts;
 using Student360Mobile.ViewModels;
 using Student360Mobile.Resx;
-using Student360Mobile.SteepIconsFolder;
 
 namespace Student360Mobile.GroupedCollections
 {

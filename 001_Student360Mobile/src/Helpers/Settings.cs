@@ -11,6 +11,12 @@ namespace Student360Mobile.Helpers
     /// </summary>
     public static class Settings
     {
+        // Relationship lookup code that family registration preselects; none unless a district sets one.
+        public static string DefaultManualLookupRelationship { get; set; }
+
+        // The free/reduced meal application page the parent was last on.
+        public static int LastFRMAPage { get; set; }
+
         const string UseFingerprintKey = "finger";
         const string RememberUserNameKey = "rememberUser";
         const string RememberedPasswordKey = "rememberedPassword";

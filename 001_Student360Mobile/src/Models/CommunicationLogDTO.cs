@@ -1,6 +1,5 @@
 namespace Student360Mobile.Models
 {
-    using Student360Mobile.Resources.Language;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

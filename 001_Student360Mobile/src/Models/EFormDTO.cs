@@ -185,6 +185,8 @@ namespace Student360Mobile.Models
         }
         public string CustomFieldRefName { get; set; }
         public int CustomFieldControlTypeID { get; set; }
+        public int? ObjectId { get; set; }
+        public int? SectionId { get; set; }
 
     }
 

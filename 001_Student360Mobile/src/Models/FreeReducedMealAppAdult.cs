@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace Student360Mobile.Models
@@ -22,6 +23,11 @@ namespace Student360Mobile.Models
         /// consistent.
         /// </summary>
         public List<int> IncomeTypeIds { get; set; }
+        /// <summary>
+        /// The income sub-types this adult has income rows for.
+        /// </summary>
+        [JsonIgnore]
+        public List<int> IncomeSubTypeIds => Income?.Select(o => o.AdultIncomeSubTypeID).ToList();
 
         /// <summary>
         /// These members are local only and are dropped from the JSON.

@@ -19,5 +19,7 @@ namespace Student360Mobile.Models
 
         [JsonIgnore]
         public bool IncomeClicked { get; set; }
+        [JsonIgnore]
+        public bool IsDeleted { get; set; }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using Newtonsoft.Json;
+
 namespace Student360Mobile.Models
 {
     public class FreeReducedMealAppAdultIncomeSubType
@@ -6,5 +9,8 @@ namespace Student360Mobile.Models
         public int AdultIncomeTypeID { get; set; }        
         public string Name { get; set; }        
         public string ShortName { get; set; }
+        public DateTime? IncomeSubTypeDeleted { get; set; }
+        [JsonIgnore]
+        public int IncomeTypeId => AdultIncomeTypeID;
     }
 }

@@ -44,5 +44,9 @@ namespace Student360Mobile.Models
 
         [JsonIgnore]
         public bool IsSelected { get; set; }
+        [JsonIgnore]
+        public int Id => ID;
+        [JsonIgnore]
+        public List<FreeReducedMealAppChildIncome> FreeReducedMealAppChildrenIncomes => Income;
     }
 }

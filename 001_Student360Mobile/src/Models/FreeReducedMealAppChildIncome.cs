@@ -23,6 +23,8 @@ namespace Student360Mobile.Models
         /// </summary>
         [JsonIgnore]
         public bool IncomeClicked { get; set; }
+        [JsonIgnore]
+        public bool IsDeleted { get; set; }
     }
     
 }

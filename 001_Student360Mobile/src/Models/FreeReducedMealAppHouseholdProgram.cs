@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace Student360Mobile.Models
 {
     public class FreeReducedMealAppHouseholdProgram
@@ -7,5 +9,10 @@ namespace Student360Mobile.Models
         public int ProgramID { get; set; }       
         public string CaseNumber { get; set; }
         public bool? Selected { get; set; }
+        /// <summary>
+        /// The names of the students in this program, for display.
+        /// </summary>
+        [JsonIgnore]
+        public string Students { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Forms9Patch;
 using Student360Mobile.ViewModels;
 using Newtonsoft.Json;
-using Student360Mobile.MiscClasses;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Student360Mobile.Annotations;
+using JetBrains.Annotations;
 
 namespace Student360Mobile.Models
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Student360Mobile.Annotations;
+using JetBrains.Annotations;
 
 namespace Student360Mobile.Models
 {

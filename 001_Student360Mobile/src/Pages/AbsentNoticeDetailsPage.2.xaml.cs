@@ -7,6 +7,9 @@ namespace Student360Mobile.Pages
     {
         private sealed partial class NoticeTemplate
         {
+            internal object[] parentValues;
+            internal AbsentNoticeDetailsPage root;
+
             internal object LoadDataTemplate()
             {
                 var grid = new Grid();
@@ -158,7 +161,7 @@ namespace Student360Mobile.Pages
                 attachmentsLayout.Padding = new Thickness(5D, 5D, 5D, 0D);
                 attachmentsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Attachments");
                 attachmentsLayout.VerticalOptions = LayoutOptions.Fill;
-                var attachmentTemplate = new AttachmentTemplate();
+                var attachmentTemplate = new AttachmentListScope.AttachmentRowTemplate();
                 attachmentTemplate.root = root;
                 BindableLayout.SetItemTemplate(attachmentsLayout, new DataTemplate(attachmentTemplate.LoadDataTemplate));
                 grid.Children.Add(attachmentsLayout);

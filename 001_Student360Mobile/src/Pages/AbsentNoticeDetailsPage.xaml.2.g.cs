@@ -9,6 +9,7 @@ namespace Student360Mobile.Pages {
     public partial class AbsentNoticeDetailsPage : global::Xamarin.Forms.ContentPage {
         private sealed partial class AttachmentListScope {
             internal sealed partial class AttachmentRowTemplate {
+                internal AbsentNoticeDetailsPage root;
                 internal object LoadDataTemplate() {
                     var grid = new Grid() {
                         RowSpacing = 0, 

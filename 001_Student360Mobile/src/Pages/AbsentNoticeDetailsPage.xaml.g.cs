@@ -1,14 +1,25 @@
 using Student360Mobile.Converters;
 using Student360Mobile.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace Student360Mobile.Pages
 {
     public partial class AbsentNoticeDetailsPage : ContentPage
     {
+        AbsentNoticeViewModel vm;
+        Grid FormGrid, StudentHeaderGrid;
+        RowDefinition RowHeader;
+        Image HeaderImage;
+        Label FormNameLabel, FormNameLabel1, FormNameLabel2, ExistingEntryLabel, AddAttachmentMetarialIcon, AddAttachmentMaterialLabel, SaveMetarialIcon, SaveMaterialLabel, CancelMetarialIcon, CancelMaterialLabel;
+        StackLayout FormDataStack;
+
         private void InitializeComponent()
         {
             vm = new AbsentNoticeViewModel();
+            var nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            ((INameScope)nameScope).RegisterName("vm", vm);
 
             Resources = new ResourceDictionary
             {
@@ -117,7 +128,7 @@ namespace Student360Mobile.Pages
 
             FormDataStack = new StackLayout();
             FormDataStack.SetBinding(BindableLayout.ItemsSourceProperty, "formData");
-            var templateLoader = new FormDataTemplateLoader { root = this };
+            var templateLoader = new NoticeTemplate { root = this };
             var formDataTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
             templateLoader.parentValues = new object[] { formDataTemplate, FormDataStack, formScroll, FormGrid, this };
             BindableLayout.SetItemTemplate(FormDataStack, formDataTemplate);

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using HtmlLabel.Plugin.Forms;
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
 using Student360Mobile.Resx;
@@ -14,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile.Pages
 {
-	[XamlFilePath("Pages/AssignmentDetailsPage.xaml")]
 	public partial class AssignmentDetailsPage : ContentPage
 	{
 		private readonly List<StudentAssignment> _assignments;
@@ -31,6 +29,7 @@ namespace Student360Mobile.Pages
 		public AssignmentDetailsPage(List<StudentAssignment> assignments, int index, int siteSectionId = -1, int termId = 0, string subjSection = "")
 		{
 			InitializeComponent();
+			AttachmentsListView.ItemTemplate = CreateAttachmentItemTemplate();
 
 			// saving in case they arrived on the page from one of the class's assignments/no grades list, not under Grades
 			// no grades assignments showed up on the class's assignments, but not on its grades, but we still have to include them

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Student360Mobile.Models;
 using Student360Mobile.Resx;
 using Student360Mobile.ViewModels;
-using Student360Mobile.Utility;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

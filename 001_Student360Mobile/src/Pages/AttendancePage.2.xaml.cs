@@ -4,10 +4,6 @@ using System;
 using System.Linq;
 using Newtonsoft.Json;
 using Student360Mobile.Converters;
-using Student360Mobile.Database;
-using Student360Mobile.DataModels;
-using Student360Mobile.Graphics;
-using Student360Mobile.Repositories;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -30,9 +26,6 @@ namespace Student360Mobile.Pages
     /// </summary>
     public partial class AttendancePage : ContentPage
     {
-        AttendanceRepository AttendanceRepository { get; } = new AttendanceRepository();
-        StudentsRepository StudentsRepository { get; } = new StudentsRepository();
-
         Grid PageGrid;
         StackLayout HeaderStack;
         StackLayout AttendanceDetailStack;
@@ -45,23 +38,6 @@ namespace Student360Mobile.Pages
         StackLayout ScheduleView;
         ListView ScheduleAttendanceListView;
         StackLayout ShowAllCodesStack;
-
-        public AttendancePage()
-        {
-            InitializeComponent();
-
-            Title = i18n.Resources.Attendance;
-            Resources = new ResourceDictionary
-                {
-                    { "GetDay", new DateToWeekdayConverter() },
-                    { "StringNull", new StringNullOrEmptyBoolConverter() }
-                };
-
-            On<iOS>().SetUseSafeArea(true);
-            SetValue(VisualElement.VisualProperty, VisualMarker.Material);
-
-            AppMetricsProvider.TrackPage(nameof(AttendancePage));
-        }
 
         static string Translate(string text)
         {
@@ -202,74 +178,6 @@ namespace Student360Mobile.Pages
             PageGrid.Children.Add(ShowAllCodesStack, 0, 4);
 
             Content = PageGrid;
-        }
-
-        public void OnViewPickerSelectedIndexChanged(object sender, EventArgs e)
-        {
-            if (ViewPicker.SelectedItem == null)
-                return;
-
-            switch (ViewPicker.SelectedIndex)
-            {
-                case 0: // day
-                    DateView.IsVisible = true;
-                    ScheduleView.IsVisible = false;
-                    LoadDateAttendanceList();
-                    break;
-                case 1: // schedule
-                    DateView.IsVisible = false;
-                    ScheduleView.IsVisible = true;
-                    LoadScheduledAttendanceList();
-                    break;
-                default:
-                    break;
-            }
-        }
-
-        async void LoadDateAttendanceList()
-        {
-            var dateAttendance = await AttendanceRepository.GetAttendanceByDate(StudentsRepository.CurrentStudentId, AttendanceDetailModel.AttendanceDate);
-            DateAttendanceListView.ItemsSource = dateAttendance;
-            DateAttendanceListView.SelectedItem = null;
-            DateAttendanceListView.SeparatorVisibility = SeparatorVisibility.None;
-        }
-
-        async void LoadScheduledAttendanceList()
-        {
-            var attendanceList = await AttendanceRepository.GetAttendance(StudentsRepository.CurrentStudentId);
-            ScheduleAttendanceListView.ItemsSource = attendanceList;
-            ScheduleAttendanceListView.SelectedItem = null;
-            ScheduleAttendanceListView.SeparatorVisibility = SeparatorVisibility.None;
-        }
-
-        public async void OnDateAttendanceListViewItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-            var attendanceRecord = (AttendanceRecordModel)e.SelectedItem;
-            if (attendanceRecord != null)
-            {
-                ((ListView)sender).SelectedItem = null;
-                ((ListView)sender).SeparatorVisibility = SeparatorVisibility.Default;
-
-                string attendanceCode = AttendanceRecordModel.GetAttendanceCodeMarks(attendanceRecord);
-                string attCode = attendanceCode != null && attendanceCode.Contains(",") ? attendanceCode.Replace(",", "\r\n") : attendanceCode;
-
-                await DisplayAlert(attendanceRecord.Subject, $"Course: {attendanceRecord.SectionName}\r\nDate: {attendanceRecord.Date}\r\nAttendance: {attendanceRecord.AttendanceDisplayName}\r\nDuration: {attendanceRecord.BlockName}\r\nCodes:{attCode}", i18n.Resources.OK);
-            }
-        }
-
-        public async void OnScheduleAttendanceListViewItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-            var attendanceRecord = (AttendanceRecordModel)e.SelectedItem;
-            if (attendanceRecord != null)
-            {
-                ((ListView)sender).SelectedItem = null;
-                ((ListView)sender).SeparatorVisibility = SeparatorVisibility.Default;
-
-                string attendanceCode = AttendanceRecordModel.GetAttendanceCodeMarks(attendanceRecord);
-                string attCode = attendanceCode != null && attendanceCode.Contains(",") ? attendanceCode.Replace(",", "\r\n") : attendanceCode;
-
-                await DisplayAlert(attendanceRecord.Subject, $"Date: {attendanceRecord.Date}\r\nAttendance: {attendanceRecord.AttendanceDisplayName}\r\nCodes:{attCode}", i18n.Resources.OK);
-            }
         }
 
 #pragma warning restore RCS1090 // Call 'ConfigureAwait(false)'

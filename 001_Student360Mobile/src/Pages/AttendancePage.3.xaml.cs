@@ -2,17 +2,11 @@ using System;
 using Xamarin.Forms;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
-using Student360Mobile.Services.Attachments;
 
 namespace Student360Mobile.Pages
 {
 	public partial class AttendancePage : ContentPage
 	{
-		public AttendancePage()
-		{
-			InitializeComponent();
-		}
-
 		private object LoadAttendanceItemTemplate()
 		{
 			var cell = new ViewCell { Height = 55 };

@@ -1,7 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Student360Mobile.BO;
-using Student360Mobile.Extensions;
 
 namespace Student360Mobile.Pages
 {

@@ -2,6 +2,7 @@ using Student360Mobile.Services;
 using Student360Mobile.Resx;
 using Xamarin.Forms;
 using Student360Mobile.Models;
+using Behavior = Student360Mobile.Models.Behavior;
 
 namespace Student360Mobile.Pages
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Acr.UserDialogs;
 using Student360Mobile.Models;
+using Behavior = Student360Mobile.Models.Behavior;
 using Student360Mobile.Resx;
 using Student360Mobile.Services;
 using Xamarin.Forms;

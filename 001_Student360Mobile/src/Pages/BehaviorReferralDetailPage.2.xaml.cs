@@ -4,9 +4,6 @@ using Xamarin.Forms.Xaml;
 
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
-using Student360Mobile.Database;
-using Student360Mobile.Utils;
-using Student360Mobile.Managers;
 using Student360Mobile.Converters;
 using Student360Mobile.ViewModels;
 
@@ -14,6 +11,13 @@ namespace Student360Mobile.Pages
 {
     public partial class BehaviorReferralDetailPage : ContentPage
     {
+        BehaviorReferralDetailViewModel vm;
+        Grid FormGrid;
+        StackLayout HeaderStack, FormDataStack, SaveStack, SubmitStack, CancelStack;
+        Label BackMetarialIcon, TitleLabel, EditLabel, Complexlabel, SaveMetarialIcon, SaveMaterialLabel, SubmitMetarialIcon, SubmitMaterialLabel, CancelMetarialIcon, CancelMaterialLabel;
+        DatePicker DateValue;
+        TimePicker TimeValue;
+        UnderlineableLabel ShowAdminCommentsLabel;
 
         private void InitializeComponent()
         {
@@ -23,6 +27,9 @@ namespace Student360Mobile.Pages
             Visual = VisualMarker.Material;
 
             vm = new BehaviorReferralDetailViewModel();
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("vm", vm);
             BindingContext = vm;
 
             FormGrid = new Grid { ColumnSpacing = 0, RowSpacing = 0 };
@@ -124,7 +131,7 @@ namespace Student360Mobile.Pages
 
             FormDataStack = new StackLayout();
             FormDataStack.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("formData"));
-            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(new FormDataItemTemplate { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(new DetailFormTemplate { root = this }.LoadDataTemplate));
             formContent.Children.Add(FormDataStack);
 
             ShowAdminCommentsLabel = new UnderlineableLabel

@@ -2,9 +2,7 @@ using System.ComponentModel;
 using Acr.UserDialogs;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Plugin.Permissions.Abstractions;
 using Student360Mobile.ViewModels;
-using Syncfusion.XForms.PopupLayout;
 using Xamarin.Forms;
 using iOS = Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
@@ -21,6 +19,8 @@ namespace Student360Mobile.Pages
 
         private sealed partial class DetailFormTemplate
         {
+            internal BehaviorReferralDetailPage root;
+
             internal object LoadDataTemplate()
             {
                 var vm = root.FindByName<object>("vm");
@@ -156,13 +156,12 @@ namespace Student360Mobile.Pages
                 };
                 descriptionEditor.SetBinding(Editor.TextProperty, new Binding("Description", BindingMode.TwoWay));
 
-                var studentTemplate = new StudentTemplate { root = root };
                 var studentsLayout = new StackLayout
                 {
                     Margin = new Thickness(0, 20, 0, 0)
                 };
                 studentsLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Students"));
-                BindableLayout.SetItemTemplate(studentsLayout, new DataTemplate(studentTemplate.LoadDataTemplate));
+                BindableLayout.SetItemTemplate(studentsLayout, root.CreateStudentItemTemplate());
 
                 var layout = new StackLayout
                 {

@@ -5,14 +5,6 @@ namespace Student360Mobile.Pages
 {
     public partial class BehaviorReferralDetailPage : ContentPage
     {
-        protected override void OnAppearing()
-        {
-        }
-        public BehaviorReferralDetailPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateStudentItemTemplate()
         {
             return new DataTemplate(() =>

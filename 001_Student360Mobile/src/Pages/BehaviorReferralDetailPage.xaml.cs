@@ -10,7 +10,6 @@ using Acr.UserDialogs;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BehaviorReferralDetailPage : ContentPage
     {
         private bool IsViewMode = true;

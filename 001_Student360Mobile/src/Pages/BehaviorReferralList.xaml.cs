@@ -2,7 +2,8 @@ namespace Student360Mobile.Pages
 {
     using Acr.UserDialogs;
     using Student360Mobile.Models;
-    using Student360Mobile.Models.UserPreferences;
+    using ClassroomDisciplineReferralDTO = Student360Mobile.ClassroomDisciplineReferralDTO;
+    using static Student360Mobile.Models.UserPreferences;
     using Student360Mobile.Resx;
     using System;
     using System.Collections.Generic;

@@ -7,6 +7,8 @@ namespace Student360Mobile.Pages
 	{
 		private sealed partial class DetailTemplate
 		{
+			internal CheckInOutDetailPage root;
+
 			internal object LoadDataTemplate()
 			{
 				object FindResource(string key)
@@ -97,7 +99,7 @@ namespace Student360Mobile.Pages
 					VerticalOptions = LayoutOptions.Fill
 				};
 				attachmentsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "SubmissionAttachment");
-				BindableLayout.SetItemTemplate(attachmentsLayout, new DataTemplate(new AttachmentTemplate { root = root }.LoadDataTemplate));
+				BindableLayout.SetItemTemplate(attachmentsLayout, new DataTemplate(root.LoadDataTemplate));
 				grid.Children.Add(attachmentsLayout, 0, 4);
 				Grid.SetColumnSpan(attachmentsLayout, 2);
 

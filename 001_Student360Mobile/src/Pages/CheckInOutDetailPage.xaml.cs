@@ -18,7 +18,6 @@ using Student360Mobile.Resx;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CheckInOutDetailPage : ContentPage
     {
         private int AddAttachmentId = -1;

@@ -1,4 +1,4 @@
-using Student360Mobile.Models.UserPreferences;
+using static Student360Mobile.Models.UserPreferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;

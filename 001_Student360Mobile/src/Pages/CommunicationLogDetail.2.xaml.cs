@@ -2,8 +2,6 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
-using Student360Mobile.ServiceInterface;
-using Student360Mobile.Translations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +9,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Student360Mobile.ServiceInterface.SisService;
 
 namespace Student360Mobile.Pages
 {
@@ -92,7 +89,7 @@ namespace Student360Mobile.Pages
                 };
                 TapGestureRecognizer tapGestureRecognizerEdit = new TapGestureRecognizer();
                 tapGestureRecognizerEdit.Tapped += (s, e) => {
-                    OnEditAttachment(attachment);
+                    Attachment_Clicked(attachment);
                 };
                 UnderlineableLabelEdit.GestureRecognizers.Add(tapGestureRecognizerEdit);
 
@@ -107,7 +104,7 @@ namespace Student360Mobile.Pages
                 };
                 TapGestureRecognizer tapGestureRecognizerDelete = new TapGestureRecognizer();
                 tapGestureRecognizerDelete.Tapped += (s, e) => {
-                    _ = OnDeleteAttachment(attachment);
+                    OnDelete(attachment);
                 };
                 UnderlineableLabelDelete.GestureRecognizers.Add(tapGestureRecognizerDelete);
 

@@ -21,7 +21,8 @@ namespace Student360Mobile.Pages
             StuDetail_pg2, // Student Main Page -> Tab(Communication)
             AddNew, // Add New Communication Record
             View, // Read Only Communication Record
-            Edit // Update Communication Record
+            Edit, // Update Communication Record
+            None
         }
 
         private void __InitComponentRuntime()

@@ -18,7 +18,6 @@ using Student360Mobile.Resx;
 
 namespace Student360Mobile.Pages
 {
-    [XamlFilePath("Pages/CourseSchedulePage.xaml")]
     public partial class CourseSchedulePage : ContentPage
     {
         List<StudentSchedule> _schedule;

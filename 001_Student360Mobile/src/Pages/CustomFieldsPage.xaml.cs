@@ -1,5 +1,6 @@
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Student360Mobile.Converters;
 using Student360Mobile.ViewModels;
@@ -8,9 +9,21 @@ namespace Student360Mobile.Pages
 {
     public partial class CheckInOutDetailPage : ContentPage
     {
+        CheckInOutViewModel vm;
+        Grid FormGrid, StudentHeaderGrid;
+        RowDefinition RowHeader;
+        Image HeaderImage;
+        Label FormNameLabel, FormNameLabel1, FormNameLabel2, ExistingEntryLabel, AddAttachmentMetarialIcon, AddAttachmentMaterialLabel, SaveMetarialIcon, SaveMaterialLabel, CancelMetarialIcon, CancelMaterialLabel;
+        StackLayout FormDataStack;
+        TimePicker TimeValue;
+        RadioButton radioCheckin, radioCheckout;
+
         private void InitializeComponent()
         {
             vm = new CheckInOutViewModel();
+            var nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            ((INameScope)nameScope).RegisterName("vm", vm);
 
             Resources = new ResourceDictionary();
             Resources.Add("counter", new CharactersLeftConverter());
@@ -191,7 +204,7 @@ namespace Student360Mobile.Pages
 
             FormDataStack = new StackLayout();
             FormDataStack.SetBinding(BindableLayout.ItemsSourceProperty, "formData");
-            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(LoadFormDataTemplate));
+            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(new DetailTemplate { root = this }.LoadDataTemplate));
             formDataScroll.Content = FormDataStack;
             FormGrid.Children.Add(formDataScroll);
 

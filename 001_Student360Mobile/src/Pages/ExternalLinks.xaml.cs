@@ -18,6 +18,8 @@ namespace Student360Mobile.Pages
         bool _isStaff;
         List<ParentStudentLinksDTO> pageData;
 
+        public ExternalLinks() : this(false) { }
+
         public ExternalLinks(bool isStaff = false)
         {
             InitializeComponent();

@@ -8,7 +8,6 @@ using Student360Mobile.Models;
 using Student360Mobile.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Student360Mobile.Enumerations.Enums;
 using static Student360Mobile.Utilities;
 
 namespace Student360Mobile.Pages

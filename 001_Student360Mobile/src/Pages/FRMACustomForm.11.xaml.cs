@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Student360Mobile;
 using Student360Mobile.Models;
-using Student360Mobile.Extensions;
 using System.Linq;
 using System.Collections.Generic;
 using Xamarin.Essentials;

@@ -6,14 +6,9 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Student360Mobile.Controls;
 using Student360Mobile.CustomControls;
-using Student360Mobile.Examples;
-using Student360Mobile.Extensions;
 using Student360Mobile.Helpers;
 using Student360Mobile.Models;
-using Student360Mobile.Pages.Base;
-using Student360Mobile.Resources.Strings;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -126,7 +121,7 @@ namespace Student360Mobile.Pages
             return rbtButton;
         }
 
-        private CheckBox GetCheckBox(string classId, Grid childGrid, int intRow, string labelText, Thickness margin, bool IsBoldText)
+        private CheckBox GetCheckBox(string classId, Grid childGrid, int intRow, string labelText, Thickness margin, bool IsBoldText = false)
         {
             CheckBox cb = new CheckBox { ClassId = classId, VerticalOptions = LayoutOptions.Center, IsEnabled = !ReadMode, Margin = margin };
             childGrid.Children.Add(cb, 0, intRow);

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using Student360Mobile.DataServices;
+using Student360Mobile.Enumerations;
 using Student360Mobile.Models;
-using Student360Mobile.Globals;
+using static Student360Mobile.Globals;
 using Student360Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -17,12 +17,12 @@ namespace Student360Mobile.Pages
     {
         private void IncomeSourceRow(int incomeRowID,Grid SourceGrid,int StudentRowId,int AdultId,int IncomeTypeId,decimal? incomeAmount,string frequency,decimal? Hourly,string Per,List<string> frequencyActionSheet, int incomeSubTypeId = 0)
         {
-            if (StudentRowId > 0)
+            if (StudentRowId != 0)
             {
                 AddIncomeSelected(IncomeTypeId, currentChild.ID);
             }
 
-            if (AdultId > 0)
+            if (AdultId != 0)
             {
                 AddIncomeSelected(0, null, currentAdult.ID, IncomeTypeId, incomeSubTypeId);
             }
@@ -38,6 +38,7 @@ namespace Student360Mobile.Pages
             var FrequencyLabel = new Label { WidthRequest = iconWidthReq, Margin = new Thickness(5, 0, 5, 0), Text = " Frequency *", VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.FillAndExpand, Style = (Style)Application.Current.Resources["microLabel"] };
             var FrequencyLabel1 = new Label { WidthRequest = iconWidthReq, Margin = new Thickness(5, 0, 5, 0), Text = "", VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand, Style = (Style)Application.Current.Resources["mediumEntry"], FontSize = 15 };
             FrequencyLabel1.BackgroundColor = IxroliaColors.EntryBoxBGColor;
+            incomeRowControls[incomeRowID] = new View[] { AmountEntry, FrequencyLabel1, null, null };
             bool removeFlag = false;
             if (currentPage.Order == (int)FMPages.Page_Income_CurrentChildStudent)
             {
@@ -76,12 +77,12 @@ namespace Student360Mobile.Pages
                 AmountEntry.Text = AmountEntry.Text.DisplayAsDecimalNoComma();
             };
             AmountEntry.TextChanged +=(object sender,TextChangedEventArgs e)=> {
-                if (StudentRowId > 0)
+                if (StudentRowId != 0)
                 {
                     UpdateIncome(incomeRowID, currentChild.ID, out _);
                 }
 
-                if (AdultId > 0)
+                if (AdultId != 0)
                 {
                     UpdateIncome(incomeRowID, null, currentAdult.ID, out _);
                 }
@@ -150,7 +151,7 @@ namespace Student360Mobile.Pages
                                 SourceGrid.Children.Remove(BoxPer);
                                 SourceGrid.Children.Remove(RemoveButton);
                                 rowNumber--;
-                                SourceGrid.RowDefinitions.Remove(SourceGrid.RowDefinitions.Where(x => x.Height == GridLength.Auto).LastOrDefault());
+                                SourceGrid.RowDefinitions.Remove(SourceGrid.RowDefinitions.Where(x => x.Height.IsAuto).LastOrDefault());
                             }
                         }
                         else
@@ -163,7 +164,7 @@ namespace Student360Mobile.Pages
                                 SourceGrid.Children.Remove(BoxPer);
                                 SourceGrid.Children.Remove(RemoveButton);
                                 rowNumber--;
-                                SourceGrid.RowDefinitions.Remove(SourceGrid.RowDefinitions.Where(x => x.Height == GridLength.Auto).LastOrDefault());
+                                SourceGrid.RowDefinitions.Remove(SourceGrid.RowDefinitions.Where(x => x.Height.IsAuto).LastOrDefault());
                             }
                         }
                     }
@@ -188,16 +189,18 @@ namespace Student360Mobile.Pages
                 var WeekMonthLabel1 = new Label { WidthRequest = iconWidthReq, Margin = new Thickness(5, 0, 5, 0), Text = "", VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand, Style = (Style)Application.Current.Resources["mediumEntry"], FontSize = 15 };
 
                 HoursEntry.Text = !Hourly.HasValue ? "" : Hourly.ToString();
+                incomeRowControls[incomeRowID][2] = HoursEntry;
+                incomeRowControls[incomeRowID][3] = WeekMonthLabel1;
 
 
                 HoursEntry.TextChanged += (object sender, TextChangedEventArgs e) =>
                 {
-                    if (StudentRowId > 0)
+                    if (StudentRowId != 0)
                     {
                         UpdateIncome(incomeRowID, currentChild.ID, out _);
                     }
 
-                    if (AdultId > 0)
+                    if (AdultId != 0)
                     {
                         UpdateIncome(incomeRowID, null, currentAdult.ID, out _);
                     }

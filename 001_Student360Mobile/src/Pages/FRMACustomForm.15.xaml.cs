@@ -15,7 +15,7 @@ namespace Student360Mobile.Pages
 {
     public partial class FRMACustomForm : ContentPage
     {
-        private void RenderControl(EFormControl ctrl, int StackNo, bool Row, int indentOverride)
+        private void RenderControl(EFormControl ctrl, int StackNo, bool Row, int indentOverride = 0)
         {
             Utilities.DebugTrace(MethodBase.GetCurrentMethod().Name);
 

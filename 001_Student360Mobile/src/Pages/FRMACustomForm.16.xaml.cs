@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Student360Mobile.Model;
 using Student360Mobile.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -48,6 +47,7 @@ namespace Student360Mobile.Pages {
 
         private bool _hasCustomHtml;
 
+#if FRMA_OTHER_VERSION // no caller; otherStudentProgram and sharingProgram belong to another version of this page
         private bool IsOtherCaseSelected()
         {
             if (otherStudentProgram != null)
@@ -61,6 +61,7 @@ namespace Student360Mobile.Pages {
             }
             return false;
         }
+#endif
 
         private bool IsCurrentChild(FreeReducedMealAppChild o)
         {

@@ -3,7 +3,6 @@ using System.Linq;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Student360Mobile.Enumerations;
-using Student360Mobile.Functions;
 using Xamarin.Forms;
 using Student360Mobile.Models;
 using Student360Mobile.CustomControls;

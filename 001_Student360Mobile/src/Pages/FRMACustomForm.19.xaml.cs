@@ -1,6 +1,5 @@
 using ImageCircle.Forms.Plugin.Abstractions;
 using Student360Mobile.Models;
-using Student360Mobile.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

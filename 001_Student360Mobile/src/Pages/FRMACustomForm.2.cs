@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using static Student360Mobile.Helpers.Constants;
 
 namespace Student360Mobile.Pages
 {
@@ -66,6 +65,7 @@ namespace Student360Mobile.Pages
 
                     yesButton.Clicked += (sender, evt) =>
                     {
+#if FRMA_OTHER_VERSION // per-control auto-save of another version of this page; this form keeps the whole application and saves it on Save/Submit
                         this.SaveDataAndLogAnalytics(false, FRMAProcess.ChildIncomeQuestions, CurrentValidationGroup);
 
                         if (BypassAutoSave == false)
@@ -96,6 +96,7 @@ namespace Student360Mobile.Pages
                             }
                             #endregion
                         }
+#endif
 
                         // Reset Buttons;
                         yesButton.Style = (Style)Application.Current.Resources["chipButtonSelected"];
@@ -108,6 +109,7 @@ namespace Student360Mobile.Pages
 
                     noButton.Clicked += (sender, evt) =>
                     {
+#if FRMA_OTHER_VERSION
                         this.SaveDataAndLogAnalytics(false, FRMAProcess.ChildIncomeQuestions, CurrentValidationGroup);
 
                         if (BypassAutoSave == false)
@@ -138,16 +140,17 @@ namespace Student360Mobile.Pages
                             }
                             #endregion
                         }
+#endif
 
                         // Reset Buttons;
                         yesButton.Style = (Style)Application.Current.Resources["chipButton"];
                         noButton.Style = (Style)Application.Current.Resources["chipButtonSelected"];
                         incomeSourceGrid.IsVisible = false;
                         AddIncomeButtonStack.IsVisible = false;
-                        CoreDataHelper.AddUpdateFRMA_ChildIncomeType_Selected(question.ID, currentChild.ID);
+                        AddIncomeSelected(question.ID, currentChild.ID);
                     };
 
-                    if (application.Children.Any(c => c.ID == currentChild.ID))
+                    if (application.Children.Any(c => c.ID == currentChild.ID && c.Income != null && c.Income.Any(i => i.ChildIncomeTypeID == question.ID)))
                     {
                         // Set Buttons;
                         yesButton.Style = (Style)Application.Current.Resources["chipButtonSelected"];
@@ -257,9 +260,9 @@ namespace Student360Mobile.Pages
                     {
                         string SuffixName = "";
 
-                        if (Globals.SuffixList.Where(i => i.CodeDescription == adult.NameSuffixClassification).Any())
+                        if (Globals.SuffixList.Where(i => adult.SuffixID.HasValue && i.Id == adult.SuffixID.ToString()).Any())
                         {
-                            SuffixName = Globals.SuffixList.Where(i => i.CodeDescription == adult.NameSuffixClassification).FirstOrDefault().CodeDescription;
+                            SuffixName = Globals.SuffixList.Where(i => adult.SuffixID.HasValue && i.Id == adult.SuffixID.ToString()).FirstOrDefault().CodeDescription;
                         }
 
                         Label labelName = new Label
@@ -300,7 +303,7 @@ namespace Student360Mobile.Pages
                             childGrid.Children.Remove(DeleteButton); 
                             application.Adults.Remove(adult);
                             application.ID = application.ID;
-                            CoreDataHelper.AddUpdateFreeReducedMealApp(application);
+                            IsDirty = true;
                         };
                         DeleteButton.GestureRecognizers.Add(gestureRecognizer);
                         childGrid.Children.Add(DeleteButton, 1, childGridRow);

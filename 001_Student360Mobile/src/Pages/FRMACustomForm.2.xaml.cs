@@ -97,7 +97,7 @@ namespace Student360Mobile.Pages
 
             if (application.Children.Any(o => !o.IsFosterChild))
             {
-                int CurrentProgram = blnMcKinneyVento ? (int)EProgramType.McKevinneyVento : blnMepButton ? (int)EProgramType.MEP : (int)EProgramType.RunawayHomelessYouth;
+                int CurrentProgram = blnMcKinneyVento ? Enumerations.FrmaProgramsEnum.McKinneyVento : blnMepButton ? Enumerations.FrmaProgramsEnum.MEP : Enumerations.FrmaProgramsEnum.RunawayYouth;
                 if (application.Programs.Where(o => o.ProgramID == CurrentProgram).FirstOrDefault().Selected.GetValueOrDefault())
                 {
                     HTMLString = "<button class=\"buttonON\">Yes</button><button class=\"buttonOFF\">No</button>";

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Student360Mobile.Data;
 using Student360Mobile.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms;
 using System.Linq;
 using Plugin.Settings;
-using Student360Mobile.Controllers;
 using Student360Mobile.Enumerations;
 using Student360Mobile.Helpers;
 
@@ -164,6 +163,7 @@ namespace Student360Mobile.Pages
                                 IncomeTypeId = incomeType,
                                 QuestionId = question.ID,
                             };
+                            incomeSelectedList.Add(incomes);
                         }
                         if (incomes != null)
                         {
@@ -188,6 +188,7 @@ namespace Student360Mobile.Pages
                                 IncomeTypeId = incomeType,
                                 QuestionId = question.ID,
                             };
+                            incomeSelectedList.Add(incomes);
                         }
                         if (incomes != null)
                         {
@@ -200,7 +201,7 @@ namespace Student360Mobile.Pages
                         AddIncomeButtonStack.IsVisible = false;
                     };
 
-                    if (application.Adults.Any(o => o.ID == currentAdult.ID && o.IncomeTypeIds != null && o.IncomeTypeIds.Contains(incomeType)))
+                    if (application.Adults.Any(o => o.ID == currentAdult.ID && o.IncomeSubTypeIds != null && o.IncomeSubTypeIds.Contains(question.ID)))
                     {
                         yesButton.Style = (Style)Xamarin.Forms.Application.Current.Resources["chipButtonSelected"];
                         noButton.Style = (Style)Xamarin.Forms.Application.Current.Resources["chipButton"];

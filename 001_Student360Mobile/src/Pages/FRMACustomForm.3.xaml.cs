@@ -313,7 +313,7 @@ namespace Student360Mobile.Pages
             return GetTableHTML(rows2);
         }
 
-        private string GetInputBoxHTML(EFormControl control, string LabelText, string value, int PaddingLeft)
+        private string GetInputBoxHTML(EFormControl control, string LabelText, string value, int PaddingLeft = 0)
         {
             var returnValue = string.Format("<div style=\"padding-left: {0}px;\">",PaddingLeft) + System.Environment.NewLine;
             returnValue += "  <label style =\"font-size: 14px;\">" + LabelText + "</label><br>" + System.Environment.NewLine;

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using Plugin.SimpleAudioPlayer;
-using Student360Mobile.Resources;
 using Student360Mobile.Helpers;
 using Student360Mobile.Models;
 using Student360Mobile.ViewModels;
@@ -13,13 +12,15 @@ using Student360Mobile.Services;
 using System.Net;
 using static System.Net.WebRequestMethods;
 using System.Xml.XPath;
+#if FRMA_OTHER_VERSION
 using static Student360Mobile.Helpers.Enums;
+#endif
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FRMACustomForm : ContentPage
     {
+#if FRMA_OTHER_VERSION // the household-form version of this page (ctor(int, StudentViewModel), its view models and handlers): nothing here calls it; .7.xaml.cs holds the copy the callers fit
         #region Declaration
         /// <summary>
         /// Holds the meal type of the current
@@ -334,6 +335,7 @@ namespace Student360Mobile.Pages
             this.goToNextStep();
         }
         #endregion  
+#endif
 
         #region Layout
         // named elements of the page layout

@@ -1,26 +1,17 @@
 using System;
 using System.Linq;
 using Acr.UserDialogs;
-using FormsControls.Base;
 using Microsoft.AppCenter.Analytics;
 using Plugin.Settings;
 using SQLite;
-using Student360Mobile.Global;
 using Student360Mobile.Interfaces;
 using Student360Mobile.Models;
-using Student360Mobile.Pages.CustomContent;
-using Student360Mobile.Pages.CustomMessage;
-using Student360Mobile.Pages.FormPopup;
-using Student360Mobile.Pages.VideoControl;
-using Student360Mobile.ShellPages;
-using Student360Mobile.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FRMACustomForm : Xamarin.Forms.ContentPage
     {
         /// <summary>

@@ -3,10 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Student360Mobile.Enumerations;
-using Student360Mobile.Globals;
+using static Student360Mobile.Globals;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
-using Student360Mobile.Services.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

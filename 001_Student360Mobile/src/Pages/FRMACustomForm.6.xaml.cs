@@ -48,7 +48,7 @@ namespace Student360Mobile.Pages
                 isLastPage = false;
             }
         }
-        private bool pageHasBeenCompleted(FreeReducedMealAppChild selectedChild, FreeReducedMealAppAdult selectedAdult)
+        private bool pageHasBeenCompleted(FreeReducedMealAppChild selectedChild, FreeReducedMealAppAdult selectedAdult = null)
         {
             return application.CompletedPages.Where(o => o.PageID == currentPage.ID && (!currentPage.IsSingleChildPage || (selectedChild != null && o.ChildID == selectedChild.ID)) && (!currentPage.IsSingleAdultPage || (selectedAdult != null && o.AdultID == selectedAdult.ID))).Any();
         }

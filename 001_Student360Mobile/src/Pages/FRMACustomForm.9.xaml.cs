@@ -1,6 +1,7 @@
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Student360Mobile.CustomControls;
+using Student360Mobile.Helpers;
 using Student360Mobile.Models;
 using System;
 using System.Collections.Generic;
@@ -41,8 +42,8 @@ namespace Student360Mobile.Pages
                 TextColor = Color.Black,
                 BackgroundColor = Color.Transparent
             };
-            rbt1.CommandParameter = "Continue";
-            rbt2.CommandParameter = "Submit";
+            rbt1.Value = "Continue";
+            rbt2.Value = "Submit";
             rbt1.CheckedChanged += (s, e) =>
             {
                 application.continueOrSubmit = "Continue";

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Client;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
 using Xamarin.Forms;
@@ -119,9 +118,9 @@ namespace Student360Mobile.Pages
                 foreach (var student in unEnrolledChildren)
                 {
                     var ssuffix = "";
-                    if (Globals.SuffixList.Where(o => o.CodeValue == student.SuffixCode).Any())
+                    if (Globals.SuffixList.Where(o => student.SuffixID.HasValue && o.Id == student.SuffixID.ToString()).Any())
                     {
-                        ssuffix = Globals.SuffixList.Where(o => o.CodeValue == student.SuffixCode).FirstOrDefault().CodeDescription;
+                        ssuffix = Globals.SuffixList.Where(o => student.SuffixID.HasValue && o.Id == student.SuffixID.ToString()).FirstOrDefault().CodeDescription;
                     }
                     var cBoxOtherStudent = GetCheckBox(ctrl.Id.ToString(), BaseGrid, iRows, student.FirstName + " " + (string.IsNullOrEmpty(student.MiddleName) ? "" : student.MiddleName + " ") + student.LastName + " " + ssuffix, new Thickness(20, 0, 0, 0));
                     cBoxOtherStudent.IsChecked = student.IsSelected;
@@ -182,7 +181,7 @@ namespace Student360Mobile.Pages
                     {
                         application.Programs = new List<FreeReducedMealAppHouseholdProgram>();
                     }
-                    cBoxHouseholdProgram.IsChecked = application.Programs.Where(o => o.FreeReducedProgramId == program.ID).Any();
+                    cBoxHouseholdProgram.IsChecked = application.Programs.Where(o => o.ProgramID == program.ID && o.Selected == true).Any();
                     tEntry.IsVisible = cBoxHouseholdProgram.IsChecked;
                     cBoxHouseholdProgram.ClassId = ctrl.Id.ToString();
                     cBoxHouseholdProgram.CheckedChanged += (sender, e) =>
@@ -191,21 +190,22 @@ namespace Student360Mobile.Pages
                         if (cBoxHouseholdProgram.IsChecked)
                         {
                             // add app program
-                            if (!application.Programs.Where(o => o.FreeReducedProgramId == program.ID).Any())
+                            if (!application.Programs.Where(o => o.ProgramID == program.ID).Any())
                             {
-                                application.Programs.Add(new FreeReducedMealAppHouseholdProgram { FreeReducedProgramId = program.ID, CaseNumber = tEntry.Text });
+                                application.Programs.Add(new FreeReducedMealAppHouseholdProgram { ProgramID = program.ID, CaseNumber = tEntry.Text, Selected = true });
                             }
                             else
                             {
-                                application.Programs.Where(o => o.FreeReducedProgramId == program.ID).FirstOrDefault().CaseNumber = tEntry.Text;
+                                application.Programs.Where(o => o.ProgramID == program.ID).FirstOrDefault().CaseNumber = tEntry.Text;
+                                application.Programs.Where(o => o.ProgramID == program.ID).FirstOrDefault().Selected = true;
                             }
                         }
                         else
                         {
                             // remove app program
-                            if (application.Programs.Where(o => o.FreeReducedProgramId == program.ID).Any())
+                            if (application.Programs.Where(o => o.ProgramID == program.ID).Any())
                             {
-                                application.Programs.Remove(application.Programs.Where(o => o.FreeReducedProgramId == program.ID).FirstOrDefault());
+                                application.Programs.Where(o => o.ProgramID == program.ID).FirstOrDefault().Selected = false;
                             }
                         }
                         tEntry.IsVisible = cBoxHouseholdProgram.IsChecked;
@@ -216,9 +216,9 @@ namespace Student360Mobile.Pages
                     iHouseholdEntryCnt++;
                     BaseGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                     tEntry.Text = string.Empty;
-                    if (application.Programs.Where(o => o.FreeReducedProgramId == program.ID).Any())
+                    if (application.Programs.Where(o => o.ProgramID == program.ID).Any())
                     {
-                        tEntry.Text = application.Programs.Where(o => o.FreeReducedProgramId == program.ID).FirstOrDefault().CaseNumber;
+                        tEntry.Text = application.Programs.Where(o => o.ProgramID == program.ID).FirstOrDefault().CaseNumber;
                     }
                     tEntry.WidthRequest = 400;
                     tEntry.TextChanged += (sender, e) =>
@@ -229,21 +229,22 @@ namespace Student360Mobile.Pages
                             if (string.IsNullOrEmpty(tEntry.Text))
                             {
                                 // remove app program
-                                if (application.Programs.Where(o => o.FreeReducedProgramId == program.ID).Any())
+                                if (application.Programs.Where(o => o.ProgramID == program.ID).Any())
                                 {
-                                    application.Programs.Remove(application.Programs.Where(o => o.FreeReducedProgramId == program.ID).FirstOrDefault());
+                                    application.Programs.Where(o => o.ProgramID == program.ID).FirstOrDefault().Selected = false;
                                 }
                             }
                             else
                             {
                                 // update or insert app program
-                                if (application.Programs.Where(o => o.FreeReducedProgramId == program.ID).Any())
+                                if (application.Programs.Where(o => o.ProgramID == program.ID).Any())
                                 {
-                                    application.Programs.Where(o => o.FreeReducedProgramId == program.ID).FirstOrDefault().CaseNumber = tEntry.Text;
+                                    application.Programs.Where(o => o.ProgramID == program.ID).FirstOrDefault().CaseNumber = tEntry.Text;
+                                    application.Programs.Where(o => o.ProgramID == program.ID).FirstOrDefault().Selected = true;
                                 }
                                 else
                                 {
-                                    application.Programs.Add(new FreeReducedMealAppHouseholdProgram { FreeReducedProgramId = program.ID, CaseNumber = tEntry.Text });
+                                    application.Programs.Add(new FreeReducedMealAppHouseholdProgram { ProgramID = program.ID, CaseNumber = tEntry.Text, Selected = true });
                                 }
                             }
                         }

@@ -12,7 +12,6 @@ using Acr.UserDialogs;
 using ZXing.Mobile;
 using Newtonsoft.Json;
 using Xamarin.Forms.Internals;
-using Student360Mobile.Renderers;
 using Plugin.SimpleAudioPlayer;
 using Forms9Patch;
 using Xamarin.Essentials;
@@ -430,7 +429,7 @@ namespace Student360Mobile.Pages
             css += "            }" + Environment.NewLine;
 
 
-            if (DeviceInfo.Platform == DevicePlatform.iOS)
+            if (Xamarin.Essentials.DeviceInfo.Platform == DevicePlatform.iOS)
             {
                 css += "input[type=checkbox] {                    " + Environment.NewLine;
                 css += "   width: 25px;                           " + Environment.NewLine;

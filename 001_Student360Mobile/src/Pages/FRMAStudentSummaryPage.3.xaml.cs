@@ -1,8 +1,6 @@
 using Student360Mobile.Converters;
 using Student360Mobile.Helpers;
 using Student360Mobile.Models;
-using Student360Mobile.Models.FRMA;
-using Student360Mobile.Models.FRMA.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +24,7 @@ namespace Student360Mobile.Pages
         private Label AddNewMetarialIcon;
         private Label AddNewLabel;
 
+#if FRMA_OTHER_VERSION // the per-student version of this page (App.FRMAUserComponent, status pages): nothing here calls it; FRMAStudentSummaryPage.xaml.cs holds the copy the menu fits
         public FRMAStudentSummaryPage(Student student)
         {
             var activesummaryresult = App.FRMAUserComponent.GetActiveSummary(student, App.SelectedYear);
@@ -63,6 +62,7 @@ namespace Student360Mobile.Pages
             StudentAppsList.ItemsSource = BuildAppsStatusForListView(studentapplists);
 
         }
+#endif
 
         private void InitializeComponent()
         {
@@ -234,6 +234,7 @@ namespace Student360Mobile.Pages
             return Application.Current.Resources[key];
         }
 
+#if FRMA_OTHER_VERSION
         private string IsActiveAppStatus(Summary currentstatus)
         {
             if (currentstatus == null)
@@ -355,5 +356,6 @@ namespace Student360Mobile.Pages
             await Navigation.PushModalAsync(new NavigationPage(new FRMAAppStatusPage()));
             App.HasModalPage = true;
         }
+#endif
     }
 }

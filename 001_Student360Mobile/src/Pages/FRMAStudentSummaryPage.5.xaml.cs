@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Auth;
-using Student360Mobile.APIInterface;
 using Student360Mobile.Models;
 using Student360Mobile.Helpers;
 using Student360Mobile.Pages;
@@ -11,7 +10,6 @@ using Acr.UserDialogs;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FRMAStudentSummaryPage : ContentPage
     {
             

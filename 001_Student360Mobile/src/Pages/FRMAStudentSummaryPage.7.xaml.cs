@@ -6,7 +6,6 @@ using Xamarin.Essentials;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FRMAStudentSummaryPage : ContentPage
     {
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using Student360Mobile.Enumerations;
 using Student360Mobile.Models;
 using Student360Mobile.Resx;
 using Student360Mobile.Services;
@@ -11,7 +12,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FRMAStudentSummaryPage : ContentPage
     {
         private List<FreeReducedMealAppChild> unenrolledChildren = new List<FreeReducedMealAppChild>();

@@ -2,7 +2,6 @@ using Forms9Patch;
 using Microsoft.AppCenter.Analytics;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
-using Student360Mobile.Shared;
 using System;
 using System.Net.Http;
 using System.Xml.Serialization;

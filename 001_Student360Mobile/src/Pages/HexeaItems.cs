@@ -2,11 +2,6 @@ using Acr.UserDialogs;
 using Newtonsoft.Json.Linq;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
-using Student360Mobile.Classes;
-using Student360Mobile.DataObjects;
-using Student360Mobile.Enums;
-using Student360Mobile.Resources;
-using Student360Mobile.ViewCells;
 using Xamarin.Forms;
 using Device = Xamarin.Forms.Device;
 

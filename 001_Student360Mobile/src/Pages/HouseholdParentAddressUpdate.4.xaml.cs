@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static Student360Mobile.Models.InfiniteScrolling;
 using Student360Mobile.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -8,16 +7,10 @@ using Acr.UserDialogs;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using Student360Mobile.Models.V10;
 using Xamarin.Forms.PlatformConfiguration;
-using Student360Mobile.Models.V10ErrorMessage;
-using static Student360Mobile.Models.Common;
-using DLM = Student360Mobile.Models.DataLayerModels.WebServiceCallModels;
-using static Student360Mobile.Models.Messages;
 
 namespace Student360Mobile.Pages
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HouseholdParentAddressUpdate : ContentPage
     {
 

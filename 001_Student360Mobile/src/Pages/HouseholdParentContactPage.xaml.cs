@@ -1,4 +1,3 @@
-using Student360Mobile.Controls;
 using Student360Mobile.Services;
 using System;
 using System.Linq;

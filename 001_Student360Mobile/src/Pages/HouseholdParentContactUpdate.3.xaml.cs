@@ -10,7 +10,6 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Student360Mobile.Models.StudentData;
 using static Xamarin.Essentials.Permissions;
 
 namespace Student360Mobile.Pages

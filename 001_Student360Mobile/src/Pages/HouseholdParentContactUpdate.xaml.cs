@@ -6,7 +6,6 @@ using Xamarin.Forms;
 
 namespace Student360Mobile.Pages
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("Pages/HouseholdParentContactUpdate.xaml")]
     public partial class HouseholdParentContactUpdate : ContentPage
     {
         private void bindDataToPage()

@@ -7,6 +7,7 @@ using Xamarin.Forms.Xaml;
 using Plugin.Settings;
 using Newtonsoft.Json;
 using System.Diagnostics;
+using Switch = Xamarin.Forms.Switch;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Essentials;
 using iOSSpecific = Xamarin.Forms.PlatformConfiguration.iOSSpecific;
@@ -60,6 +61,7 @@ namespace Student360Mobile.Pages
         Switch HasCustody;
         Label RestrictedLabel;
         Switch Restricted;
+        Switch PrimaryContactNew, LivesWithNew, EmergencyContactNew, IsGuardianNew, CanPickUpNew, HasCustodyNew, RestrictedNew;
 
         void InitializeComponent()
         {
@@ -299,32 +301,6 @@ namespace Student360Mobile.Pages
         }
 
         #region ToolBar
-        async void ToolbarBackButton_Clicked(object sender, EventArgs e)
-        {
-            if (!DataHelper.Changed)
-            {
-                ToolbarBackButton.IsEnabled = false;
-                await Navigation.PopAsync(true);
-                return;
-            } else
-            {
-                bool answer = await DisplayAlert("Data Changes", "Do you want to save changes?", "Yes", "No");
-                if (answer)
-                {
-                    await ToolbarSaveButton_Clicked();
-                    return;
-                } else
-                {
-                    ToolbarBackButton.IsEnabled = false;
-                    await Navigation.PopAsync(true);
-                }
-            }
-        }
-
-        async void ToolbarSaveButton_Clicked(object sender, EventArgs e)
-        {
-            await ToolbarSaveButton_Clicked();
-        }
         async Task ToolbarSaveButton_Clicked()
         {
             ToolbarSaveButton.IsEnabled = false;
@@ -361,17 +337,7 @@ namespace Student360Mobile.Pages
 
             await Navigation.PopModalAsync();
         }
-        void ToolbarResetButton_Clicked(object sender, EventArgs e)
-        {
-            DataHelper.Changed = false;
-            Navigation.PopModalAsync();
-        }
         #endregion
-        void Switch_Toggled(object sender, EventArgs e)
-        {
-            DataHelper.Changed = true;
-        }
-
         void LoadRowEmpty(HouseholdStudent householdStudent)
         {
             _householdParentContactlinks.HouseholdStudentKey = householdStudent.HouseholdStudentKey;
@@ -504,14 +470,6 @@ namespace Student360Mobile.Pages
 
             StudentListPicker.PropertyChanged += Switch_Toggled;
         }
-        void DeleteLinkedStudent_Clicked(object sender, EventArgs e)
-        {
-            _householdParentContactlinks.Deleted = true;
-            Navigation.PopModalAsync();
-        }
-
-        private void Picker_SelectedIndexChanged(object sender, EventArgs e) => DataHelper.Changed = true;
-
         #region Toolbar Button Transparency
         private void ToolbarButton_Pressed(object sender, EventArgs e) => ((ImageButton)sender).Opacity = .50;
 

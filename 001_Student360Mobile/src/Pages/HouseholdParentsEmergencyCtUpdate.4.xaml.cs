@@ -5,6 +5,7 @@ using Xamarin.Forms.Xaml;
 namespace Student360Mobile.Pages {
     public partial class HouseholdParentsEmergencyCtUpdate : ContentPage {
         private sealed partial class EmergencyContactTemplate {
+            internal HouseholdParentsEmergencyCtUpdate root;
             internal object LoadDataTemplate() {
                 var grid = new Grid { RowSpacing = 0d };
                 var nameScope = new NameScope();

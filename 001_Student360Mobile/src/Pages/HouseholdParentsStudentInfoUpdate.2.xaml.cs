@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Student360Mobile.Common.BusinessRules;
 using System.Threading.Tasks;
 using Student360Mobile.Models;
 

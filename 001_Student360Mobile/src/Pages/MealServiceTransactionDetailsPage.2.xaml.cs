@@ -1,5 +1,3 @@
-using Student360Mobile.Model;
-using Student360Mobile.Controls;
 using Student360Mobile.Resx;
 
 using Student360Mobile;
@@ -34,7 +32,7 @@ namespace Student360Mobile.Pages
         {
             InitializeComponent();
 
-            Title = TranslateExtension.Get("MealServiceDetailByDate");
+            Title = i18n.Translate("MealServiceDetailByDate");
             I.Page.SetUseSafeArea(this.On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
 
             this.SetDynamicResource(StyleProperty, "backgroundGrid");

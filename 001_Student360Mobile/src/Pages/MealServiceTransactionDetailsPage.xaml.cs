@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MealServiceTransactionDetailsPage : ContentPage
     {
         readonly MealService _meals;

@@ -8,14 +8,11 @@ using Xamarin.Forms.Xaml;
 
 using System.Runtime.CompilerServices;
 using Xamarin.Essentials;
-using Student360Mobile.Model;
 using Student360Mobile.Services;
 using Student360Mobile.Helpers;
 
 using Student360Mobile.Converters;
 using System.Threading.Tasks;
-using Student360Mobile.CustomRenderers;
-using Student360Mobile.Utilities;
 using Newtonsoft.Json;
 using Acr.UserDialogs;
 
@@ -39,36 +36,6 @@ namespace Student360Mobile.Pages
         private Label NoDataLabel;
         private Grid ListViewHeaderGrid;
         private ListView TransactionsListView;
-
-        public Account account { get; set; }
-        public ObservableCollection<MealServiceTransaction> MealServicetransactions { get; set; }
-
-        public MealServiceTransactionsPage(Account account)
-        {
-            InitializeComponent();
-            this.account = account;
-            Title = i18n.Translate("MealService");
-
-            switch (Device.RuntimePlatform)
-            {
-                case Device.iOS:
-                    Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this, true);
-                    break;
-            }
-
-            NavigationPage.SetBarTextColor(this, (Color)Application.Current.Resources["ThemeColor4"]);
-
-            if (account.LOGO_URL != null)
-            {
-                this.IconImageSource = account.LOGO_URL;
-            }
-
-            Visual = VisualMarker.Material;
-
-            MealPinMetarialIcon.Style = (Style)Application.Current.Resources["menuIcon"];
-
-            HeaderStack.IsVisible = false;
-        }
 
         private void InitializeComponent()
         {
@@ -287,123 +254,6 @@ namespace Student360Mobile.Pages
             PageGrid.Children.Add(contentStack);
 
             Content = PageGrid;
-        }
-
-        protected override async void OnAppearing()
-        {
-            base.OnAppearing();
-
-            this.Title = i18n.Translate("MealService");
-
-            TransactionsListView.ItemsSource = null;
-            await this.GetPageData();
-        }
-
-        private async Task GetPageData()
-        {
-            UserDialogs.Instance.ShowLoading(Common.loadingMessage);
-
-            MealServiceTransactions results = new MealServiceTransactions();
-            results = await DataAccess.GetMealServiceTransactions(this.account.DistrictCode);
-
-            List<MealServiceTransaction> serviceTransactions = results.ServiceList.Where(p => p.AccountNumber == this.account.Number).ToList();
-            MealServiceTransaction serviceTransaction = serviceTransactions.FirstOrDefault();
-
-            if (serviceTransaction != null)
-            {
-                MealPinValue.Text = serviceTransaction.Pin;
-
-                if (serviceTransaction.OnlinePayment == 1)
-                {
-                    OnlinePaymentButton.IsVisible = true;
-                }
-
-                // The balance info holds the deposits and the charges, separated by a tilde
-                string[] balanceInfo = serviceTransaction.Balance.Split('~');
-                MealPinValue.Text = serviceTransaction.Pin;
-                DepositLabel.Text = balanceInfo[0];
-                DepositLabel.Style = (Resources["NegativeIsOverdrawn"] as NegativeToOverdrawnStringConverter).SetStyle(balanceInfo[0], DepositLabel.Style);
-                ChargeLabel.Text = balanceInfo[1];
-                ChargeLabel.Style = (Resources["NegativeIsOverdrawn"] as NegativeToOverdrawnStringConverter).SetStyle(balanceInfo[1], ChargeLabel.Style);
-
-                // If there are transactions and no charges are owed
-                if (results.ServiceList.Where(p => p.AccountNumber == account.Number).Count() > 0 && ChargeLabel.Text.Equals("$00.00"))
-                {
-                    OnlinePaymentButton.Text = i18n.Translate("OnlinePayment");
-                }
-                else
-                {
-                    OnlinePaymentButton.Text = i18n.Translate("OnlinePaymentBalance");
-                }
-
-                if (serviceTransaction.MealService.Equals("SPARK"))
-                {
-                    // Shows negative number with overdrawn or with parenthesis
-                    BalanceLabel.Text = serviceTransaction.Amount;
-                    BalanceLabel.Style = (Resources["NegativeIsOverdrawn"] as NegativeToOverdrawnStringConverter).SetStyle(serviceTransaction.Amount, BalanceLabel.Style);
-                }
-                else
-                {
-                    double BalanceAmount;
-                    if (Double.TryParse(serviceTransactions[0].Amount, out BalanceAmount))
-                    {
-                        // Convert to Negative number and show as overdrawn
-                        BalanceLabel.Text = (-BalanceAmount).ToString();
-                        BalanceLabel.Style = (Resources["NegativeIsOverdrawn"] as NegativeToOverdrawnStringConverter).SetStyle(serviceTransactions[0].Amount, BalanceLabel.Style);
-                    }
-                    else
-                    {
-                        BalanceLabel.Text = serviceTransaction.Amount;
-                    }
-                }
-            }
-
-            if (results.ServiceList.Where(p => p.AccountNumber == this.account.Number).Count() > 0)
-            {
-                MealServiceTransactions specificAccountMealServiceTransactions = results;
-                specificAccountMealServiceTransactions.ServiceList = results.ServiceList.Where(p => p.AccountNumber == this.account.Number).ToList();
-
-                // Only want to show Transactions with an Amount - Don't show detail rows
-                specificAccountMealServiceTransactions.ServiceList = specificAccountMealServiceTransactions.ServiceList.Where(p => !String.IsNullOrWhiteSpace(p.Amount)).ToList();
-                specificAccountMealServiceTransactions.ServiceList = specificAccountMealServiceTransactions.ServiceList.Where(p => p.Amount.Contains("$")).ToList();
-
-                this.TransactionsListView.ItemsSource = specificAccountMealServiceTransactions.ServiceList;
-            }
-            else
-            {
-                NoDataLabel.Text = i18n.Translate("NoDataFound");
-            }
-
-            if (TransactionsListView.ItemsSource == null)
-            {
-                TransactionsListView.IsVisible = false;
-                NoDataLabel.IsVisible = true;
-            }
-            else
-            {
-                TransactionsListView.IsVisible = true;
-                NoDataLabel.IsVisible = false;
-            }
-
-            UserDialogs.Instance.HideLoading();
-        }
-
-        private async void OnlinePaymentButton_Clicked(object sender, EventArgs e)
-        {
-            OnlinePaymentButton.IsEnabled = false;
-
-            if (!StudentAccounts.BalanceIsDue)
-            {
-                DataAccess.LogFirebaseAnalyticsEvent("Tap_Meal_Onlinepayment_Nochange");
-                await this.GetPageData();
-            }
-            else
-            {
-                DataAccess.LogFirebaseAnalyticsEvent("Tap_Meal_Onlinepayment_Withchange");
-                await this.Navigation.PushAsync(new OnlinePaymentPage(account));
-            }
-
-            OnlinePaymentButton.IsEnabled = true;
         }
     }
 }

@@ -1,5 +1,4 @@
 using Plugin.SimpleAudioPlayer;
-using Student360Mobile.Components;
 using Student360Mobile.ViewModels;
 using System.Diagnostics.CodeAnalysis;
 using Xamarin.Forms;
@@ -9,7 +8,6 @@ namespace Student360Mobile.Pages
 {
 	[SuppressMessage("ReSharper", "AsyncVoidLambda", Justification = "For Button Clicks")]
 	[SuppressMessage("ReSharper", "AsyncVoidMethod", Justification = "For Button Clicks")]
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MealServiceTransactionsPage
 	{
 		public MealServiceTransactionsPage()

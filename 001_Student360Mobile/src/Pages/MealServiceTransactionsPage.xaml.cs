@@ -4,14 +4,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Student360Mobile.Controls;
 using Student360Mobile.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MealServiceTransactionsPage : ContentPage
     {
         private List<MealService> _meals;

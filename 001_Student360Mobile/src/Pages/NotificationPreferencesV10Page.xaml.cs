@@ -1,6 +1,5 @@
 using Student360Mobile.Models;
 using Student360Mobile.ViewModels;
-using Student360Mobile.Services.App;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Student360Mobile.Resources;
 using Student360Mobile.ViewModels;
-using Student360Mobile.AppCenter;
 using Student360Mobile.Converters;
 using Student360Mobile.Models;
 
@@ -41,11 +39,6 @@ namespace Student360Mobile.Pages
         private Label ReturnListMaterialLabel;
         private Label RightMetarialIcon;
         private Label RightMaterialLabel;
-
-        public OnlineRegEmergencyContactUpdate()
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {
@@ -246,7 +239,7 @@ namespace Student360Mobile.Pages
             Grid.SetColumn(formScroll, 0);
             FormDataStack = new StackLayout();
             FormDataStack.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("formData"));
-            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(LoadDataTemplate));
+            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(new bab.bac { root = this }.LoadDataTemplate));
             formScroll.Content = FormDataStack;
             FormGrid.Children.Add(formScroll);
 

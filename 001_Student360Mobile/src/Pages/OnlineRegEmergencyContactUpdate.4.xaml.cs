@@ -10,6 +10,7 @@ namespace Student360Mobile.Pages
         {
             internal sealed partial class bac
             {
+                internal OnlineRegEmergencyContactUpdate root;
                 internal object LoadDataTemplate()
                 {
                     var grid = new Grid

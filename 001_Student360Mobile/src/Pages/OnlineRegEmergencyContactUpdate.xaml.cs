@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Student360Mobile.Annotations;
 using Student360Mobile.Models;
 using Student360Mobile.Resx;
 using Student360Mobile.ViewModels;
@@ -12,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OnlineRegEmergencyContactUpdate : ContentPage
     {
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Student360Mobile.Classes;
 using Student360Mobile.Models;
 using Student360Mobile.CustomControls;
 using Acr.UserDialogs;

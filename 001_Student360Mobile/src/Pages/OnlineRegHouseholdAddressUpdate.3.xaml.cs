@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Student360Mobile.APIClass;
 using Student360Mobile.CustomControls;
 using Xamarin.Essentials;
-using Student360Mobile.DBHelper;
 using Student360Mobile.Helpers;
 using Xamarin.Forms.Internals;
 using Acr.UserDialogs;

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using Student360Mobile.Services;
-using Student360Mobile.DataBase.SQLite;
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
 using Student360Mobile.ViewModels;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Acr.UserDialogs;
-using Student360Mobile.CommonCode;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

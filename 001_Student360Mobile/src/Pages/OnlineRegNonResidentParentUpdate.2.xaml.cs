@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using HtmlLabel.Forms.Plugin.Abstractions;
 using Newtonsoft.Json;
 using Student360Mobile.Models;
 using Plugin.Settings;

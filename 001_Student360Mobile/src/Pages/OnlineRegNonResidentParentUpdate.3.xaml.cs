@@ -10,9 +10,7 @@ using System.Net.Http.Headers;
 using Student360Mobile.Pages;
 using System.Drawing;
 using Student360Mobile.ViewModels;
-using static Student360Mobile.CustomControls.CustomDataEditControl;
 using Plugin.SimpleAudioPlayer;
-using static Student360Mobile.Pages.Student360WebpageContent;
 
 namespace Student360Mobile.Pages
 
@@ -48,11 +46,6 @@ namespace Student360Mobile.Pages
 		private Xamarin.Forms.Label ReturnListMaterialLabel;
 		private Xamarin.Forms.Label RightMetarialIcon;
 		private Xamarin.Forms.Label RightMaterialLabel;
-
-		public OnlineRegNonResidentParentUpdate()
-		{
-			InitializeComponent();
-		}
 
 		private object FindStaticResource(string key)
 		{

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OnlineRegNonResidentParentUpdate : ContentPage
     {
         public const string className = "OnlineRegNonResidentParentUpdate";

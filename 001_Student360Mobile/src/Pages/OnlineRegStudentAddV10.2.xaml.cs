@@ -8,7 +8,6 @@ using Xamarin.Forms;
 
 using Student360Mobile.Models;
 using Student360Mobile.ViewModels;
-using Student360Mobile.ServiceInvokes;
 
 namespace Student360Mobile.Pages
 {

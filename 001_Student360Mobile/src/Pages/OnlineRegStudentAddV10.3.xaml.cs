@@ -10,6 +10,12 @@ namespace Student360Mobile.Pages
 {
 	public partial class OnlineRegStudentAddV10 : ContentPage
 	{
+		OnlineRegStudentInfoViewModel vm;
+		Grid FormGrid;
+		Picker DataItemPicker;
+		StackLayout AddNewContactStack, DeleteStudentStack, FormDataStack, RegisterFamilyStudentStepInfoStack;
+		Label AddNewMetarialIcon, AddNewParentLabel, BackMaterialIcon, DeleteNewMetarialIcon, DeleteParentLabel, FormTitleLabel, NextStudentMetarialIcon, PreviousStudentMetarialIcon, RegisterFamilyStudentTitle1Label, RegisterFamilyStudentTitle2Label, RegisterFamilyStudentTitle3Label, SaveMaterialIcon, YearLabel;
+
 		private void InitializeComponent()
 		{
 			vm = new OnlineRegStudentInfoViewModel();

@@ -4,17 +4,13 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
-using Student360Mobile.Common;
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
-using Student360Mobile.Utilities;
 using Student360Mobile.ViewModels;
-using Student360Mobile.Repository;
 using System.Net.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Student360Mobile.CustomControls.ElasticListView;
 
 namespace Student360Mobile.Pages
 {

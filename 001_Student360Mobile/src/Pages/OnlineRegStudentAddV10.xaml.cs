@@ -8,7 +8,6 @@ using ImageCircle.Forms.Plugin.Abstractions;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OnlineRegStudentAddV10 : ContentPage
     {
         private bool InitialLoad = true;

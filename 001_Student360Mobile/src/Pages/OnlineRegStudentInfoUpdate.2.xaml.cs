@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Student360Mobile.ViewModels;
-using Student360Mobile.Data;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
 using Student360Mobile.Pages;
@@ -15,7 +14,6 @@ using System.Net.Http;
 using Acr.UserDialogs;
 using static System.Net.Mime.MediaTypeNames;
 using System.Runtime.CompilerServices;
-using static Student360Mobile.AppRoutes;
 using Forms9Patch;
 using Microsoft.AppCenter.Crashes;
 

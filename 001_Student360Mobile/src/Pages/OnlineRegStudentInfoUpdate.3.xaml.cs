@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Student360Mobile.Classes;
 using Newtonsoft.Json;
-using Student360Mobile.ClassesScanAndCapture;
 using Student360Mobile.ViewModels;
 using Student360Mobile.Converters;
 using System.Numerics;
@@ -47,20 +45,6 @@ namespace Student360Mobile.Pages
         private Label ReturnListMaterialLabel;
         private Label RightMetarialIcon;
         private Label RightMaterialLabel;
-
-        public OnlineRegStudentInfoUpdate()
-        {
-            InitializeComponent();
-
-            On<iOS>().SetUseSafeArea(true);
-
-            this.SetDynamicResource(StyleProperty, "ixroliaBlue");
-
-            var vm = new OnlineRegStudentInfoViewModel();
-
-            BindingContext = vm;
-
-        }
 
         private void InitializeComponent()
         {

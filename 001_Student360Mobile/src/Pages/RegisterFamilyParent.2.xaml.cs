@@ -2,7 +2,6 @@ using Plugin.Media.Abstractions;
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
 using Student360Mobile.ViewModels;
-using Student360Mobile.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -6,7 +6,6 @@ namespace Student360Mobile.Pages
     /// <summary>
     /// Register family parent information page.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RegisterFamilyParent : ContentPage
 	{
         /// <summary>

@@ -11,19 +11,8 @@ using Student360Mobile.Resx;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Pages/RegisterFamilyParent.xaml")]
     public partial class RegisterFamilyParent : ContentPage
     {
-        Student360Mobile.ViewModels.RegisterFamilyParentViewModel vm;
-        global::Xamarin.Forms.Grid FormGrid;
-        global::Xamarin.Forms.Label FormTitleLabel;
-        global::Xamarin.Forms.Label YearLabel;
-        global::Xamarin.Forms.StackLayout FormDataStack;
-        global::Xamarin.Forms.Label CancelMaterialIcon;
-        global::Xamarin.Forms.Label CancelLabel;
-        global::Xamarin.Forms.Label RightMetarialIcon;
-        global::Xamarin.Forms.Label RightMaterialLabel;
 
         public RegisterFamilyParent()
         {

@@ -1,6 +1,5 @@
 using Student360Mobile.CustomControls;
 using Student360Mobile.Models;
-using Student360Mobile.RequestProvider;
 using Student360Mobile.Services;
 using System.Diagnostics.CodeAnalysis;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using Student360Mobile.Models;
 using System.Collections.Generic;
 using System.Linq;
-using Student360Mobile.Util;
 using System.Threading.Tasks;
 using Student360Mobile.ViewModels;
 using Xamarin.Essentials;
@@ -13,7 +12,6 @@ using Acr.UserDialogs;
 
 namespace Student360Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RegisterFamilyStudent : ContentPage
     {
         bool InitialLoad = true;

@@ -125,7 +125,7 @@ namespace Student360Mobile.Pages
                 IsBusy = false;
                 Globals.RegisterNewFamily = true;
                 UserDialogs.Instance.ShowLoading(null);
-                System.Threading.Tasks.Task<System.Collections.Generic.List<Models.Year>> yearsTask = Globals.SisService.GetORYears(ParentId: 0, Studentid: 0,showLoading:false);
+                System.Threading.Tasks.Task<System.Collections.Generic.List<Models.Year>> yearsTask = Globals.SisService.GetORYears();
                 await System.Threading.Tasks.Task.WhenAll(yearsTask);
                 Globals.YearList = await yearsTask;
 

@@ -15,6 +15,9 @@ using Student360Mobile.Enumerations;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Application = Xamarin.Forms.Application;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using MasterDetailPage = Xamarin.Forms.MasterDetailPage;
 using ZXing.Mobile;
 using ZXing.Net.Mobile.Forms;
 

@@ -1,4 +1,3 @@
-using IoC;
 using Student360Mobile.ViewModels;
 using Xamarin.Forms;
 
@@ -6,13 +5,6 @@ namespace Student360Mobile.Pages
 {
     public partial class StudentDetailsPage : ContentPage
     {
-        public StudentDetailsPage()
-        {
-            InitializeComponent();
-
-            this.BindingContext = Bootstrapper.Resolve<StudentDetailsViewModel>();
-        }
-
         private DataTemplate CreateContactTemplate()
         {
             return new DataTemplate(() =>

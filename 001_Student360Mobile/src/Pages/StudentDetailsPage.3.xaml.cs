@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Student360Mobile.Core;
 using Student360Mobile.Helpers;
 using Student360Mobile.Models;
 using Xamarin.Forms;

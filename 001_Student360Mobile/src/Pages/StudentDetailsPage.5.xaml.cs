@@ -1,4 +1,3 @@
-using Student360Mobile.Model;
 using Student360Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Student360Mobile.Pages
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class StudentDetailsPage : ContentPage
 	{
         DataTemplate LoadDataTemplate()

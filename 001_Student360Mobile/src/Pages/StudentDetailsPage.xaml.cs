@@ -1,6 +1,4 @@
 using System;
-using Student360Mobile.Constants;
-using Student360Mobile.Items;
 using Student360Mobile.Resx;
 using Student360Mobile.Services;
 using Student360Mobile.ViewModels;
@@ -15,6 +13,7 @@ namespace Student360Mobile.Pages
         public StudentDetailsPage()
         {
             InitializeComponent();
+            Parents.ItemTemplate = CreateContactTemplate();
             MessagingCenter.Subscribe<VelneVoService>(this, "NOTC",
               (sender) =>
               {

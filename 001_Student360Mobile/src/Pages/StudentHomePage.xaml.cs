@@ -7,7 +7,6 @@ using System.Linq;
 using Acr.UserDialogs;
 using Student360Mobile.CustomControls;
 using Xamarin.Forms;
-using Student360Mobile.ServiceConnectors;
 using System.Threading.Tasks;
 using Student360Mobile.Interfaces;
 using Student360Mobile.Helpers;

@@ -7,6 +7,12 @@ namespace Student360Mobile.Pages
 {
 	public partial class UserPreferencesPage : ContentPage
 	{
+		ScrollView PageView;
+		Label UserNameLabel, classoomLabel, defaultAbsenceCodeLabel, CommLogLabel, EntriesCreatedByAllStaffLabel, BehaviorReferralLabel, BehaviorReferralAllStaffLabel, DistrictNameLabel, AppVersionLabel, BuildDateLabel, WebVersionLabel, ClassicVersionLabel, YearLabel;
+		Button ChangePasswordButton, ChangeEmailButton, NotificationPrefsButton, DefaultAbsenceClear;
+		StackLayout fingerprintStack, teacherStack, CommunicationLogStack, BehaviorReferrallStack;
+		Switch fingerprintToggle, studentPhotoToggle, gotoMyClassAtLogin, EntriesCreatedByAllStaffToggle, CommLogNotesToggle, BehaviorReferralAllStaffToggle, BehaviorReferralOneLineNoteToggle;
+
 		private void InitializeComponent()
 		{
 			Resources = new ResourceDictionary();

@@ -5,7 +5,7 @@ namespace Student360Mobile.Pages
   using Student360Mobile.Helpers;
   using Student360Mobile.Interfaces;
   using Student360Mobile.Models;
-  using Student360Mobile.Models.UserPreferences;
+  using static Student360Mobile.Models.UserPreferences;
   using Student360Mobile.Resx;
   using global::System;
   using global::System.Collections.Generic;

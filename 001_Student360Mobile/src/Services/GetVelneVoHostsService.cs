@@ -18,7 +18,9 @@ namespace Student360Mobile.Services
     {
         public List<HostType> SisHosts { get; set; }
 
-        private const String URI = "https://districts.example";
+        private const String DEFAULTURI = "https://districts.example";
+        // S360_DIRECTORY_URL points the app at another directory (the start script points it at this machine).
+        private static readonly String URI = Environment.GetEnvironmentVariable("S360_DIRECTORY_URL") ?? DEFAULTURI;
         private const String PAYLOADSTRING = "grant_type=password&username={0}&password={1}&scope=";
         private const String GETALLDISTRICTS = "/api/District/GetAllDistricts";
         private const string GETDISTRICTBYNUMBER = "/api/District/GetDistrictByNumber?DistrictNumber={0}";

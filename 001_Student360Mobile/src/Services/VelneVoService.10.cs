@@ -5,7 +5,7 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Student360Mobile.Models;
-using Student360Mobile.Models.UserPreferences;
+using static Student360Mobile.Models.UserPreferences;
 using Student360Mobile.Resx;
 using Xamarin.Auth;
 using Xamarin.Essentials;

@@ -204,8 +204,24 @@ namespace Student360Mobile.Services
             return dates;
         }
 
-        async Task<string> ServiceCall(string url, string postData = null, bool useAuth = true, bool isLogin = false, int retries = 0)
+        // Last good reply of each call made with useCache, answered again while the phone is offline.
+        static readonly Dictionary<string, string> responseCache = new Dictionary<string, string>();
+
+        async Task<string> ServiceCall(string url, string postData = null, bool useAuth = true, bool isLogin = false, int retries = 0, bool useCache = false)
         {
+            if (useCache)
+            {
+                var cacheKey = url + "\n" + postData;
+                lock (responseCache)
+                {
+                    if (Connectivity.NetworkAccess != NetworkAccess.Internet && responseCache.TryGetValue(cacheKey, out var cached))
+                        return cached;
+                }
+                var body = await ServiceCall(url, postData, useAuth, isLogin, retries);
+                if (!string.IsNullOrEmpty(body))
+                    lock (responseCache) responseCache[cacheKey] = body;
+                return body;
+            }
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 try
@@ -215,7 +231,7 @@ namespace Student360Mobile.Services
                         if (useAuth)
                         {
                             httpClient.DefaultRequestHeaders.Authorization =
-                                new AuthenticationHeaderValue("Bearer", Token.Login.access_token);
+                                new AuthenticationHeaderValue("Bearer", Token.Login?.access_token);
                         }
 
                         HttpResponseMessage response;

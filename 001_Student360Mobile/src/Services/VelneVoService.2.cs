@@ -8,6 +8,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 
 using Student360Mobile.Models;
+using Behavior = Student360Mobile.Models.Behavior;
 
 namespace Student360Mobile.Services
 {

@@ -107,7 +107,7 @@ namespace Student360Mobile.Services
         {
             NotificationPreferences prefs = new NotificationPreferences();
 
-            int? siteYearId = Globals.StudentEnrollments.FirstOrDefault(o => o.MemberId == studentId)?.SiteYearId;
+            int? siteYearId = Globals.StudentEnrollments.FirstOrDefault(o => o.StudentId == studentId)?.SiteYearId;
 
             if (siteYearId.HasValue)
             {

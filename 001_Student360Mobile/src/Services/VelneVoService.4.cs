@@ -246,7 +246,7 @@ namespace Student360Mobile.Services
 
                 var uri = SERVICEURI + "Student/GetStreetTypeLookup?ayIdentifier=" + ayIdentifier;
 
-                var response = await ServiceCall(uri, null, useAuthentication: false);
+                var response = await ServiceCall(uri, null, useAuth: false);
 
                 responseString = response;
 

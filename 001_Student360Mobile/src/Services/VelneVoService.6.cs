@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Auth;
 using Newtonsoft.Json;
-using Student360Mobile.DataObjects;
 using Student360Mobile.Models;
 using Acr.UserDialogs;
 using Xamarin.Forms;
@@ -13,8 +12,6 @@ using System.Net.Http.Headers;
 using Plugin.Media;
 using Plugin.FilePicker;
 using Plugin.SimpleAudioPlayer;
-using static Student360Mobile.Models.Finance;
-using ARWebService;
 
 namespace Student360Mobile.Services
 {

@@ -5,6 +5,7 @@ using Xamarin.Forms;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Student360Mobile.Models;
+using Student360Mobile.Helpers;
 using Plugin.Settings;
 using System.Linq;
 
@@ -69,7 +70,7 @@ namespace Student360Mobile.Services
             try
             {
                 int studentId = 0;
-                if(Globals.User.UserType == DistrictUsers.UserType.Student)
+                if(Globals.User.UserType == UserType.Student)
                 {
                     studentId = Globals.User.StudentId;
                 }
@@ -101,7 +102,7 @@ namespace Student360Mobile.Services
                 int schoolId = Globals.DistrictLogin.V10 ? -1 : Globals.SelectedSchool == null ? 0 : Globals.SelectedSchool.SchoolID;
                 int studentId = Globals.User.StudentId;
                 int yearId = Globals.SelectedYear.Id;
-                if (Globals.User.UserType == DistrictUsers.UserType.Parent)
+                if (Globals.User.UserType == UserType.Parent)
                 {
                     studentId = Globals.SelectedStudent.Id;
                 }

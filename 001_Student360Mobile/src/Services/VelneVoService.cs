@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Student360Mobile.Models;
-using Student360Mobile.Behaviors;
 using static System.Math;
 
 namespace Student360Mobile.Services

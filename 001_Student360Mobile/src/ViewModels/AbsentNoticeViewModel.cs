@@ -1,9 +1,7 @@
 using Student360Mobile.Models;
 using Student360Mobile.Services;
 using Student360Mobile.Resx;
-using Student360Mobile.Theming;
 using Student360Mobile.ViewModels;
-using Student360Mobile.Views;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

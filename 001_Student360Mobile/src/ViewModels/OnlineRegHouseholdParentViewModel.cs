@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Student360Mobile.Models;
 using Student360Mobile.Services;
-using Student360Mobile.Repository;
 using Student360Mobile.Pages;
 using Xamarin.Forms;
 

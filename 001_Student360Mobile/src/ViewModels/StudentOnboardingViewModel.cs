@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using Student360Mobile.Clients;
 using Student360Mobile.Models;
 using Xamarin.Forms;
 

@@ -7,7 +7,7 @@ using Java.Lang;
 namespace Student360Mobile.Droid
 {
     /// <summary>
-    /// Bridges BiometricPrompt callbacks to a Task. Only success completes the task; failed
+    /// Bridges BiometricPrompt callbacks to a Task. Success and errors complete the task; failed
     /// attempts and help messages only invoke their delegates.
     /// </summary>
     internal class BiometricAuthenticationCallback : BiometricPrompt.AuthenticationCallback
@@ -44,12 +44,20 @@ namespace Student360Mobile.Droid
             Help.Invoke(helpCode, helpString);
         }
 
+        // Cancel (back, outside tap), lockout and other errors end the prompt: complete the task so
+        // the caller goes on, unauthenticated.
+        public override void OnAuthenticationError([GeneratedEnum] BiometricErrorCode errorCode, ICharSequence errString)
+        {
+            base.OnAuthenticationError(errorCode, errString);
+            SetResultSafe(null);
+        }
+
         public Task<BiometricPrompt.AuthenticationResult> GetTask()
         {
             return _taskCompletionSource.Task;
         }
 
-        private void SetResultSafe(BiometricPrompt.AuthenticationResult result)
+        internal void SetResultSafe(BiometricPrompt.AuthenticationResult result)
         {
             // Completes the task at most once, since calling SetResult on an already completed
             // task throws.

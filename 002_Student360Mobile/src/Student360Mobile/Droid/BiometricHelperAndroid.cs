@@ -91,6 +91,7 @@ namespace Student360Mobile.Droid
                         Clicked = (() =>
                         {
                             //this is cancel
+                            callback.SetResultSafe(null);
                         })
                     });
                 
@@ -100,13 +101,12 @@ namespace Student360Mobile.Droid
                 //Authentication here
                 biometricPrompt.Authenticate(cancellationSignal, CurrentContext.MainExecutor, authCallback);
 
-                // Resumes only on success. Failed attempts and help messages leave the task
+                // Resumes on success, cancel or error. Failed attempts and help messages leave the task
                 // pending. ConfigureAwait(true) continues on the captured context.
                 await callback.GetTask().ConfigureAwait(true);
 
-                // Reached only after the success callback, so true here means the user
-                // authenticated.
-                return true;
+                // Reached after success, cancel or error; only the success callback sets it.
+                return isAuthenticate;
             }
 
             // Returned when the device has no fingerprint hardware.

@@ -11,7 +11,8 @@ namespace Student360Mobile.Droid
 
         public void ShowDocumentFile(string filepath, string mimeType)
         {
-            Android.Net.Uri path = Android.Net.Uri.Parse("file://" + filepath);
+            // A content:// URI from the FileProvider (AndroidManifest.xml); file:// URIs are refused from Android 7 on.
+            Android.Net.Uri path = AndroidX.Core.Content.FileProvider.GetUriForFile(CurrentContext, CurrentContext.PackageName + ".provider", new Java.IO.File(filepath));
             Utilities.DebugTrace(string.Format("opening file at {0}", path));
 
             Intent intent = new Intent();
@@ -27,9 +28,14 @@ namespace Student360Mobile.Droid
                 Utilities.DebugTrace("Shoowing chooser");
                 CurrentContext.StartActivity(intent);
             }
+            catch (ActivityNotFoundException)
+            {
+                // No app views this MIME type: the pages answer "NOVIEWER" with their no-viewer alert.
+                Xamarin.Forms.MessagingCenter.Send<string>(filepath, "NOVIEWER");
+            }
             catch (System.Exception x)
             {
-                // When no app handles the MIME type or the start fails, the error is only logged.
+                // When the start fails otherwise, the error is only logged.
                 Utilities.DebugTrace("Could not open the file: " + x.Message);
             }
         }

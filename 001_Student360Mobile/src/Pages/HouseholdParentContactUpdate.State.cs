@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Student360Mobile.Models;
+
+namespace Student360Mobile.Pages
+{
+    public partial class HouseholdParentContactUpdate
+    {
+        ParentPortalDataUpdateHouseholdParentContactsDTO parentsData;
+        List<LookUpData> RelationshipLookup, MaritalStatusLookup, LanguageLookUp, LanguageLookUpWritten;
+        bool MarkedDeleted, InitialLoad = true, IsDirty, PageIsBusy;
+        int peopleId;
+        string portalArea;
+
+        public HouseholdParentContactUpdate(string name, int PeopleId, string prefix)
+        {
+            InitializeComponent();
+            Title = name;
+            peopleId = PeopleId;
+            portalArea = prefix;
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            if (!InitialLoad)
+                return;
+            var relationship = Globals.SisService.GetRelationshipLookup();
+            var marital = Globals.SisService.GetMaritalStatusLookup();
+            var language = Globals.SisService.GetLanguageLookup();
+            await Task.WhenAll(relationship, marital, language);
+            RelationshipLookup = relationship.Result;
+            MaritalStatusLookup = marital.Result;
+            LanguageLookUp = language.Result;
+            LanguageLookUpWritten = language.Result;
+            await RefreshPageWithDB();
+            InitialLoad = false;
+        }
+
+        void MakePage()
+        {
+            bindDataToPage();
+            SetControlsState();
+        }
+    }
+}

@@ -1,0 +1,352 @@
+// Part of the server stand-in (see Program.cs): online registration (a family's packet of forms for a year,
+// its attachments and submission) and new-family registration from the sign-in page. The e-mail the district
+// would send (the verification code) is written to the server's log instead: the mail service's stand-in.
+using System.Globalization;
+using Newtonsoft.Json.Linq;
+
+namespace Student360Mobile.Stubs.Server
+{
+    public partial class Routes
+    {
+        /// <summary>The form of an area each user has open last (the non-resident form's save carries no form id).</summary>
+        readonly Dictionary<(int, string), int> orOpen = new Dictionary<(int, string), int>();
+
+        void Registration()
+        {
+            Get("Student/GetOnlineRegistrationUserPacket", r => PacketOut(r, OrPacket(r, r.I("familyId"), r.I("yearId"))));
+            Get("Student/SubmitOnlineRegistrationPacket", r =>
+            {
+                var p = OrPacket(r, 0, 0);
+                if (p == null || (int)p["Id"] != r.I("Id") || !(bool)PacketOut(r, p)["PacketIsReadyToSubmit"])
+                    return false;
+                p["Status"] = true;
+                foreach (var f in S.T("orFamilies").Where(f => (int)f["FamilyId"] == (int)p["FamilyId"] && (int)f["_yearId"] == (int)p["YearId"]))
+                    f["Status"] = "Submitted";
+                Mail((string)r.User["Email"], "Online registration submitted", (string)p["SubmitMessageEnglish"] ?? "Your forms have been submitted.");
+                return true;
+            });
+            Post("Student/SaveOnlineRegistrationAttachment", r =>
+            {
+                var d = (JObject)r.Json;
+                var a = OrAttachments(OrPacket(r, 0, 0)).FirstOrDefault(x => (int)x["Id"] == (int)d["Id"]);
+                if (a == null)
+                    return false;
+                foreach (var k in new[] { "FileName", "FileType", "FileDescription", "MyFileBase64String", "FileExtension" })
+                    a[k] = d[k];
+                a["DocumentFileId"] = Next(S.T("orAttachments").Select(x => (int)x["DocumentFileId"]));
+                return true;
+            });
+            Get("Student/DeleteOnlineRegistrationAttachment", r =>
+            {
+                var a = OrAttachments(OrPacket(r, 0, 0)).FirstOrDefault(x => (int)x["DocumentFileId"] == r.I("DocumentId") && r.I("DocumentId") > 0);
+                if (a == null)
+                    return false;
+                foreach (var k in new[] { "FileName", "FileType", "FileDescription", "MyFileBase64String", "FileExtension" })
+                    a[k] = "";
+                a["DocumentFileId"] = 0;
+                return true;
+            });
+            Get("Student/GetORFormDocumentType", r => S.Arr("orDocumentTypes"));
+
+            OrForm("HouseholdParents", "HouseholdParentData", "parents", true);
+            OrForm("HouseholdAddresses", "HouseholdAddressData", "addresses", true);
+            OrForm("Student", "StudentData", "students", new JArray());
+            OrForm("EmergencyContacts", "EmergencyContactData", "emergency", true);
+            OrForm("NonResidentParents", "NonResidentParentData", "nonresident", true);
+            OrForm("CustomForm", "CustomFormData", "custom", true);
+
+            // New-family registration. Nobody is signed in yet: the registration is found by its e-mail and code, then by its id.
+            Post("Student/RegisterParent", r =>
+            {
+                var email = (string)r.Json[0];
+                if (S.T("users").Any(u => string.Equals((string)u["Email"], email, StringComparison.OrdinalIgnoreCase)))
+                    return "Login Exists";
+                if (Registration(email) != null)
+                    return "Link Already Sent";
+                var reg = new JObject { ["Id"] = Next(S.T("familyRegistrations").Select(x => (int)x["Id"])), ["Email"] = email, ["Language"] = int.Parse((string)r.Json[1]) };
+                S.Arr("familyRegistrations").Add(reg);
+                SendCode(reg);
+                return "";
+            }, Auth.None);
+            Post("Student/SendRegisterParentEmail", r =>
+            {
+                var reg = Registration((string)r.Json[0]);
+                if (reg != null)
+                    SendCode(reg);
+                return reg != null;
+            }, Auth.None);
+            Get("Student/GetRegisterParentInfo", r =>
+            {
+                var reg = Registration(r.Q("parentEmail"));
+                if (reg == null || (string)reg["_code"] != r.Q("verificationCode").Trim())
+                    return new JObject { ["Id"] = -1 };
+                if (Store.D(reg["_sent"]) < DateTime.Now.AddDays(-1))
+                    return new JObject { ["Id"] = -2 };
+                return new JObject { ["Id"] = reg["Id"], ["Email"] = reg["Email"], ["Language"] = reg["Language"], ["FirstName"] = "", ["MiddleName"] = "", ["LastName"] = "" };
+            }, Auth.None);
+            Post("Student/ParentAlreadyExist", r => S.T("users").Any(u => string.Equals((string)u["Email"], (string)r.Json["Email"], StringComparison.OrdinalIgnoreCase)), Auth.None);
+            Get("Student/GetFamilyRegistrationAddressSettings", r => S.Db["familyRegistrationAddressSettings"], Auth.None);
+            Post("Student/SaveRegisterParentAddress", r =>
+            {
+                var d = (JObject)r.Json;
+                var reg = S.T("familyRegistrations").FirstOrDefault(x => (int)x["Id"] == (int)d["Id"] && x["_userId"] == null);
+                if (reg == null)
+                    return new Raw("");
+                foreach (var p in d.Properties().Where(p => p.Value.Type != JTokenType.Array && p.Value.Type != JTokenType.Object && p.Name != "Id"))
+                    reg[p.Name] = p.Value;
+                reg["_saved"] = Store.Iso(DateTime.Now);
+                return new Raw(reg["Id"].ToString());
+            }, Auth.None);
+            Get("Student/GetFamilyRegistrationStudent", r => new JObject { ["StudentId"] = 0, ["FirstName"] = "", ["MiddleName"] = "", ["LastName"] = "", ["BirthDate"] = "", ["Race"] = new JArray() }, Auth.None);
+            Post("Student/StudentAlreadyExist", r => new JArray(r.Json.Where(n => S.T("students").Any(s => SameStudent(s, n)))
+                .Select(n => $"{n["FirstName"]} {n["LastName"]} {n["BirthDate"]}")), Auth.None);
+            Post("Student/SaveFamilyRegistrationStudent", r =>
+            {
+                var parent = S.User((int?)r.Json.FirstOrDefault()?["ParentUserId"] ?? 0);
+                var year = S.T("years").FirstOrDefault(y => (string)y["AYIdentifier"] == r.Q("ayIdentifier") || (string)y["Description"] == r.Q("ayIdentifier")) ?? S.DefaultYear;
+                if (parent != null)
+                {
+                    // A family already signed in adds students to its packet for the year.
+                    var p = S.T("orPackets").FirstOrDefault(x => (int)x["FamilyId"] == (int)parent["FamilyId"] && (int)x["YearId"] == (int)year["Id"]);
+                    foreach (var n in r.Json.Where(n => !S.T("students").Any(s => SameStudent(s, n))))
+                    {
+                        var id = AddStudent(n, (int)parent["FamilyId"]);
+                        ((JArray)parent["_students"]).Add(id);
+                        ((JArray)p?["_students"])?.Add(id);
+                    }
+                    return new JArray();
+                }
+                // A new family: the registration whose address was saved last and has no account yet.
+                var reg = S.T("familyRegistrations").Where(x => x["_saved"] != null && x["_userId"] == null).OrderByDescending(x => (string)x["_saved"]).FirstOrDefault();
+                if (reg == null)
+                    return new JArray();
+                reg["_students"] = new JArray(r.Json.Select(n => n.DeepClone()));
+                reg["_yearId"] = year["Id"];
+                var name = ((string)reg["Email"]).Split('@')[0];
+                while (S.T("users").Any(u => string.Equals((string)u["UserName"], name, StringComparison.OrdinalIgnoreCase)))
+                    name += "1";
+                return new JArray(name);
+            }, Auth.None);
+            // The new family's account: the password chosen for the user name given; the family, its students and packet are made here.
+            Post("Student/SaveForgetPassword", r =>
+            {
+                var reg = S.T("familyRegistrations").FirstOrDefault(x => (int)x["Id"] == int.Parse((string)r.Json[0]) && x["_userId"] == null);
+                if (reg == null || reg["_students"] == null)
+                    return new Raw("Error");
+                var family = Next(S.T("users").Select(u => (int)u["FamilyId"]));
+                var userId = Next(S.T("users").Select(u => (int)u["Id"]));
+                var students = new JArray(reg["_students"].Select(n => AddStudent(n, family)));
+                foreach (int id in students)
+                {
+                    var grade = int.TryParse((string)S.ById("students", id)["_grade"], out var g) ? g : 0;
+                    S.Arr("enrollments").Add(new JObject
+                    {
+                        ["Id"] = Next(S.T("enrollments").Select(e => (int)e["Id"])), ["StudentId"] = id, ["AcademicYearID"] = S.DefaultYear["Id"], ["SchoolId"] = grade > 8 ? 12 : 11,
+                        ["GradeLevel"] = grade.ToString("00"), ["GradeLevelId"] = grade, ["EntryCode"] = "", ["EntryDate"] = Store.Iso(S.Today), ["EnrollmentStatus"] = 1,
+                        ["IsActive"] = true, ["PrimaryEnrollment"] = true, ["WithdrawalCode"] = "", ["WithdrawalDate"] = "0001-01-01T00:00:00",
+                    });
+                }
+                S.Arr("users").Add(new JObject
+                {
+                    ["Id"] = userId, ["UserName"] = (string)r.Json[1], ["_password"] = r.Q("password"), ["UserType"] = 2, ["FirstName"] = reg["FirstName"], ["MiddleName"] = reg["MiddleName"] ?? "",
+                    ["LastName"] = reg["LastName"], ["Email"] = reg["Email"], ["ExpiredPasswords"] = new JArray(), ["FamilyId"] = family, ["StudentId"] = 0, ["MemberId"] = userId,
+                    ["ForceChangePassword"] = false, ["ForceChangeExpiredPass"] = false, ["UserIsDisabled"] = false, ["UserIsLocked"] = false, ["UserIsTeacher"] = false,
+                    ["ValidStaffRoles"] = false, ["ActiveDirectoryUser"] = false, ["COSite"] = false, ["ImpersonateByUserId"] = 0, ["NewFamilyRegistration"] = true,
+                    ["PasswordEncrypted"] = 0, ["LastLoggedInDate"] = Store.Iso(DateTime.Now), ["_language"] = "en", ["_students"] = students,
+                });
+                var forms = new JArray();
+                foreach (var (name, area) in new[] { ("Household Addresses", "addresses"), ("Household Parents", "parents"), ("Student Information", "students"), ("Emergency Contacts", "emergency") })
+                    forms.Add(new JObject { ["Id"] = Next(S.T("orPackets").SelectMany(p => p["_forms"]).Select(f => (int)f["Id"]).Concat(forms.Select(f => (int)f["Id"]))), ["StudentId"] = 0, ["ScreenName"] = name, ["Sequence"] = forms.Count, ["_area"] = area });
+                S.Arr("orPackets").Add(new JObject { ["Id"] = Next(S.T("orPackets").Select(p => (int)p["Id"])), ["FamilyId"] = family, ["YearId"] = reg["_yearId"], ["Status"] = false,
+                    ["PacketRejected"] = false, ["NewFamily"] = true, ["_students"] = new JArray(students), ["_forms"] = forms, ["_registrationId"] = reg["Id"] });
+                reg["_userId"] = userId;
+                return new Raw("");
+            }, Auth.None);
+        }
+
+        /// <summary>Get..., Save... and Delete... of one kind of packet form; the document is kept per form (onlineRegistrationLinkScreenId).</summary>
+        void OrForm(string getName, string name, string area, JToken saveReply)
+        {
+            Get($"Student/GetOnlineRegistration{getName}", r =>
+            {
+                var p = OrPacket(r, r.I("familyId"), r.I("yearId"));
+                var form = OrFormOf(p, r.I("onlineRegistrationLinkScreenId"), area);
+                if (form == null)
+                    return null;
+                orOpen[(r.UserId, area)] = (int)form["Id"];
+                return OrDoc(r, p, form);
+            });
+            Post($"Student/SaveOnlineRegistration{name}", r =>
+            {
+                var doc = (JObject)r.Json;
+                var p = OrPacket(r, 0, 0);
+                var form = OrFormOf(p, (int?)doc["Id"] ?? 0, area) ?? OrFormOf(p, orOpen.TryGetValue((r.UserId, area), out var open) ? open : 0, area);
+                if (form == null || (bool)p["Status"])
+                    return false;
+                S.Arr("orSaved").Where(d => (int)d["_formId"] == (int)form["Id"]).ToList().ForEach(d => d.Remove());
+                doc["_formId"] = form["Id"];
+                doc["_saved"] = Store.Iso(DateTime.Now);
+                S.Arr("orSaved").Add(doc);
+                return saveReply;
+            });
+            Get($"Student/DeleteOnlineRegistration{name}", r =>
+            {
+                var form = OrFormOf(OrPacket(r, 0, 0), r.I("onlineRegistrationLinkScreenId"), area);
+                S.Arr("orSaved").Where(d => form != null && (int)d["_formId"] == (int)form["Id"]).ToList().ForEach(d => d.Remove());
+                return form != null;
+            });
+        }
+
+        /// <summary>The user's family packet for a year (or the family's latest one when there is none for that year).</summary>
+        JObject OrPacket(Req r, int familyId, int yearId)
+        {
+            var family = Family(r, familyId);
+            var packets = S.T("orPackets").Where(p => (int)p["FamilyId"] == family).ToList();
+            return packets.FirstOrDefault(p => (int)p["YearId"] == yearId) ?? packets.LastOrDefault();
+        }
+
+        static JObject OrFormOf(JObject packet, int formId, string area) =>
+            packet?["_forms"].Cast<JObject>().FirstOrDefault(f => (int)f["Id"] == formId && (string)f["_area"] == area);
+
+        IEnumerable<JObject> OrAttachments(JObject packet) => S.T("orAttachments").Where(a => packet != null && (int)a["_packetId"] == (int)packet["Id"]);
+
+        JObject OrSaved(JToken form) => S.T("orSaved").FirstOrDefault(d => (int)d["_formId"] == (int)form["Id"]);
+
+        JObject PacketOut(Req r, JObject p)
+        {
+            if (p == null)
+                return new JObject { ["OnlineRegistrationForms"] = new JArray(), ["OnlineRegistrationActiveStudents"] = new JArray(), ["OnlineRegistrationAttachments"] = new JArray() };
+            var forms = p["_forms"].Select(f =>
+            {
+                var saved = OrSaved(f);
+                return new JObject
+                {
+                    ["Id"] = f["Id"], ["StudentId"] = f["StudentId"], ["ScreenName"] = f["ScreenName"], ["Sequence"] = f["Sequence"], ["Status"] = (bool?)saved?["Status"] ?? false,
+                    ["LastUpdated"] = saved?["_saved"] ?? "0001-01-01T00:00:00", ["StudentAdded"] = (string)f["_area"] == "students" ? p["_students"].Count(id => S.ById("students", (int)id)["_new"] != null) : 0,
+                };
+            }).ToList();
+            var attachments = OrAttachments(p).ToList();
+            return new JObject
+            {
+                ["Id"] = p["Id"], ["FamilyId"] = p["FamilyId"], ["CurrentUserMemberId"] = r.User["MemberId"], ["YearId"] = p["YearId"], ["YearDescription"] = S.Year((int)p["YearId"])["Description"],
+                ["UserName"] = $"{r.User["FirstName"]} {r.User["LastName"]}", ["Status"] = p["Status"], ["QRFamily"] = false, ["PacketRejected"] = p["PacketRejected"],
+                ["SubmitMessageEnglish"] = p["SubmitMessageEnglish"], ["NewFamily"] = p["NewFamily"] ?? false, ["AssociatedToAllStudents"] = true,
+                ["PacketIsReadyToSubmit"] = forms.All(f => (bool)f["Status"]) && attachments.All(a => (bool?)a["AttachmentRequired"] != true || (string)a["FileName"] != ""),
+                ["OnlineRegistrationForms"] = new JArray(forms), ["OnlineRegistrationAttachments"] = new JArray(attachments),
+                ["OnlineRegistrationActiveStudents"] = new JArray(p["_students"].Select(id => S.ById("students", (int)id)).Select(s => new JObject
+                {
+                    ["Id"] = s["Id"], ["PeopleId"] = s["MemId"], ["StudentName"] = $"{s["FirstName"]} {s["LastName"]}", ["DateOfBirth"] = s["DateOfBirth"],
+                    ["GradeLevel"] = s["_grade"] ?? S.EnrollmentRow((int)s["Id"], (int)S.DefaultYear["Id"])?["GradeLevel"], ["NewStudent"] = s["_new"] != null, ["UserIsPrimaryContact"] = true,
+                })),
+            };
+        }
+
+        /// <summary>A form's document: the family's saved copy, else the district's data (household data, or the custom form's fields).</summary>
+        JObject OrDoc(Req r, JObject p, JObject form)
+        {
+            var area = (string)form["_area"];
+            var doc = (JObject)OrSaved(form)?.DeepClone();
+            if (doc == null && area == "custom")
+                doc = (JObject)S.T("orCustomForms").First(c => (string)c["ScreenName"] == (string)form["ScreenName"]).DeepClone();
+            if (doc == null)
+            {
+                var uhd = S.T("uhd").FirstOrDefault(d => (string)d["_area"] == area && (int)d["_familyId"] == (int)p["FamilyId"]);
+                doc = JObject.Parse((uhd ?? NewFamilyDoc(p, area)).ToString().Replace("\"ParentPortalDataUpdate", "\"OnlineRegistration"));
+                doc["Status"] = false;
+            }
+            var students = Store.Ints(p["_students"]);
+            if (area == "students")
+            {
+                var details = (JArray)(doc["OnlineRegistrationStudentDetail"] ?? (doc["OnlineRegistrationStudentDetail"] = new JArray()));
+                foreach (var id in students.Where(id => !details.Any(d => (int)d["StudentId"] == id)))
+                {
+                    var s = S.ById("students", id);
+                    details.Add(new JObject
+                    {
+                        ["Id"] = id, ["StudentId"] = id, ["StudentMemberId"] = s["MemId"], ["ParentHasViewPermission"] = true, ["NewStudent"] = true, ["FirstName"] = s["FirstName"], ["FirstNameNew"] = s["FirstName"],
+                        ["MiddleName"] = s["MiddleName"], ["MiddleNameNew"] = s["MiddleName"], ["LastName"] = s["LastName"], ["LastNameNew"] = s["LastName"], ["BirthDate"] = s["DateOfBirth"],
+                        ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = new JArray(), ["RaceNew"] = new JArray(), ["OnlineRegistrationStudentAddress"] = new JArray(),
+                    });
+                }
+                details.Where(d => !students.Contains((int)d["StudentId"])).ToList().ForEach(d => d.Remove());
+            }
+            if (area == "custom")
+            {
+                var s = S.ById("students", (int)form["StudentId"]);
+                doc["StudentId"] = form["StudentId"];
+                doc["StudentName"] = s == null ? "" : $"{s["FirstName"]} {s["LastName"]}";
+                doc["StudentScreen"] = s != null;
+            }
+            doc["Id"] = form["Id"];
+            doc["FamilyId"] = p["FamilyId"];
+            doc["CurrentUserMemberId"] = r.User["MemberId"];
+            doc["ScreenName"] = form["ScreenName"];
+            doc["PacketStatus"] = p["Status"];
+            doc["LastUpdated"] = OrSaved(form)?["_saved"] ?? "0001-01-01T00:00:00";
+            return doc;
+        }
+
+        /// <summary>A new family's first household documents, from what it gave when it registered.</summary>
+        JObject NewFamilyDoc(JObject p, string area)
+        {
+            var reg = S.T("familyRegistrations").FirstOrDefault(x => (int?)x["Id"] == (int?)p["_registrationId"]) ?? new JObject();
+            string V(string k) => (string)reg[k] ?? "";
+            switch (area)
+            {
+                case "addresses":
+                    return new JObject { ["ParentPortalDataUpdateHouseholdAddressesDetail"] = new JArray(new JObject
+                    {
+                        ["Id"] = 1, ["AddressId"] = 0, ["PrimaryAddress"] = true, ["SameAsPrimaryResidence"] = reg["SameAsPrimaryResidence"] ?? true,
+                        ["HouseNumber"] = V("HomeHouseNumber"), ["HouseNumberNew"] = V("HomeHouseNumber"), ["StreetName"] = V("HomeStreet"), ["StreetNameNew"] = V("HomeStreet"),
+                        ["StreetType"] = V("HomeStreetType"), ["StreetTypeNew"] = V("HomeStreetType"), ["City"] = V("HomeCity"), ["CityNew"] = V("HomeCity"),
+                        ["State"] = V("HomeState"), ["StateNew"] = V("HomeState"), ["ZipCode"] = V("HomeZipCode"), ["ZipCodeNew"] = V("HomeZipCode"), ["HomePhone1"] = V("HomePhone"), ["HomePhone1New"] = V("HomePhone"),
+                    }) };
+                case "parents":
+                    return new JObject { ["AllowPrimaryParentUpdateAllContacts"] = true, ["ParentPortalDataUpdateHouseholdParentContacts"] = new JArray(new JObject
+                    {
+                        ["Id"] = reg["_userId"], ["PeopleId"] = reg["_userId"], ["FirstName"] = V("FirstName"), ["FirstNameNew"] = V("FirstName"), ["LastName"] = V("LastName"), ["LastNameNew"] = V("LastName"),
+                        ["Relationship"] = V("ParentType"), ["RelationshipNew"] = V("ParentType"), ["CellPhone"] = V("CellPhone"), ["CellPhoneNew"] = V("CellPhone"),
+                        ["EmailAddress"] = V("Email"), ["EmailAddressNew"] = V("Email"), ["PrimaryContactNew"] = true, ["ParentPortalDataUpdateHouseholdParentLinkedStudents"] = new JArray(),
+                    }) };
+                default:
+                    return new JObject { ["ParentPortalDataUpdateEmergencyContactDetail"] = new JArray(), ["ParentPortalDataUpdateNonResidentParentDetail"] = new JArray() };
+            }
+        }
+
+        JObject Registration(string email) => S.T("familyRegistrations").FirstOrDefault(x => x["_userId"] == null && string.Equals((string)x["Email"], email?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+        void SendCode(JObject reg)
+        {
+            reg["_code"] = Random.Shared.Next(100000, 1000000).ToString();
+            reg["_sent"] = Store.Iso(DateTime.Now);
+            Mail((string)reg["Email"], "New family registration", $"Your verification code is {reg["_code"]}");
+        }
+
+        /// <summary>The mail service's stand-in: the message goes to the server's log.</summary>
+        static void Mail(string to, string subject, string text) => Console.WriteLine($"[mail] to {to}: {subject}: {text}");
+
+        static int Next(IEnumerable<int> ids) => Math.Max(60100, ids.DefaultIfEmpty(0).Max()) + 1;
+
+        static readonly string[] BirthFormats = { "MM/dd/yy", "MM/dd/yyyy", "M/d/yyyy", "M/d/yy", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-dd" };
+
+        static DateTime? Birth(JToken t) => DateTime.TryParseExact(((string)t ?? "").Trim(), BirthFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.Date : (DateTime?)null;
+
+        /// <summary>The same student: first and last name (any case) and birth date.</summary>
+        static bool SameStudent(JToken s, JToken n) =>
+            string.Equals(((string)s["FirstName"])?.Trim(), ((string)n["FirstName"])?.Trim(), StringComparison.OrdinalIgnoreCase)
+            && string.Equals(((string)s["LastName"])?.Trim(), ((string)n["LastName"])?.Trim(), StringComparison.OrdinalIgnoreCase)
+            && Birth(s["DateOfBirth"]) != null && Birth(s["DateOfBirth"]) == Birth(n["BirthDate"]);
+
+        int AddStudent(JToken n, int family)
+        {
+            var id = Next(S.T("students").Select(s => (int)s["Id"]));
+            S.Arr("students").Add(new JObject
+            {
+                ["Id"] = id, ["FirstName"] = n["FirstName"], ["MiddleName"] = n["MiddleName"] ?? "", ["LastName"] = n["LastName"], ["NickName"] = "", ["Suffix"] = "", ["StudentNumber"] = "",
+                ["DateOfBirth"] = Birth(n["BirthDate"]) is DateTime d ? Store.Iso(d) : "0001-01-01T00:00:00", ["Gender"] = n["Gender"], ["Ethnicity"] = n["Ethnicity"], ["FamilyId"] = family,
+                ["MemId"] = id, ["EMail"] = n["Email"] ?? "", ["CellPhone"] = n["CellPhone"] ?? "", ["Picture"] = null, ["NonStudent"] = false, ["_new"] = true, ["_grade"] = n["GradeLevel"],
+            });
+            return id;
+        }
+    }
+}

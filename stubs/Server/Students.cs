@@ -1,0 +1,33 @@
+// Part of the server stand-in (see Program.cs): a user's students, enrollments, alerts and online
+// registration state.
+using Newtonsoft.Json.Linq;
+
+namespace Student360Mobile.Stubs.Server
+{
+    public partial class Routes
+    {
+        void Students()
+        {
+            Get("Student/GetParentAssignedStudents", r => new JArray(r.UserType == 1 ? new JObject[0]
+                : S.StudentIds(r.User).Select(id => S.StudentOut(id, r.I("yearId"))).Where(s => s?["CurrentEnrollment"]?.Type == JTokenType.Object)));
+            Get("Student/GetStudentEnrollment", r => S.CanSee(r.User, r.I("studentId")) ? S.Enrollment(r.I("studentId"), r.I("academicYearId")) : null);
+            Post("Student/GetStudentEnrollmentsByStudentIds", r => new JArray(r.Ids.Where(id => S.CanSee(r.User, id))
+                .Select(id => S.Enrollment(id, r.I("yearId"))).Where(e => e != null)));
+            Get("Student/GetStudent", r => S.CanSee(r.User, r.I("id")) ? S.StudentOut(r.I("id"), (int)S.DefaultYear["Id"]) : null);
+            Post("Student/GetStudents", r => new JArray(r.Ids.Where(id => S.CanSee(r.User, id)).Select(id => S.StudentOut(id, (int)S.DefaultYear["Id"]))));
+
+            // Body: [student ids]. Alerts in force on currentDate.
+            Post("Student/GetStudentAlerts", r =>
+            {
+                var ids = r.Ids.Where(id => S.CanSee(r.User, id)).ToArray();
+                var day = r.D("currentDate").Date;
+                return new JArray(S.T("alerts").Where(a => ids.Contains((int)a["StudentId"]) && Store.D(a["StartDate"]) <= day && Store.D(a["EndDate"]) >= day));
+            });
+
+            Get("Student/GetOnlineRegistrationFamilies", r => new JArray(S.T("orFamilies").Where(f => (int)f["FamilyId"] == (int)r.User["FamilyId"] && (int)f["_yearId"] == r.I("yearId"))));
+            Get("Student/GetOnlineRegistrationStatus", r => (string)S.T("orFamilies").FirstOrDefault(f => (int)f["FamilyId"] == (int)r.User["FamilyId"] && (int)f["_yearId"] == r.I("yearId"))?["Status"] ?? "");
+            Get("Student/GetORYears", r => new JArray(S.T("years").Where(y => (bool?)y["OnlineRegistration"] == true && (S.Year(r.I("YearId")) is not JObject from || Store.D(y["StartDate"]) >= Store.D(from["StartDate"])))
+                .Select(y => S.YearFor(null, y))), Auth.None);
+        }
+    }
+}
