@@ -16,6 +16,9 @@ namespace Student360Mobile.Stubs.Server
             Start(port).WaitForShutdown();
         }
 
+        /// <summary>The store of the server started last (the tests read what was saved from it).</summary>
+        public static Store LastStore { get; private set; }
+
         /// <summary>Starts the server in the background (the tests start it in their own process).</summary>
         public static WebApplication Start(int port)
         {
@@ -24,7 +27,7 @@ namespace Student360Mobile.Stubs.Server
             builder.Logging.ClearProviders();
             var app = builder.Build();
             var seed = Environment.GetEnvironmentVariable("S360_SEED") ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
-            var routes = new Routes(new Store(seed));
+            var routes = new Routes(LastStore = new Store(seed));
             app.Run(ctx => routes.Handle(ctx));
             app.Start();
             Console.WriteLine($"listening on http://127.0.0.1:{port}/");

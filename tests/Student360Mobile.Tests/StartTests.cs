@@ -1,17 +1,149 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Student360Mobile.Stubs.Server;
 using Xunit;
 
 namespace Student360Mobile.Tests
 {
+    /// <summary>The app's start, district choice, sign-in and session (jobs 1-17).</summary>
     public class StartTests
     {
         [Fact]
-        public void ParentSignsInFromTheFirstPage()
+        public void FirstLaunchFindsTheDistrictByPartOfItsName()
         {
             var phone = new Phone();
-            phone.Expect("button: Continue");
+            phone.Expect("button: Privacy Policy");
+            phone.Tap("button: Continue");
+            phone.Type("searchbar", "Sp");
+            Assert.DoesNotContain("Springfield Public Schools", phone.Shows);
+            phone.Type("searchbar", "Springf");
+            phone.Tap("row: Springfield Public Schools");
+            phone.Expect("button: Login");
+            Assert.Contains("Welcome to the Springfield Public Schools portal.", phone.Shows);
+        }
+
+        [Fact]
+        public void WrongOrMissingCredentialsAreRefused()
+        {
+            var phone = new Phone();
+            phone.SignIn("parent1", "not-the-password");
+            phone.Expect("Invalid User Name");
+            phone.Answer("OK");
+            phone.Type("parent1", "");
+            phone.Tap("button: Login");
+            phone.Expect("Blank User");
+        }
+
+        [Fact]
+        public void ParentSignsInAndSeesTheNewAnnouncement()
+        {
+            var phone = new Phone();
             phone.SignIn("parent1", "Parent#2026");
             phone.Expect("== New Announcements ==");
             phone.Expect("Welcome back");
+        }
+
+        [Fact]
+        public void SecondLaunchGoesToTheSameDistrictWithTheRememberedUser()
+        {
+            var phone = new Phone();
+            phone.PickDistrict();
+            phone.Type("(User Name)", "parent1");
+            phone.Type("(Password)", "Parent#2026");
+            phone.Tap("switch: off");
+            phone.Tap("button: Login");
+            phone.Expect("== New Announcements ==");
+
+            phone.Launch();
+            phone.Expect("entry: parent1");
+            Assert.Contains("Springfield Public Schools", phone.Shows);
+        }
+
+        [Fact]
+        public void SettingsBeforeSignInOfferDistrictChoice()
+        {
+            var phone = new Phone();
+            phone.PickDistrict();
+            phone.Tap("toolbar: Settings");
+            phone.Expect("button: Clear Recent Districts");
+            phone.Tap("button: Select District");
+            phone.Expect("searchbar");
+        }
+
+        [Fact]
+        public void ParentWhoMustChangeThePasswordGetsThePasswordPage()
+        {
+            var phone = new Phone();
+            phone.SignIn("parent2", "Parent#2026");
+            phone.Expect("== Change Password ==");
+        }
+
+        [Fact]
+        public void StaffSignsInToStudentSearchAndTheFingerprintOfferMeetsNoReader()
+        {
+            var phone = new Phone();
+            phone.SignIn("staff1", "Staff#2026");
+            phone.Tap("toolbar: Done");
+            phone.Expect("== Student Search ==");
+            Assert.Contains("[biometric] not available", Phone.Output);
+        }
+
+        [Fact]
+        public void SupportUserFillsTheAccessAuditFirst()
+        {
+            var phone = new Phone();
+            phone.SignIn("sdmadmin", "Support#2026");
+            phone.Type("(Your Name *)", "Pat Admin");
+            phone.Screen.Pick(phone.Screen.Find("picker"), 2);
+            phone.Type("(Description *)", "Checking a ticket");
+            phone.Tap("Next");
+            phone.Expect("== New Announcements ==");
+            Assert.Contains(Program.LastStore.T("accessHistory"), e => (string)e["Description"] == "Checking a ticket");
+        }
+
+        [Fact]
+        public void ExpiredSessionOnResumeGoesBackToSignIn()
+        {
+            var phone = new Phone();
+            Environment.SetEnvironmentVariable("S360_TOKEN_SECONDS", "2");
+            try
+            {
+                phone.SignIn("staff1", "Staff#2026");
+                phone.Expect("toolbar: Done");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("S360_TOKEN_SECONDS", null);
+            }
+            phone.Screen.Sleep();
+            Thread.Sleep(2500);
+            phone.Screen.Resume();
+            phone.Expect("Session Expired");
+            phone.Answer("OK");
+            phone.Expect("button: Login");
+        }
+
+        [Fact]
+        public void LogOutFromTheMenuReturnsToSignIn()
+        {
+            var phone = new Phone();
+            phone.SignIn("staff1", "Staff#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("Log Out");
+            phone.Expect("button: Login");
+            Assert.Contains("entry: (User Name)", phone.Shows);
+        }
+
+        [Fact]
+        public void GoogleSignInSaysItIsNotAvailable()
+        {
+            var phone = new Phone();
+            phone.PickDistrict();
+            phone.Tap("Sign in with Google");
+            Assert.Contains("Google sign-in is not available", Phone.Output);
+            phone.Expect("button: Login");
         }
     }
 }

@@ -209,7 +209,7 @@ namespace Student360Mobile.Services
             try
             {
                 //Save hostID of the user to backend session
-                var uri = SERVICEURI + "Admin/SaveHostID?hostId=" + Globals.CurrentHost.Id.ToString();
+                var uri = SERVICEURI + "Admin/SaveHostID?hostId=" + Globals.CurrentHost.HostId.ToString();
                 await ServiceCall(uri, useCache: true);
             }
             catch (Exception e)
