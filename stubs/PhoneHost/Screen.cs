@@ -277,14 +277,14 @@ namespace PhoneHost
             }
         }
 
-        /// <summary>Waits until the main thread has nothing left to do (async handlers finished, or waiting on a dialog).</summary>
+        /// <summary>Waits until the main thread has nothing left to do (async handlers finished, waiting on a dialog, or a second with no work).</summary>
         public bool WaitIdle(int timeoutMs = 20000)
         {
             var end = Environment.TickCount64 + timeoutMs;
             int calm = 0;
             while (Environment.TickCount64 < end)
             {
-                bool idle = Loop.Pending == 0 && (Loop.AsyncVoids == 0 || dialogs.Count > 0 || Environment.TickCount64 - Loop.LastWork > 3000);
+                bool idle = Loop.Pending == 0 && (Loop.AsyncVoids == 0 || dialogs.Count > 0 || Environment.TickCount64 - Loop.LastWork > 1000);
                 if ((calm = idle ? calm + 1 : 0) >= 3) return true;
                 Thread.Sleep(20);
             }
