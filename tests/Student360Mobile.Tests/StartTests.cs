@@ -24,6 +24,19 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void SavedDistrictThatCannotBeReachedSendsTheUserBackToSearch()
+        {
+            var phone = new Phone();
+            var settings = System.IO.Path.Combine(phone.Files, "unreachable.json");
+            System.IO.File.WriteAllText(settings, "{\"currentHost\":\"{\\\"HostId\\\":9999,\\\"name\\\":\\\"Shelbyville Schools\\\",\\\"AuthUrl\\\":\\\"http://127.0.0.1:1/\\\"}\"}");
+            Environment.SetEnvironmentVariable("S360_SETTINGS_FILE", settings);
+            phone.Launch();
+            phone.Expect("Error reaching Shelbyville Schools. Please search again.");
+            phone.Answer("OK");
+            phone.Expect("searchbar");
+        }
+
+        [Fact]
         public void WrongOrMissingCredentialsAreRefused()
         {
             var phone = new Phone();

@@ -55,6 +55,11 @@ namespace Student360Mobile.ViewModels
                     await FailoverToSearchPage().ConfigureAwait(true);
                 }
             }
+            else
+            {
+                _pageService.HideLoading();
+                await FailoverToSearchPage().ConfigureAwait(true);
+            }
         }
 
         private async Task FailoverToSearchPage()
