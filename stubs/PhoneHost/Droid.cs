@@ -37,8 +37,8 @@ namespace PhoneHost
 
     class Localize : ILocalize
     {
-        // The machine's language stands for the device's; with none, English.
-        public CultureInfo GetCurrentCultureInfo() => string.IsNullOrEmpty(CultureInfo.CurrentUICulture.Name) ? new CultureInfo("en") : CultureInfo.CurrentUICulture;
+        // The machine's language and region stand for the device's; with none, US English (a phone always has a region).
+        public CultureInfo GetCurrentCultureInfo() => string.IsNullOrEmpty(CultureInfo.CurrentUICulture.Name) ? new CultureInfo("en-US") : CultureInfo.CurrentUICulture;
 
         public void SetLocale(CultureInfo ci)
         {

@@ -326,6 +326,7 @@ namespace PhoneHost
                 if (p is TabbedPage t) sb.AppendLine("tabs: " + string.Join("  ", t.Children.Select((c, i) => $"{i + 1}) {c.Title}{(c == t.CurrentPage ? " *" : "")}")));
                 foreach (var ti in p.ToolbarItems) Add(sb, ti, "toolbar: " + ti.Text);
             }
+            if (NavigationPage.GetTitleView(page) is View tv) Walk(tv, sb, false);
             Walk(page, sb, false);
             if (dialogs.Count > 0) sb.Append(DialogText(dialogs[0], dialogs.Count - 1));
             return sb.ToString();

@@ -120,7 +120,7 @@ namespace Student360Mobile.Stubs.Server
                 ["StaffCanComplete"] = inst["StaffCanComplete"] ?? false, ["IsMobile"] = true, ["IsInstanceActive"] = "active", ["Student_ID"] = student?["Id"] ?? 0, ["Student"] = name,
                 ["StudentNames"] = new JArray(student == null ? new string[0] : new[] { name }), ["Family_ID"] = student?["FamilyId"] ?? 0, ["Year_ID"] = row["YearId"],
                 ["AYIdentifier"] = S.Year((int)row["YearId"])?["AYIdentifier"], ["DueDate"] = inst["DueDate"], ["CompletionDue"] = inst["DueDate"] != null, ["CompletionDueOption"] = "DueBy",
-                ["Frequency"] = "", ["UserType"] = user["UserType"], ["ParentMem_ID"] = (int)user["UserType"] == 2 ? user["MemberId"] : 0,
+                ["Frequency"] = "", ["UserType"] = user["UserType"], ["IsSurvey"] = inst["IsSurvey"] ?? false, ["DisplayCriticalMessage"] = inst["DisplayCriticalMessage"] ?? false, ["CriticalMessage"] = inst["CriticalMessage"], ["ShowInAllYears"] = inst["ShowInAllYears"] ?? false, ["ParentMem_ID"] = (int)user["UserType"] == 2 ? user["MemberId"] : 0,
             };
             if (form != null)
                 foreach (var p in form.Properties().Where(p => !p.Name.StartsWith("_") && (full || !Regex.IsMatch(p.Name, "JSON|PDF|FormData"))))

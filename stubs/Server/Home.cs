@@ -62,7 +62,8 @@ namespace Student360Mobile.Stubs.Server
             Get("Student/CheckForAvailableEForms", r =>
             {
                 var open = EForms(r.User, r.I("studentId"), YearId(r)).ToList();
-                var optional = open.Where(f => (bool?)f["Required"] != true && !(r.B("filterMarkedAsSeen") && Seen(r.UserId, "OptionalEForms", (string)f["InstanceId"]))).ToList();
+                // Optional forms the user closed the headline on (MarkEventsAsSeen) are left out.
+                var optional = open.Where(f => (bool?)f["Required"] != true && !Seen(r.UserId, "OptionalEForms", (string)f["InstanceId"])).ToList();
                 return new JObject { ["eFormsAvailable"] = open.Count(f => (bool?)f["Required"] == true), ["optionaleFormAvailable"] = optional.Count,
                     ["instanceId"] = string.Join(",", optional.Select(f => (string)f["InstanceId"])) };
             });
@@ -77,10 +78,9 @@ namespace Student360Mobile.Stubs.Server
                 var o = S.Enrollment(id, (int)last["AcademicYearID"]);
                 var s = S.ById("students", id);
                 o["StudentName"] = $"{s["FirstName"]} {s["LastName"]}";
+                o["GradeLevelId"] = 0; // the grade to re-enrol into is still to be chosen
                 return o;
             })));
-            Get("Student/GetORGradeLevelLookup", r => new JArray(Enumerable.Range(1, 12).Select(g => new JObject
-                { ["Id"] = g.ToString(), ["Code"] = g.ToString("00"), ["CodeDescription"] = g.ToString("00"), ["Sequence"] = g })), Auth.None);
             Get("Student/MarkReEnrolStudentsAsNew", r =>
             {
                 int[] Ids(string k) => r.Q(k).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();

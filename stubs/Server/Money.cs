@@ -84,7 +84,7 @@ namespace Student360Mobile.Stubs.Server
                     return false;
                 invoice["_hexeaPaymentId"] = r.Q("hexeaPaymentId");
                 var total = invoice["Details"].Sum(d => (double)d["DepositAmount"]) + (double)invoice["ServiceCharge"];
-                var paid = (string)invoice["Status"] == "Pending" && r.Q("hexeaPaymentId") is var pid && pid != "" && pid != "error"
+                var paid = (string)invoice["Status"] == "Pending" && r.Q("hexeaPaymentId") != "" && r.Q("hexeaPaymentId") != "error"
                     && double.TryParse(r.Q("amount"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var amount) && Math.Abs(amount - total) < 0.005;
                 invoice["Status"] = paid ? "Completed" : "Declined";
                 if (paid)
@@ -193,8 +193,8 @@ namespace Student360Mobile.Stubs.Server
                 }
                 return new JObject
                 {
-                    ["Id"] = f["Id"], ["FeeCode"] = f["Code"], ["Description"] = f["Description"], ["Balance"] = Money(-Owed(f)), ["BalanceSort"] = -Owed(f),
-                    ["AYBalance"] = (int)f["YearId"] == yearId ? -Owed(f) : 0, ["Unapplied"] = 0, ["V10Flag"] = S.V10, ["FeePayments"] = history,
+                    ["Id"] = f["Id"], ["FeeCode"] = f["Code"], ["Description"] = f["Description"], ["Balance"] = Money(0 - Owed(f)), ["BalanceSort"] = 0 - Owed(f),
+                    ["AYBalance"] = (int)f["YearId"] == yearId ? 0 - Owed(f) : 0, ["Unapplied"] = 0, ["V10Flag"] = S.V10, ["FeePayments"] = history,
                 };
             }));
             var unapplied = S.T("unappliedPayments").Where(u => (int)u["StudentId"] == studentId && (int)u["YearId"] == yearId).Sum(u => (double)u["Amount"]);

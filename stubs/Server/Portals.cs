@@ -66,7 +66,7 @@ namespace Student360Mobile.Stubs.Server
                 double Points(JObject h) => 4 - "ABCDF".IndexOf(((string)h["Final"])[0]);
                 decimal Gpa(bool weighted) => graded.Count == 0 ? 0 : (decimal)graded.Average(h => Points(h) + (weighted ? (double?)h["_bonus"] ?? 0 : 0));
                 var o = new JObject { ["Id"] = r.I("studentId"), ["UnWeightedGPA"] = Gpa(false), ["WeightedGPA"] = Gpa(true), ["V9Flag"] = !S.V10 };
-                if (S.T("classRanks").FirstOrDefault(c => (int)c["_studentId"] == r.I("studentId") && Allowed(r)) is JObject rank)
+                if (Mine(r, "classRanks").FirstOrDefault() is JObject rank)
                     o.Merge(rank);
                 return o;
             });
@@ -191,7 +191,7 @@ namespace Student360Mobile.Stubs.Server
                     rows.Add(new JObject
                     {
                         ["AssignmentId"] = a["Id"], ["Assignment"] = a["AssignmentName"], ["AssignmentShortName"] = a["AssignmentName"], ["Category"] = a["Category"] ?? "Classwork",
-                        ["Description"] = a["Description"], ["AttachmentDetail"] = a["Description"], ["Course"] = s["CourseName"], ["SiteSectionId"] = s["Id"], ["StudentId"] = studentId, ["YearId"] = yearId,
+                        ["Description"] = a["Description"], ["AttachmentDetail"] = a["Details"], ["Course"] = s["CourseName"], ["SiteSectionId"] = s["Id"], ["StudentId"] = studentId, ["YearId"] = yearId,
                         ["AssignedDate"] = a["AssignedDate"] ?? Store.Iso(due.AddDays(-7)), ["DueDate"] = a["DueDate"], ["Possible"] = possible, ["Earned"] = score ?? 0,
                         ["EarnedValue"] = score?.ToString(CultureInfo.InvariantCulture) ?? "", ["Percentage"] = percent, ["PercentageValue"] = percent.ToString(CultureInfo.InvariantCulture),
                         ["Grade"] = score == null ? "" : Letter(percent), ["AssignmentStatus"] = Missing(a, studentId) ? 3 : score != null ? 4 : due == S.Today ? 1 : due == S.Today.AddDays(1) ? 5 : due < S.Today ? 2 : 0,

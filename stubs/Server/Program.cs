@@ -85,6 +85,8 @@ namespace Student360Mobile.Stubs.Server
             Registration();
             Forms();
             StaffWork();
+            Frma();
+            Referrals();
         }
 
         void Get(string path, Func<Req, object> h, Auth auth = Auth.User) => map["GET " + path.ToLowerInvariant()] = (h, auth);

@@ -54,6 +54,24 @@ namespace Student360Mobile.Stubs.Server
             OrForm("EmergencyContacts", "EmergencyContactData", "emergency", true);
             OrForm("NonResidentParents", "NonResidentParentData", "nonresident", true);
             OrForm("CustomForm", "CustomFormData", "custom", true);
+            // A student's own address (not the primary residence) offered to the family's other students who do not have it; JSON null when none.
+            Post("Student/GetOnlineRegistrationSyncAddress", r =>
+            {
+                var details = r.Json["OnlineRegistrationStudentDetail"]?.ToList() ?? new List<JToken>();
+                string Key(JToken a) => $"{a["HouseNumberNew"]}|{a["StreetNameNew"]}|{a["CityNew"]}".ToLowerInvariant();
+                foreach (var d in details)
+                    foreach (var a in (d["OnlineRegistrationStudentAddress"] ?? new JArray()).Where(a => (bool?)a["SameAsPrimaryResidence"] != true && !string.IsNullOrWhiteSpace((string)a["StreetNameNew"])))
+                    {
+                        var others = details.Where(o => o != d && !(o["OnlineRegistrationStudentAddress"] ?? new JArray()).Any(x => Key(x) == Key(a))).ToList();
+                        if (others.Count == 0)
+                            continue;
+                        var match = (JObject)a.DeepClone();
+                        match["OnlineReistationMathcingAddressStudentDTO"] = new JArray(others.Select(o => new JObject
+                            { ["StudentId"] = o["StudentId"], ["StudentName"] = $"{o["FirstNameNew"]} {o["LastNameNew"]}", ["AddressType"] = (bool?)a["PrimaryAddress"] == true ? "Primary" : "Other", ["Selected"] = false }));
+                        return match;
+                    }
+                return new Raw("null");
+            });
 
             // New-family registration. Nobody is signed in yet: the registration is found by its e-mail and code, then by its id.
             Post("Student/RegisterParent", r =>
@@ -98,11 +116,12 @@ namespace Student360Mobile.Stubs.Server
                 return new Raw(reg["Id"].ToString());
             }, Auth.None);
             Get("Student/GetFamilyRegistrationStudent", r => new JObject { ["StudentId"] = 0, ["FirstName"] = "", ["MiddleName"] = "", ["LastName"] = "", ["BirthDate"] = "", ["Race"] = new JArray() }, Auth.None);
-            Post("Student/StudentAlreadyExist", r => new JArray(r.Json.Where(n => S.T("students").Any(s => SameStudent(s, n)))
+            // A signed-in family's own students (sent with a student it adds) are no duplicates.
+            Post("Student/StudentAlreadyExist", r => new JArray(r.Json.Where(n => S.T("students").Any(s => SameStudent(s, n) && !Store.Ints(Parent(r)?["_students"]).Contains((int)s["Id"])))
                 .Select(n => $"{n["FirstName"]} {n["LastName"]} {n["BirthDate"]}")), Auth.None);
             Post("Student/SaveFamilyRegistrationStudent", r =>
             {
-                var parent = S.User((int?)r.Json.FirstOrDefault()?["ParentUserId"] ?? 0);
+                var parent = Parent(r);
                 var year = S.T("years").FirstOrDefault(y => (string)y["AYIdentifier"] == r.Q("ayIdentifier") || (string)y["Description"] == r.Q("ayIdentifier")) ?? S.DefaultYear;
                 if (parent != null)
                 {
@@ -116,16 +135,13 @@ namespace Student360Mobile.Stubs.Server
                     }
                     return new JArray();
                 }
-                // A new family: the registration whose address was saved last and has no account yet.
-                var reg = S.T("familyRegistrations").Where(x => x["_saved"] != null && x["_userId"] == null).OrderByDescending(x => (string)x["_saved"]).FirstOrDefault();
+                // A new family: its registration (ParentUserId); the account's user name is its e-mail.
+                var reg = S.T("familyRegistrations").FirstOrDefault(x => (int)x["Id"] == ((int?)r.Json.FirstOrDefault()?["ParentUserId"] ?? 0) && x["_userId"] == null);
                 if (reg == null)
                     return new JArray();
                 reg["_students"] = new JArray(r.Json.Select(n => n.DeepClone()));
                 reg["_yearId"] = year["Id"];
-                var name = ((string)reg["Email"]).Split('@')[0];
-                while (S.T("users").Any(u => string.Equals((string)u["UserName"], name, StringComparison.OrdinalIgnoreCase)))
-                    name += "1";
-                return new JArray(name);
+                return new JArray(reg["Email"]);
             }, Auth.None);
             // The new family's account: the password chosen for the user name given; the family, its students and packet are made here.
             Post("Student/SaveForgetPassword", r =>
@@ -170,7 +186,9 @@ namespace Student360Mobile.Stubs.Server
             Get($"Student/GetOnlineRegistration{getName}", r =>
             {
                 var p = OrPacket(r, r.I("familyId"), r.I("yearId"));
-                var form = OrFormOf(p, r.I("onlineRegistrationLinkScreenId"), area);
+                // No form id: the packet's form of this kind (a student added from the packet list).
+                var form = OrFormOf(p, r.I("onlineRegistrationLinkScreenId"), area)
+                    ?? p?["_forms"].Cast<JObject>().FirstOrDefault(f => r.I("onlineRegistrationLinkScreenId") == 0 && (string)f["_area"] == area);
                 if (form == null)
                     return null;
                 orOpen[(r.UserId, area)] = (int)form["Id"];
@@ -257,15 +275,18 @@ namespace Student360Mobile.Stubs.Server
             var students = Store.Ints(p["_students"]);
             if (area == "students")
             {
+                // Online registration keeps the blank race as a number (household data: a string).
+                doc["StudentBlankRace"] = int.TryParse((string)doc["StudentBlankRace"], out var blank) ? blank : 0;
                 var details = (JArray)(doc["OnlineRegistrationStudentDetail"] ?? (doc["OnlineRegistrationStudentDetail"] = new JArray()));
                 foreach (var id in students.Where(id => !details.Any(d => (int)d["StudentId"] == id)))
                 {
                     var s = S.ById("students", id);
                     details.Add(new JObject
                     {
-                        ["Id"] = id, ["StudentId"] = id, ["StudentMemberId"] = s["MemId"], ["ParentHasViewPermission"] = true, ["NewStudent"] = true, ["FirstName"] = s["FirstName"], ["FirstNameNew"] = s["FirstName"],
+                        ["Id"] = id, ["StudentId"] = id, ["StudentMemberId"] = s["MemId"], ["ParentHasViewPermission"] = true, ["NewStudent"] = s["_new"] != null, ["FirstName"] = s["FirstName"], ["FirstNameNew"] = s["FirstName"],
                         ["MiddleName"] = s["MiddleName"], ["MiddleNameNew"] = s["MiddleName"], ["LastName"] = s["LastName"], ["LastNameNew"] = s["LastName"], ["BirthDate"] = s["DateOfBirth"],
-                        ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = new JArray(), ["RaceNew"] = new JArray(), ["OnlineRegistrationStudentAddress"] = new JArray(),
+                        ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = new JArray(), ["RaceNew"] = new JArray(), ["OnlineRegistrationStudentAddress"] = new JArray(new JObject { ["Sequence"] = 0, ["SameAsPrimaryResidence"] = true }),
+                        ["GradeLevelNew"] = (int?)s["_grade"] ?? (int?)S.EnrollmentRow(id, (int)S.DefaultYear["Id"])?["GradeLevelId"] ?? 0,
                     });
                 }
                 details.Where(d => !students.Contains((int)d["StudentId"])).ToList().ForEach(d => d.Remove());
@@ -291,6 +312,8 @@ namespace Student360Mobile.Stubs.Server
         {
             var reg = S.T("familyRegistrations").FirstOrDefault(x => (int?)x["Id"] == (int?)p["_registrationId"]) ?? new JObject();
             string V(string k) => (string)reg[k] ?? "";
+            // The app sends the city as the id of its city/state/zip row.
+            var city = (string)Lookup("CityStateZipCode").FirstOrDefault(c => (string)c["Id"] == V("HomeCity"))?["City"] ?? V("HomeCity");
             switch (area)
             {
                 case "addresses":
@@ -298,7 +321,7 @@ namespace Student360Mobile.Stubs.Server
                     {
                         ["Id"] = 1, ["AddressId"] = 0, ["PrimaryAddress"] = true, ["SameAsPrimaryResidence"] = reg["SameAsPrimaryResidence"] ?? true,
                         ["HouseNumber"] = V("HomeHouseNumber"), ["HouseNumberNew"] = V("HomeHouseNumber"), ["StreetName"] = V("HomeStreet"), ["StreetNameNew"] = V("HomeStreet"),
-                        ["StreetType"] = V("HomeStreetType"), ["StreetTypeNew"] = V("HomeStreetType"), ["City"] = V("HomeCity"), ["CityNew"] = V("HomeCity"),
+                        ["StreetType"] = V("HomeStreetType"), ["StreetTypeNew"] = V("HomeStreetType"), ["City"] = city, ["CityNew"] = city,
                         ["State"] = V("HomeState"), ["StateNew"] = V("HomeState"), ["ZipCode"] = V("HomeZipCode"), ["ZipCodeNew"] = V("HomeZipCode"), ["HomePhone1"] = V("HomePhone"), ["HomePhone1New"] = V("HomePhone"),
                     }) };
                 case "parents":
@@ -313,6 +336,9 @@ namespace Student360Mobile.Stubs.Server
             }
         }
 
+        /// <summary>The signed-in parent adding students (ParentUserId and ParentMemberId); a new family sends its registration's id and no member.</summary>
+        JObject Parent(Req r) => S.User((int?)r.Json.FirstOrDefault()?["ParentUserId"] ?? 0) is JObject u && (int)u["MemberId"] == ((int?)r.Json.FirstOrDefault()?["ParentMemberId"] ?? 0) ? u : null;
+
         JObject Registration(string email) => S.T("familyRegistrations").FirstOrDefault(x => x["_userId"] == null && string.Equals((string)x["Email"], email?.Trim(), StringComparison.OrdinalIgnoreCase));
 
         void SendCode(JObject reg)
@@ -325,7 +351,7 @@ namespace Student360Mobile.Stubs.Server
         /// <summary>The mail service's stand-in: the message goes to the server's log.</summary>
         static void Mail(string to, string subject, string text) => Console.WriteLine($"[mail] to {to}: {subject}: {text}");
 
-        static int Next(IEnumerable<int> ids) => Math.Max(60100, ids.DefaultIfEmpty(0).Max()) + 1;
+        static int Next(IEnumerable<int> ids) => Math.Max(60100, ids.Where(i => i < 70000).DefaultIfEmpty(0).Max()) + 1;
 
         static readonly string[] BirthFormats = { "MM/dd/yy", "MM/dd/yyyy", "M/d/yyyy", "M/d/yy", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-dd" };
 

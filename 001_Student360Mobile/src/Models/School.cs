@@ -2,10 +2,10 @@ namespace Student360Mobile.Models
 {
     public class School
     {
-        public int Id { get; set; }
+        public int Id { get => SchoolID; set => SchoolID = value; }
         public string Description { get; set; }
         /// <summary>
-        /// Id and SchoolID are separate fields. Nothing here keeps them equal.
+        /// Id is another name for SchoolID.
         /// </summary>
         public int SchoolID { get; set; }
     }

@@ -321,7 +321,7 @@ namespace Student360Mobile.Pages
                 string selected = await DisplayActionSheet("Select Code", Resx.AppResources.Cancel, null, selections.ToArray());
                 if (selected == null || selected == Resx.AppResources.Cancel) return;
 
-                Helpers.Settings.AbsenceCodeForScanning = selected.Split('-')[0].Trim();
+                Helpers.Settings.AbsenceCodeForScanning = selected.Split('-').Last().Trim();
             }
 
             string defaultAbsCode = Helpers.Settings.AbsenceCodeForScanning;
@@ -355,6 +355,7 @@ namespace Student360Mobile.Pages
 
         private void Scan()
         {
+            MakePage();
             var options = new ZXing.Mobile.MobileBarcodeScanningOptions()
             {
                 TryHarder = true,
@@ -386,7 +387,7 @@ namespace Student360Mobile.Pages
                         if (!Globals.DistrictLogin.V10)
                             student.AttendanceCode = string.Empty;
                         else
-                            student.AttendanceCode = this._V10DefaultPresentCode;
+                            student.AttendanceCode = _attendanceCodeLookup.First(o => o.CodeDescription == this._V10DefaultPresentCode).Code;
                         student.IsEdit = true;
 
                         foreach (AttendancePeriod period in student.AttendancePeriods)
@@ -408,6 +409,7 @@ namespace Student360Mobile.Pages
                     Beep("buzz.mp3");
                     Toast(result.Text + " not found!");
                 }
+                MakePage();
             }
         }
 

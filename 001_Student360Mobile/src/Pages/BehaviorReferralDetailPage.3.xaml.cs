@@ -130,7 +130,7 @@ namespace Student360Mobile.Pages
                 var coursePicker = new Picker
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
-                    ItemDisplayBinding = new Binding("Description", BindingMode.TwoWay),
+                    ItemDisplayBinding = new Binding("CodeDescription", BindingMode.TwoWay),
                     Title = "",
                     Style = GetStyle("minorPicker"),
                     VerticalOptions = LayoutOptions.Center

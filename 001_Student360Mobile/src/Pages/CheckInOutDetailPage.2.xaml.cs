@@ -65,7 +65,7 @@ namespace Student360Mobile.Pages
 					Placeholder = "Reason",
 					TextColor = (Color)FindResource("fontColor")
 				};
-				reasonEditor.SetBinding(Editor.TextProperty, "Reason", BindingMode.OneWay);
+				reasonEditor.SetBinding(Editor.TextProperty, "Reason", BindingMode.TwoWay);
 				reasonLayout.Children.Add(reasonEditor);
 				grid.Children.Add(reasonLayout, 0, 1);
 				Grid.SetColumnSpan(reasonLayout, 2);

@@ -125,7 +125,7 @@ namespace Student360Mobile.Pages
 
             MessagingCenter.Subscribe<CommonAddAttachment>(this, "MULTIATTACHMENENTCOMPLETE", (sender) =>
             {
-                blnRedirectFromAttachment = false;
+                blnRedirectFromAttachment = true;
 
                 if (Globals.AttachmentData != null && !string.IsNullOrEmpty(Globals.AttachmentData.DocumentBase64))
                 {

@@ -75,6 +75,7 @@ namespace Student360Mobile.Pages
                                 o.WaiverProgramID = convertedValue;
                                 o.AppID = application.ID;
                                 o.StudentIds = new List<int>();
+                                o.ShareWith = "";
                                 application.InfoSharing.Add(o);
                             }
                         }

@@ -214,6 +214,10 @@ namespace Student360Mobile.Pages
                     {
                         application.Children.Where(o => o.IsStudent == student.IsStudent).FirstOrDefault(o => o == student).Programs = new List<FreeReducedMealAppChildProgram>();
                     }
+                    if (!student.Programs.Any(p => p.ProgramID == x))
+                    {
+                        student.Programs.Add(new FreeReducedMealAppChildProgram { ChildID = student.ID, ProgramID = x });
+                    }
 
                     CheckBox cbox = new CheckBox
                     {

@@ -118,7 +118,7 @@ namespace Student360Mobile.Pages
                     StudentAppsList.ItemsSource = familyApps.OrderByDescending(O => O.CreatedDate);
 
                     showCurrentStatusLabel.IsVisible = false;
-                    if (familyApps.Where(o => o.Status == "submitted").Any())
+                    if (familyApps.Where(o => o.Status.ToLower() == "submitted").Any())
                     {
                         showCurrentStatusLabel.IsVisible = true;
                     }

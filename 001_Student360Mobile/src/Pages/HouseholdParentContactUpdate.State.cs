@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Student360Mobile.Models;
+using Xamarin.Forms;
 
 namespace Student360Mobile.Pages
 {
@@ -18,6 +19,8 @@ namespace Student360Mobile.Pages
             Title = name;
             peopleId = PeopleId;
             portalArea = prefix;
+            LinkStudentList.ItemTemplate = CreateLinkStudentListItemTemplate();
+            MessagingCenter.Subscribe<HouseholdParentContctLinkedStudent>(this, "LinkedStudentDeleted", sender => AddLinkedStudents());
         }
 
         protected override async void OnAppearing()
@@ -33,6 +36,10 @@ namespace Student360Mobile.Pages
             MaritalStatusLookup = marital.Result;
             LanguageLookUp = language.Result;
             LanguageLookUpWritten = language.Result;
+            RelationshipPicker.ItemsSource = RelationshipLookup;
+            MaritalStatusPicker.ItemsSource = MaritalStatusLookup;
+            LanguageSpokenPicker.ItemsSource = LanguageLookUp;
+            LanguageWrittenPicker.ItemsSource = LanguageLookUpWritten;
             await RefreshPageWithDB();
             InitialLoad = false;
         }

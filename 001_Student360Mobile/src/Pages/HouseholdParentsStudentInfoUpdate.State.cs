@@ -40,6 +40,44 @@ namespace Student360Mobile.Pages
             SetControlsState();
         }
 
+        async void ToolbarBackButton_Clicked(object sender, EventArgs e)
+        {
+            if (!IsDirty || await DisplayAlert("Back", "All the Unsaved Changes will be lost. Are you sure want to proceed ?", "Yes", "No"))
+                await Navigation.PopModalAsync();
+        }
+
+        async void ToolbarSaveButton_Clicked(object sender, EventArgs e)
+        {
+            if (PageIsBusy)
+                return;
+            PageIsBusy = true;
+            await SaveData();
+            PageIsBusy = false;
+        }
+
+        async void ToolbarResetButton_Clicked(object sender, EventArgs e)
+        {
+            if (PageIsBusy || !await DisplayAlert("Reset Form", "All existing changes on this form will be undone.", "Continue", "Cancel"))
+                return;
+            await Globals.SisService.DeleteParentPortalDataUpdateStudent(Globals.FamilyIdUHD);
+            await RefreshPageWithDB();
+        }
+
+        // Copies a picked code into the student's (or address's) new value, as SaveData reads it.
+        void Picker_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (InitialLoad || !((sender as Picker).SelectedItem is LookUpData item))
+                return;
+            IsDirty = true;
+            if (sender == GenderPicker) StudentToDisplay.GenderNew = item.Id;
+            else if (sender == LivesWithPicker) StudentToDisplay.LivesWithNew = item.Id;
+            else if (sender == EthnicityPicker) StudentToDisplay.EthnicityNew = item.Id;
+            else if (sender == StreetDirectionPicker || sender == StreetDirectionPicker1) ((sender == StreetDirectionPicker) ? PrimaryAddressData_V10 : MailingAddressData_V10).DirectionNew = item.Code;
+            else if (sender == StreetTypePicker || sender == StreetTypePicker1) ((sender == StreetTypePicker) ? PrimaryAddressData_V10 : MailingAddressData_V10).StreetTypeNew = item.Code;
+            else if (sender == StatePicker || sender == StatePicker1) ((sender == StatePicker) ? PrimaryAddressData_V10 : MailingAddressData_V10).StateNew = item.Id;
+            else ((sender == CountyPicker) ? PrimaryAddressData_V10 : MailingAddressData_V10).CountryNew = item.Code;
+        }
+
         void Race_CheckedChange(object sender, CheckedChangedEventArgs e, string raceId)
         {
             if (e.Value)

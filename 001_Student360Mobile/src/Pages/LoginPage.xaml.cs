@@ -314,6 +314,8 @@ namespace Student360Mobile.Pages
 
                         if (!string.IsNullOrWhiteSpace(Token.Login.access_token))
                         {
+                            // The years of this user, not those a cancelled family registration left behind.
+                            Globals.YearList = null;
                             var userInfo = await Globals.SisService.GetUser();
                             string info = string.Empty;
 

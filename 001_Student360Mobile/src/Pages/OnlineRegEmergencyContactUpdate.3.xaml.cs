@@ -266,7 +266,7 @@ namespace Student360Mobile.Pages
             var agreeLabel = new Label
             {
                 FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
-                FontFamily = (string)StaticResource("microLabel"),
+                Style = (Style)StaticResource("microLabel"),
                 Text = Translate("ORIAgreeMessage")
             };
             agreeStack.Children.Add(agreeLabel);
@@ -335,7 +335,7 @@ namespace Student360Mobile.Pages
             FormNumberLabel = new Label
             {
                 Margin = new Thickness(10, 5, 0, 0),
-                FontFamily = (string)StaticResource("sectionHeaderLabel"),
+                Style = (Style)StaticResource("sectionHeaderLabel"),
                 HorizontalOptions = LayoutOptions.CenterAndExpand
             };
             ButtonStack.Children.Add(FormNumberLabel);

@@ -282,7 +282,7 @@ namespace Student360Mobile.Pages
 
 			var agreeLabel = new Xamarin.Forms.Label();
 			agreeLabel.FontSize = Device.GetNamedSize(NamedSize.Micro, agreeLabel);
-			agreeLabel.FontFamily = (string)FindStaticResource("microLabel");
+			agreeLabel.Style = (Style)FindStaticResource("microLabel");
 			agreeLabel.Text = Translate("ORIAgreeMessage");
 			agreeStack.Children.Add(agreeLabel);
 			footerStack.Children.Add(agreeStack);
@@ -346,7 +346,7 @@ namespace Student360Mobile.Pages
 			ButtonStack.Children.Add(DeleteNonResidentStack);
 
 			FormNumberLabel = new Xamarin.Forms.Label { Margin = new Thickness(10, 5, 0, 0) };
-			FormNumberLabel.FontFamily = (string)FindStaticResource("sectionHeaderLabel");
+			FormNumberLabel.Style = (Style)FindStaticResource("sectionHeaderLabel");
 			FormNumberLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
 			ButtonStack.Children.Add(FormNumberLabel);
 			footerStack.Children.Add(ButtonStack);

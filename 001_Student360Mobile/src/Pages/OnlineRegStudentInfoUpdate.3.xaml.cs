@@ -238,7 +238,7 @@ namespace Student360Mobile.Pages
             var agreeLabel = new Label
             {
                 FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
-                FontFamily = StaticResource<string>("microLabel"),
+                Style = StaticResource<Style>("microLabel"),
                 Text = Translate("ORIAgreeMessage")
             };
             var agreeStack = new StackLayout
@@ -299,7 +299,7 @@ namespace Student360Mobile.Pages
             FormNumberLabel = new Label
             {
                 Margin = new Thickness(10, 5, 0, 0),
-                FontFamily = StaticResource<string>("sectionHeaderLabel"),
+                Style = StaticResource<Style>("sectionHeaderLabel"),
                 HorizontalOptions = LayoutOptions.CenterAndExpand
             };
 

@@ -397,7 +397,6 @@ namespace Student360Mobile.ViewModels
                 StateLookUp = await StateTask;
                 CountyLookup = await CountyListTask;
             }
-            else
             {
                 // This task fetches the language lookup, which fills LanguageSpokenLookUp.
                 Task<List<LookUpData>> CountyListTask = Globals.SisService.GetLanguageLookup(false);

@@ -1,0 +1,160 @@
+using Xunit;
+
+namespace Student360Mobile.Tests
+{
+    /// <summary>Update household data (issue 8): each form of the hub edited, saved, and shown again when reopened.
+    /// The server is shared by the tests of one run, so each test changes fields no other test reads.</summary>
+    public class HouseholdTests
+    {
+        /// <summary>Signs in as parent1 and opens a form of the Update Household Data hub.</summary>
+        static Phone Open(string form)
+        {
+            var phone = new Phone();
+            phone.SignIn("parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| Update Household Data");
+            phone.Tap("row: " + form);
+            return phone;
+        }
+
+        static void Pick(Phone phone, string picker, int choice)
+        {
+            phone.Screen.Pick(phone.Screen.Find(picker), choice);
+            phone.Screen.WaitIdle();
+        }
+
+        [Fact]
+        public void HubListsThePacketFormsInSequence()
+        {
+            var phone = Open("Addresses");
+            phone.Tap("button: Back");
+            var hub = phone.Shows;
+            var order = new[] { "Parent/Contact Information", "Addresses", "Student Information", "Emergency Contacts", "Non-Resident Parents", "Health/Medical" };
+            for (var i = 1; i < order.Length; i++)
+                Assert.True(hub.IndexOf(order[i - 1]) < hub.IndexOf(order[i]), hub);
+        }
+
+        [Fact]
+        public void ContactChangeIsSavedAndShownAgain()
+        {
+            var phone = Open("Parent/Contact Information");
+            phone.Tap("row: Carlos");
+            phone.Type("baseentry: 217-555-0111", "217-555-0999");
+            Pick(phone, "picker : Father", 3);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Carlos");
+            phone.Expect("baseentry: 217-555-0999");
+            phone.Expect("picker : Grandparent");
+        }
+
+        [Fact]
+        public void ContactWithoutLastNameIsRefused()
+        {
+            var phone = Open("Parent/Contact Information");
+            phone.Tap("row: Maria");
+            phone.Type("baseentry: Lopez", "");
+            phone.Tap("button: Save");
+            phone.Expect("Required Red Field");
+        }
+
+        [Fact]
+        public void LinkedStudentRemovedFromAContactStaysRemoved()
+        {
+            var phone = Open("Parent/Contact Information");
+            phone.Tap("row: Carlos");
+            phone.Tap("row: Daniel Lopez");
+            phone.Tap("button: Delete");
+            Assert.DoesNotContain("row: Daniel Lopez", phone.Shows);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Carlos");
+            phone.Expect("row: Sofia Lopez");
+            Assert.DoesNotContain("row: Daniel Lopez", phone.Shows);
+        }
+
+        [Fact]
+        public void AddressChangeIsSavedAndMarkedUpdated()
+        {
+            var phone = Open("Addresses");
+            phone.Type("baseentry: Evergreen", "Maple");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Expect("row: Addresses | Updated");
+            phone.Tap("row: Addresses");
+            phone.Expect("baseentry: Maple");
+        }
+
+        [Fact]
+        public void AddressWithoutHouseNumberIsRefused()
+        {
+            var phone = Open("Addresses");
+            phone.Type("baseentry: 742", "");
+            phone.Tap("button: Save");
+            phone.Expect("Required Red Field");
+        }
+
+        [Fact]
+        public void StudentInformationChangeIsSavedAndShownAgain()
+        {
+            var phone = Open("Student Information");
+            phone.Tap("row: Lopez, Sofia");
+            phone.Type("baseentry: Ana", "Marie");
+            Pick(phone, "picker : Both Parents", 2);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Lopez, Sofia");
+            phone.Expect("baseentry: Marie");
+            phone.Expect("picker : Mother");
+        }
+
+        [Fact]
+        public void EmergencyContactChangeIsSavedAndShownAgain()
+        {
+            var phone = Open("Emergency Contacts");
+            phone.Tap("row: Rosa");
+            phone.Type("baseentry: 217-555-0150", "217-555-0777");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Rosa");
+            phone.Expect("baseentry: 217-555-0777");
+        }
+
+        [Fact]
+        public void NonResidentParentChangeIsSavedAndShownAgain()
+        {
+            var phone = Open("Non-Resident Parents");
+            phone.Type("entry: Chicago", "Peoria");
+            phone.Tap("button: Save");
+            phone.Expect("row: Non-Resident Parents | Updated");
+            phone.Tap("row: Non-Resident Parents");
+            phone.Expect("entry: Peoria");
+        }
+
+        [Fact]
+        public void DoctorChangeIsSavedWithTheHealthForm()
+        {
+            var phone = Open("Health/Medical");
+            phone.Tap("row: Sofia Lopez");
+            phone.Tap("tap: Dr. Ann Hill");
+            phone.Type("baseentry: Dr. Ann Hill", "Dr. Ann Hale");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Sofia Lopez");
+            phone.Expect("tap: Dr. Ann Hale");
+        }
+
+        [Fact]
+        public void DoctorWithoutNameIsRefused()
+        {
+            var phone = Open("Health/Medical");
+            phone.Tap("row: Daniel Lopez");
+            phone.Tap("tap: Add New Doctor");
+            phone.Tap("button: Save");
+            phone.Expect("Required Red Field");
+        }
+    }
+}

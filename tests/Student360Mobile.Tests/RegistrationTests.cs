@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Student360Mobile.Tests
+{
+    /// <summary>Online registration (the packet and its forms) and registering a new family from the sign-in page.</summary>
+    public class RegistrationTests : IDisposable
+    {
+        // The registration pages keep the registration years in Globals.YearList, which the next sign-in in this process would reuse,
+        // and the students typed in Globals.FamilyRegistrationStudentList, which the next registration in this process would show.
+        public RegistrationTests() => Dispose();
+
+        public void Dispose()
+        {
+            Globals.YearList = null;
+            Globals.FamilyRegistrationStudentList = null;
+        }
+
+        /// <summary>Taps the first item with the text that comes after the line with the label.</summary>
+        static void TapAfter(Phone phone, string label, string text)
+        {
+            phone.Expect(label);
+            var lines = phone.Screen.Render().Split('\n');
+            var line = lines.SkipWhile(l => !l.Contains(label)).First(l => l.StartsWith("[") && l.Contains(text));
+            phone.Screen.Tap(int.Parse(line.Substring(1, line.IndexOf(']') - 1)));
+            phone.Screen.WaitIdle();
+        }
+
+        static Phone OpenPacket(string user = "parent1", string password = "Parent#2026")
+        {
+            var phone = new Phone();
+            phone.SignIn(user, password);
+            phone.Tap("toolbar: Done");
+            TapAfter(phone, "Online Registration In Progress", "View");
+            return phone;
+        }
+
+        [Fact]
+        public void PacketListsTheFamilysFormsAndAttachments()
+        {
+            var phone = OpenPacket();
+            phone.Expect("Household of Maria Lopez");
+            phone.Expect("Household Addresses | Incomplete");
+            phone.Expect("Sofia Lopez");
+            phone.Expect("Proof of residence | * | A utility bill or lease in your name | [No file attached]");
+        }
+
+        [Fact]
+        public void NextStepsFromOneFormToTheNext()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Household Addresses");
+            phone.Expect("== OnlineRegHouseholdAddressUpdate ==");
+            phone.Tap("button: Next");
+            phone.Expect("== OnlineRegHouseholdParentUpdate ==");
+            phone.Expect("Form 2 Of 7");
+            phone.Expect("entry: Maria");
+        }
+
+        /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
+        static Phone StartRegistration(string email, out string mail)
+        {
+            var phone = new Phone();
+            phone.PickDistrict();
+            phone.Tap("Register New Family");
+            phone.Tap("tap: Next");
+            phone.Tap("tap: Next");
+            phone.Type("(Email Address)", email);
+            var log = new StringWriter();
+            var output = Console.Out;
+            Console.SetOut(log);
+            try { phone.Tap("tap: Next"); }
+            finally { Console.SetOut(output); }
+            phone.Expect("Email Sent To " + email);
+            mail = log.ToString();
+            return phone;
+        }
+
+        [Fact]
+        public void CodeFromTheMailOpensTheParentStep()
+        {
+            var phone = StartRegistration("rivera.family@example.com", out var mail);
+            var code = Regex.Match(mail, @"\[mail\] to rivera.family@example.com: .*code is (\d+)").Groups[1].Value;
+            Assert.NotEqual("", code);
+            phone.Type("(Code)", code);
+            phone.Tap("tap: Next");
+            phone.Expect("== RegisterFamilyParent ==");
+            phone.Expect("Acedemic Year- ");
+        }
+
+        static void Pick(Phone phone, string picker, int choice)
+        {
+            phone.Expect(picker);
+            phone.Screen.Pick(phone.Screen.Find(picker), choice);
+            phone.Screen.WaitIdle();
+        }
+
+        /// <summary>A new family through the code, parent and address steps to the students step.</summary>
+        static Phone ToStudentStep(string email)
+        {
+            var phone = StartRegistration(email, out var mail);
+            phone.Type("(Code)", Regex.Match(mail, @"code is (\d+)").Groups[1].Value);
+            phone.Tap("tap: Next");
+            phone.Type("(First Name)", "Ana");
+            phone.Type("(Last Name)", "Rivera");
+            Pick(phone, "picker Relationship", 1);
+            phone.Tap("| Next");
+            phone.Type("(House)", "12");
+            phone.Type("(Street)", "Oak");
+            Pick(phone, "picker City", 1);
+            phone.Tap("| Next");
+            phone.Expect("== RegisterFamilyStudent ==");
+            return phone;
+        }
+
+        /// <summary>Fills the student shown: name, birth date (after its label), gender, ethnicity and the first race.</summary>
+        static void Student(Phone phone, string first, string last, string birth)
+        {
+            phone.Type("entry: (First Name)", first);
+            phone.Type("entry: (Last Name)", last);
+            var line = phone.Screen.Render().Split('\n').SkipWhile(l => !l.Contains("Birth Date")).First(l => l.StartsWith("["));
+            phone.Screen.Type(int.Parse(line.Substring(1, line.IndexOf(']') - 1)), birth);
+            Pick(phone, "picker Gender", 1);
+            Pick(phone, "picker Ethnicity", 2);
+            phone.Tap("check: [ ]");
+        }
+
+        [Fact]
+        public void NewFamilyRegistersItsStudentsAndSignsIn()
+        {
+            var phone = ToStudentStep("rivera.home@example.com");
+            Student(phone, "Lucas", "Rivera", "05/20/2016");
+            phone.Tap("tap: Add Student");
+            phone.Expect("picker : Student 2");
+            Student(phone, "Mia", "Rivera", "08/02/2019");
+            phone.Tap("tap: Add Student");
+            phone.Type("entry: (First Name)", "Extra");
+            phone.Tap("tap: Delete Student");
+            phone.Expect("picker : Student 2   [1) Student 1  2) Student 2]");
+            phone.Tap("| Next");
+            phone.Answer("Register Family Student Proceed Button");
+            phone.Expect("rivera.home@example.com");
+            phone.Type("baseentry: ()", "Rivera#2026");
+            phone.Type("baseentry: ()", "Rivera#2026");
+            phone.Tap("| Save");
+            phone.Expect("Household of Ana Rivera");
+            phone.Expect("Student Information 2 Added | Incomplete");
+        }
+
+        [Fact]
+        public void StudentAlreadyAtTheDistrictIsRefused()
+        {
+            var phone = ToStudentStep("lopez.again@example.com");
+            Student(phone, "Sofia", "Lopez", "04/12/2018");
+            phone.Tap("| Next");
+            phone.Expect("Duplicate Student\nSofia Lopez 04/12/2018");
+        }
+
+        /// <summary>The number of the first item after the line with the label.</summary>
+        static int After(Phone phone, string label)
+        {
+            phone.Expect(label);
+            var line = phone.Screen.Render().Split('\n').SkipWhile(l => !l.Contains(label)).First(l => l.StartsWith("["));
+            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+        }
+
+        /// <summary>From the packet list: Add Student, the student's name, birth date, gender, grade, ethnicity and race, then Save.</summary>
+        static Phone AddStudent(string first, string last, string birth)
+        {
+            var phone = OpenPacket("orfamily1", "Family#2026");
+            phone.Tap("| Add Student");
+            phone.Expect("picker : ");
+            // A student added before shows first: add another.
+            if (phone.Screen.Find("picker : New Student") == 0)
+                phone.Tap("| Add Student");
+            phone.Screen.Type(After(phone, "First Name *"), first);
+            phone.Screen.Type(After(phone, "Last Name *"), last);
+            phone.Screen.Type(After(phone, "Birth Date"), birth);
+            phone.Screen.Pick(After(phone, "Gender"), 2);
+            phone.Screen.Pick(After(phone, "Grade"), 1);
+            phone.Screen.Pick(After(phone, "Ethnicity"), 2);
+            phone.Screen.Tap(After(phone, "Race"));
+            phone.Tap("| Save");
+            return phone;
+        }
+
+        [Fact]
+        public void NewStudentJoinsThePacket()
+        {
+            var phone = AddStudent("Leo", "Bennett", "2021-06-01");
+            phone.Expect("Student Information 1 Added | Incomplete");
+        }
+
+        [Fact]
+        public void StudentAddedToThePacketWhoIsAlreadyAtTheDistrictIsRefused()
+        {
+            var phone = AddStudent("Emma", "Carter", "2011-02-17");
+            phone.Expect("!! alert: Possible Duplicate Entry");
+            phone.Expect("Emma Carter 02/17/11");
+        }
+
+        [Fact]
+        public void PacketWithEveryFormCompleteIsSubmitted()
+        {
+            var phone = OpenPacket("orfamily2", "Family#2026");
+            phone.Expect("!! alert: Submit Forms ?");
+            phone.Answer("Yes");
+            phone.Expect("Congratulations");
+            phone.Answer("OK");
+            phone.Expect("Emergency Contacts | Submitted");
+        }
+
+        [Fact]
+        public void WrongCodeIsRefused()
+        {
+            var phone = StartRegistration("wrong.code@example.com", out _);
+            phone.Type("(Code)", "000000");
+            phone.Tap("tap: Next");
+            phone.Expect("!! alert: Invalid Email/Code Combination");
+            phone.Answer("Close");
+            phone.Expect("Email Sent To wrong.code@example.com");
+        }
+    
+        [Fact]
+        public void StudentInformationSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Student Information");
+            phone.Screen.Type(After(phone, "Middle Name"), "Marie");
+            phone.Tap("| Save");
+            phone.Tap("| Return to List");
+            phone.Tap("Student Information | Incomplete | Last Updated");
+            phone.Expect("entry: Marie");
+        }
+
+        [Fact]
+        public void StudentInformationMarkedCompleteWithoutFirstNameIsRefused()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Student Information");
+            phone.Screen.Type(After(phone, "First Name *"), "");
+            phone.Screen.Tap(int.Parse(Regex.Match(phone.Screen.Render(), @"\[(\d+)\] check: \[ \]\n    ORI Agree").Groups[1].Value));
+            phone.Tap("| Save");
+            phone.Expect("!! alert: Error\nRequired Red Field\nFirst Name");
+        }
+    }
+}
