@@ -38,7 +38,7 @@ namespace Student360Mobile.Stubs.Server
                 var a = ay + ((int?)y["_offset"] ?? 0);
                 var name = $"{a}-{a + 1}";
                 y["StartDate"] = Iso(new DateTime(a, 8, 1));
-                y["EndDate"] = Iso(new DateTime(a + 1, 6, 30));
+                y["EndDate"] = Iso(new DateTime(a + 1, 7, 31));
                 y["AYIdentifier"] = name;
                 y["Description"] = name;
                 y["Term"] = name;
@@ -173,10 +173,11 @@ namespace Student360Mobile.Stubs.Server
         public bool IsSchoolDay(DateTime d, int yearId)
         {
             var y = Year(yearId);
-            return y != null && d >= D(y["StartDate"]) && d <= D(y["EndDate"]) && d.DayOfWeek != DayOfWeek.Saturday
-                && d.DayOfWeek != DayOfWeek.Sunday && !T("noSchoolDays").Any(n => D(n["Date"]) == d.Date);
+            // Today is always a school day on which every section meets, so the app looks the same whatever day it is run.
+            return y != null && d >= D(y["StartDate"]) && d <= D(y["EndDate"]) && (d.Date == DateTime.Today || d.DayOfWeek != DayOfWeek.Saturday
+                && d.DayOfWeek != DayOfWeek.Sunday && !T("noSchoolDays").Any(n => D(n["Date"]) == d.Date));
         }
 
-        public static bool Meets(JObject section, DateTime d) => ((string)section["_days"] ?? "MTWRF").Contains("UMTWRFS"[(int)d.DayOfWeek]);
+        public static bool Meets(JObject section, DateTime d) => d.Date == DateTime.Today || ((string)section["_days"] ?? "MTWRF").Contains("UMTWRFS"[(int)d.DayOfWeek]);
     }
 }
