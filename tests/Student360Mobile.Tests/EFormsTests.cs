@@ -54,6 +54,24 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void ClosingTheCriticalMessageLeavesTheSubmittedForm()
+        {
+            var phone = new Phone();
+            phone.SignIn("parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| E Forms");
+            phone.Tap("button: Optional");
+            phone.Tap("row: Photo release");
+            phone.Tap("tap: No");
+            phone.Tap("| Submit");
+            phone.Answer("OK");
+            phone.Expect("Please call the school office");
+            phone.Tap("toolbar: Close");
+            phone.Expect("row: Photo release | for Sofia Lopez | No due date | Submitted by Maria Lopez");
+        }
+
+        [Fact]
         public void StaffSavesAFormForLaterAndReopensIt()
         {
             var phone = new Phone();

@@ -119,10 +119,14 @@ namespace Student360Mobile.Tests
         public void ExpiredSessionOnResumeGoesBackToSignIn()
         {
             var phone = new Phone();
-            Environment.SetEnvironmentVariable("S360_TOKEN_SECONDS", "2");
+            phone.PickDistrict();
+            phone.Type("(User Name)", "staff1");
+            phone.Type("(Password)", "Staff#2026");
+            Environment.SetEnvironmentVariable("S360_TOKEN_SECONDS", "8");
+            var expires = DateTime.UtcNow.AddSeconds(8);
             try
             {
-                phone.SignIn("staff1", "Staff#2026");
+                phone.Tap("button: Login");
                 phone.Expect("toolbar: Done");
             }
             finally
@@ -130,7 +134,9 @@ namespace Student360Mobile.Tests
                 Environment.SetEnvironmentVariable("S360_TOKEN_SECONDS", null);
             }
             phone.Screen.Sleep();
-            Thread.Sleep(2500);
+            var left = expires.AddSeconds(3) - DateTime.UtcNow;
+            if (left > TimeSpan.Zero)
+                Thread.Sleep(left);
             phone.Screen.Resume();
             phone.Expect("Session Expired");
             phone.Answer("OK");

@@ -33,8 +33,9 @@ namespace Student360Mobile.Pages
         {
             try
             {
-                MessagingCenter.Send(this, nameof(AlertModalPage));
+                // Off the stack first: the page that listens closes itself with PopModalAsync, which takes the top page.
                 this.Navigation.PopModalAsync();
+                MessagingCenter.Send(this, nameof(AlertModalPage));
             }
             catch (Exception ex)
             {
