@@ -122,21 +122,14 @@ namespace Student360Mobile.Tests
             phone.PickDistrict();
             phone.Type("(User Name)", "staff1");
             phone.Type("(Password)", "Staff#2026");
-            Environment.SetEnvironmentVariable("S360_TOKEN_SECONDS", "8");
-            var expires = DateTime.UtcNow.AddSeconds(8);
-            try
-            {
-                phone.Tap("button: Login");
-                phone.Expect("toolbar: Done");
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("S360_TOKEN_SECONDS", null);
-            }
+            phone.Tap("button: Login");
+            phone.Expect("toolbar: Done");
             phone.Screen.Sleep();
-            var left = expires.AddSeconds(3) - DateTime.UtcNow;
-            if (left > TimeSpan.Zero)
-                Thread.Sleep(left);
+            // the signed-in sessions end on the server while the app sleeps
+            var sessions = (System.Collections.Generic.Dictionary<string, Session>)typeof(Store)
+                .GetField("sessions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Program.LastStore);
+            foreach (var session in sessions.Values.Where(s => s.UserId != 0))
+                session.Expires = DateTime.UtcNow.AddSeconds(-1);
             phone.Screen.Resume();
             phone.Expect("Session Expired");
             phone.Answer("OK");
