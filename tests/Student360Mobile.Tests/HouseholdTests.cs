@@ -1,3 +1,5 @@
+using System.Linq;
+using Student360Mobile.Stubs.Server;
 using Xunit;
 
 namespace Student360Mobile.Tests
@@ -21,6 +23,20 @@ namespace Student360Mobile.Tests
         static void Pick(Phone phone, string picker, int choice)
         {
             phone.Screen.Pick(phone.Screen.Find(picker), choice);
+            phone.Screen.WaitIdle();
+        }
+
+        /// <summary>The number of the first item under the line with the label.</summary>
+        static int After(Phone phone, string label)
+        {
+            phone.Expect(label);
+            var line = phone.Shows.Split('\n').SkipWhile(l => !l.Contains(label)).First(l => l.StartsWith("["));
+            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+        }
+
+        static void TypeAfter(Phone phone, string label, string text)
+        {
+            phone.Screen.Type(After(phone, label), text);
             phone.Screen.WaitIdle();
         }
 
@@ -57,6 +73,21 @@ namespace Student360Mobile.Tests
             phone.Type("baseentry: Lopez", "");
             phone.Tap("button: Save");
             phone.Expect("Required Red Field");
+        }
+
+        [Fact]
+        public void NewContactIsLinkedToTheFamilysStudentsWhenSaved()
+        {
+            var phone = Open("Parent/Contact Information");
+            phone.Tap("button: Add New");
+            Assert.DoesNotContain("Link Student", phone.Shows);
+            TypeAfter(phone, "    First Name", "Nora");
+            TypeAfter(phone, "    Last Name", "Diaz");
+            Pick(phone, "picker : -   [1) Mother", 4);
+            phone.Tap("button: Save");
+            phone.Tap("row: Nora | Diaz | Aunt/Uncle");
+            phone.Expect("row: Sofia Lopez");
+            phone.Expect("row: Daniel Lopez");
         }
 
         [Fact]
@@ -122,6 +153,33 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void EmergencyContactAddedForAStudentIsSavedWithTheStudent()
+        {
+            var phone = Open("Emergency Contacts");
+            phone.Tap("button: Add Contact");
+            TypeAfter(phone, "First Name *", "Lena");
+            TypeAfter(phone, "Last Name *", "Park");
+            Pick(phone, "picker : -", 4);
+            phone.Screen.Tap(After(phone, "Associated Student"));
+            phone.Screen.WaitIdle();
+            phone.Tap("button: Save");
+            phone.Tap("row: Lena | Park | Aunt/Uncle");
+            phone.Expect("check: [x]\n    Sofia Lopez\n[21] picker : Aunt/Uncle");
+        }
+
+        [Fact]
+        public void EmergencyContactDeletedIsMarkedForDeletion()
+        {
+            var phone = Open("Emergency Contacts");
+            phone.Tap("row: Tom");
+            phone.Tap("button: Delete Emergency Contact");
+            phone.Answer("Ok");
+            phone.Expect("row: Tom | Baker | Neighbor |  (Marked for Deletion)");
+            Assert.Contains(Program.LastStore.T("uhdSaved"), d => (string)d["_area"] == "emergency"
+                && d["ParentPortalDataUpdateEmergencyContactDetail"].Any(c => (string)c["FirstName"] == "Tom" && (bool)c["RemoveContact"]));
+        }
+
+        [Fact]
         public void NonResidentParentChangeIsSavedAndShownAgain()
         {
             var phone = Open("Non-Resident Parents");
@@ -155,6 +213,26 @@ namespace Student360Mobile.Tests
             phone.Tap("tap: Add New Doctor");
             phone.Tap("button: Save");
             phone.Expect("Required Red Field");
+        }
+
+        [Fact]
+        public void ConditionAndRestrictionAddedAreSavedWithTheHealthForm()
+        {
+            var phone = Open("Health/Medical");
+            phone.Tap("row: Daniel Lopez");
+            phone.Tap("tap: Add New Condition");
+            Pick(phone, "picker", 2);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("tap: Add New Restriction");
+            TypeAfter(phone, "Item *", "Milk");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("button: Save");
+            phone = Open("Health/Medical");
+            phone.Tap("row: Daniel Lopez");
+            phone.Expect("tap: Diabetes");
+            phone.Expect("tap: Milk");
         }
     }
 }

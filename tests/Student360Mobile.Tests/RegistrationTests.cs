@@ -246,5 +246,45 @@ namespace Student360Mobile.Tests
             phone.Tap("| Save");
             phone.Expect("!! alert: Error\nRequired Red Field\nFirst Name");
         }
+
+        [Fact]
+        public void EmergencyContactSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Emergency Contacts");
+            phone.Type("entry: 217-555-0150", "217-555-0199");
+            phone.Screen.Pick(After(phone, "Relationship *"), 4);
+            // Sofia's relationship to the contact (the first student's picker).
+            phone.Screen.Pick(After(phone, "Relationship Of Contact *"), 5);
+            // Return to List saves the form first.
+            phone.Tap("| Return to List");
+            phone.Tap("Emergency Contacts | Incomplete | Last Updated");
+            phone.Expect("entry: 217-555-0199");
+            phone.Expect("picker : Aunt/Uncle");
+            phone.Expect("picker : Neighbor");
+        }
+
+        [Fact]
+        public void AttachmentIsAddedDownloadedAndDeleted()
+        {
+            var phone = OpenPacket("orfamily1", "Family#2026");
+            var photo = Path.Combine(Directory.CreateDirectory(Path.Combine(phone.Files, "Pictures")).FullName, "certificate.jpg");
+            File.WriteAllText(photo, "birth certificate");
+            phone.Tap("Birth certificate");
+            phone.Answer("Edit");
+            phone.Tap("button: BROWSE");
+            phone.Answer("Choose image from Photo Library");
+            phone.Answer(photo);
+            phone.Tap("button: SAVE");
+            phone.Tap("Birth certificate | A copy of the new student's birth certificate | certificate.jpg");
+            phone.Answer("Download");
+            // The viewer's stand-in keeps the file the server sent back in the phone's files folder.
+            var kept = Path.Combine(phone.Files, "certificate.jpg");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Phone.Output.Contains("[document] image/jpeg saved at " + kept), 20000));
+            Assert.Equal("birth certificate", File.ReadAllText(kept));
+            phone.Tap("Birth certificate");
+            phone.Answer("Delete");
+            phone.Expect("Birth certificate | A copy of the new student's birth certificate | [No file attached]");
+        }
     }
 }

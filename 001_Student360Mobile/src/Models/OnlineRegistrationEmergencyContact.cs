@@ -264,7 +264,8 @@ namespace Student360Mobile.Models
         public int StudentId { get { return _StudentId; } set { _StudentId = value; OnPropertyChanged("StudentId"); } }
         public int EmergencyContactId { get { return _EmergencyContactId; } set { _EmergencyContactId = value; OnPropertyChanged("EmergencyContactId"); } }
         public bool StudentChecked { get { return _StudentChecked; } set { _StudentChecked = value; OnPropertyChanged("StudentChecked"); } }
-        public bool StudentCheckedNew { get { return _StudentCheckedNew; } set { _StudentCheckedNew = value; OnPropertyChanged("StudentCheckedNew"); } }
+        // The tick's binding writes its value back when the row is shown; the same value again is no tick, so it keeps the relationship picked.
+        public bool StudentCheckedNew { get { return _StudentCheckedNew; } set { if (_StudentCheckedNew == value) return; _StudentCheckedNew = value; OnPropertyChanged("StudentCheckedNew"); } }
         /// <summary>
         /// These properties are backed by the _LivesWith fields, and their colour is exposed as
         /// LivesWithBGColor.

@@ -15,6 +15,7 @@ namespace Student360Mobile.Pages
             if (parentsData == null)
             {
                 parentsData = new ParentPortalDataUpdateHouseholdParentContactsDTO();
+                v10LinkedStudents.IsVisible = false; // its save links it to the family's students
                 parentsData.PeopleId = peopleId;
                 parentsData.Id = Globals.TempID;
                 Globals.TempID = Globals.TempID - 1;

@@ -33,7 +33,7 @@ namespace Student360Mobile.Pages {
                 if (selectedCheckBox.StyleId == null) {
                     selectedCheckBox.StyleId = "Selected";
                 }
-                selectedCheckBox.SetBinding(CheckBox.IsCheckedProperty, new Binding("StudentCheckedNew", BindingMode.OneWay));
+                selectedCheckBox.SetBinding(CheckBox.IsCheckedProperty, new Binding("StudentCheckedNew", BindingMode.TwoWay));
                 selectedCheckBox.WidthRequest = 25d;
                 selectedCheckBox.HorizontalOptions = LayoutOptions.Start;
                 selectedCheckBox.ClassId = "Main";
@@ -107,7 +107,7 @@ namespace Student360Mobile.Pages {
                 leaveLayout.Children.Add(leaveLabel);
 
                 var leaveCheckBox = new CheckBox();
-                leaveCheckBox.SetBinding(CheckBox.IsCheckedProperty, new Binding("StudentAllowToLeaveNew", BindingMode.OneWay));
+                leaveCheckBox.SetBinding(CheckBox.IsCheckedProperty, new Binding("StudentAllowToLeaveNew", BindingMode.TwoWay));
                 leaveCheckBox.WidthRequest = 25d;
                 leaveCheckBox.HorizontalOptions = LayoutOptions.Center;
                 leaveCheckBox.SetBinding(VisualElement.IsVisibleProperty, new Binding("StudentId",

@@ -29,6 +29,7 @@ namespace Student360Mobile.Pages
         public HouseholdParentsEmergencyCtUpdate(ParentPortalDataUpdateEmergencyContactsDTO UpdateEmergencyContactData, int PeopleId)
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(AssociatedStudentsStack, new DataTemplate(new EmergencyContactTemplate { root = this }.LoadDataTemplate));
             PageData = UpdateEmergencyContactData;
             EmergencyData = PageData.ParentPortalDataUpdateEmergencyContactDetail.Where(o => o.PeopleId == PeopleId).FirstOrDefault();
 

@@ -239,7 +239,7 @@ namespace Student360Mobile.Pages
             Grid.SetColumn(formScroll, 0);
             FormDataStack = new StackLayout();
             FormDataStack.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("formData"));
-            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(new bab.bac { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(FormDataStack, new DataTemplate(LoadDataTemplate));
             formScroll.Content = FormDataStack;
             FormGrid.Children.Add(formScroll);
 

@@ -243,7 +243,7 @@ namespace Student360Mobile.ViewModels
             // at "0".
             try
             {
-                onlineRegHealthBaseData.CallingOrderNew = (_pageData.OnlineRegistrationEmergencyContactDetail.OrderByDescending(o => o.CallingOrderNew).FirstOrDefault().CallingOrder + 1).ToString();
+                onlineRegHealthBaseData.CallingOrderNew = (Convert.ToInt32(_pageData.OnlineRegistrationEmergencyContactDetail.OrderByDescending(o => o.CallingOrderNew).FirstOrDefault().CallingOrder) + 1).ToString();
             }
             catch(Exception ex)
             {
