@@ -24,7 +24,9 @@ namespace Student360Mobile.Stubs.Server
                 return new JArray(S.T("alerts").Where(a => ids.Contains((int)a["StudentId"]) && Store.D(a["StartDate"]) <= day && Store.D(a["EndDate"]) >= day));
             });
 
-            Get("Student/GetOnlineRegistrationFamilies", r => new JArray(S.T("orFamilies").Where(f => (int)f["FamilyId"] == (int)r.User["FamilyId"] && (int)f["_yearId"] == r.I("yearId"))));
+            // The user's own family and those that list the user among their parents (_userIds).
+            Get("Student/GetOnlineRegistrationFamilies", r => new JArray(S.T("orFamilies").Where(f => ((int)f["FamilyId"] == (int)r.User["FamilyId"] || Store.Ints(f["_userIds"]).Contains(r.UserId))
+                && (int)f["_yearId"] == r.I("yearId"))));
             Get("Student/GetOnlineRegistrationStatus", r => (string)S.T("orFamilies").FirstOrDefault(f => (int)f["FamilyId"] == (int)r.User["FamilyId"] && (int)f["_yearId"] == r.I("yearId"))?["Status"] ?? "");
             Get("Student/GetORYears", r => new JArray(S.T("years").Where(y => (bool?)y["OnlineRegistration"] == true && (S.Year(r.I("YearId")) is not JObject from || Store.D(y["StartDate"]) >= Store.D(from["StartDate"])))
                 .Select(y => S.YearFor(null, y))), Auth.None);

@@ -52,6 +52,26 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void FamilyChosenOnAV9DistrictOpensThatFamilysData()
+        {
+            var phone = new Phone();
+            phone.Tap("button: Continue");
+            phone.Type("searchbar", "Shelbyville");
+            phone.Tap("row: Shelbyville School District");
+            phone.Tap("button: Parent");
+            phone.Type("(User Name)", "parent1");
+            phone.Type("(Password)", "Parent#2026");
+            phone.Tap("button: Login");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| Update Household Data");
+            phone.Expect("tap: Household Parent | Sofia Lopez | Daniel Lopez");
+            phone.Tap("tap: Non-Resident Parent | Daniel Lopez");
+            phone.Tap("row: Addresses");
+            phone.Expect("baseentry: Lake");
+        }
+
+        [Fact]
         public void ContactChangeIsSavedAndShownAgain()
         {
             var phone = Open("Parent/Contact Information");
