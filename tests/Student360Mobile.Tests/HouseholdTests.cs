@@ -96,7 +96,7 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
-        public void NewContactIsLinkedToTheFamilysStudentsWhenSaved()
+        public void NewContactIsLinkedToTheFamilysStudentsWhenSavedThenDeleted()
         {
             var phone = Open("Parent/Contact Information");
             phone.Tap("button: Add New");
@@ -108,6 +108,25 @@ namespace Student360Mobile.Tests
             phone.Tap("row: Nora | Diaz | Aunt/Uncle");
             phone.Expect("row: Sofia Lopez");
             phone.Expect("row: Daniel Lopez");
+            phone.Tap("button: Delete");
+            phone.Expect("row: Nora | Diaz | Aunt/Uncle |  (Marked for Deletion)");
+        }
+
+        [Fact]
+        public void StudentLinkedToAContactIsSavedWithIt()
+        {
+            var phone = Open("Parent/Contact Information");
+            phone.Tap("row: Ana");
+            phone.Tap("button: Link Student");
+            phone.Expect("picker Select - Student: Daniel Lopez");
+            Pick(phone, "picker : -", 3);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Ana");
+            phone.Expect("row: Daniel Lopez");
+            Assert.DoesNotContain("Link Student", phone.Shows);
         }
 
         [Fact]
