@@ -15,15 +15,7 @@ namespace Student360Mobile.Tests
         {
             var phone = new Phone();
             if (v9)
-            {
-                phone.Tap("button: Continue");
-                phone.Type("searchbar", "Shelbyville");
-                phone.Tap("row: Shelbyville School District");
-                phone.Tap(user.StartsWith("student") ? "button: Student" : "button: Parent");
-                phone.Type("(User Name)", user);
-                phone.Type("(Password)", password);
-                phone.Tap("button: Login");
-            }
+                phone.SignInV9(user.StartsWith("student") ? "Student" : "Parent", user, password);
             else
                 phone.SignIn(user, password);
             phone.Tap("toolbar: Done");

@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Student360Mobile.Stubs.Server;
 using Xunit;
 
@@ -55,13 +56,7 @@ namespace Student360Mobile.Tests
         public void FamilyChosenOnAV9DistrictOpensThatFamilysData()
         {
             var phone = new Phone();
-            phone.Tap("button: Continue");
-            phone.Type("searchbar", "Shelbyville");
-            phone.Tap("row: Shelbyville School District");
-            phone.Tap("button: Parent");
-            phone.Type("(User Name)", "parent1");
-            phone.Type("(Password)", "Parent#2026");
-            phone.Tap("button: Login");
+            phone.SignInV9("Parent", "parent1", "Parent#2026");
             phone.Tap("toolbar: Done");
             phone.Screen.Menu();
             phone.Tap("| Update Household Data");
@@ -177,6 +172,38 @@ namespace Student360Mobile.Tests
             phone.Tap("row: Lopez, Sofia");
             phone.Expect("baseentry: Marie");
             phone.Expect("picker : Mother");
+        }
+
+        [Fact]
+        public void StudentAddedFromTheStudentListJoinsTheRegistrationPacket()
+        {
+            var phone = Open("Student Information");
+            phone.Tap("button: Add Student");
+            phone.Answer("The current school year 2026-2027");
+            TypeAfter(phone, "First Name *", "Mia");
+            TypeAfter(phone, "Last Name *", "Lopez");
+            TypeAfter(phone, "Birth Date", "2020-05-05");
+            Pick(phone, "picker : -   [1) Female", 1);
+            Pick(phone, "picker : -   [1) 01", 1);
+            Pick(phone, "picker : -   [1) Hispanic", 2);
+            phone.Screen.Tap(After(phone, "Race"));
+            try
+            {
+                phone.Tap("| Save");
+                phone.Expect("== Online Registration ==");
+                phone.Expect("Student Information 1 Added | Incomplete");
+            }
+            finally
+            {
+                // parent1's packet is the registration tests' too: the student leaves it again
+                var store = Program.LastStore;
+                foreach (var mia in store.T("students").Where(st => (string)st["FirstName"] == "Mia").ToList())
+                {
+                    foreach (var list in store.T("users").Concat(store.T("orPackets")).Select(o => o["_students"] as JArray).Where(l => l != null))
+                        list.Where(id => (int)id == (int)mia["Id"]).ToList().ForEach(id => id.Remove());
+                    mia.Remove();
+                }
+            }
         }
 
         [Fact]

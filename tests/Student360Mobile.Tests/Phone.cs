@@ -84,6 +84,18 @@ namespace Student360Mobile.Tests
             Expect("button: Login");
         }
 
+        /// <summary>From the first page to a user signed in on the V9 district, through the sign-in page's tab for that kind of user.</summary>
+        public void SignInV9(string tab, string user, string password)
+        {
+            Tap("button: Continue");
+            Type("searchbar", "Shelbyville");
+            Tap("row: Shelbyville School District");
+            Tap("button: " + tab);
+            Type("(User Name)", user);
+            Type("(Password)", password);
+            Tap("button: Login");
+        }
+
         /// <summary>From the first page to a signed-in user.</summary>
         public void SignIn(string user, string password)
         {

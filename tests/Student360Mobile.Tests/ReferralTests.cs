@@ -12,13 +12,7 @@ namespace Student360Mobile.Tests
         static Phone OpenReferrals()
         {
             var phone = new Phone();
-            phone.Tap("button: Continue");
-            phone.Type("searchbar", "Shelbyville");
-            phone.Tap("row: Shelbyville School District");
-            phone.Tap("button: Staff");
-            phone.Type("(User Name)", "staff1");
-            phone.Type("(Password)", "Staff#2026");
-            phone.Tap("button: Login");
+            phone.SignInV9("Staff", "staff1", "Staff#2026");
             phone.Tap("toolbar: Done");
             phone.Type("(Last Name)", "lo");
             phone.Tap("button: Search");

@@ -42,6 +42,9 @@ namespace Student360Mobile.ViewModels
             initialLoad = false;
             IsBusy = true;
             _pageService.ShowLoading();
+            // A student added from household data (V10) joins the packet of the year chosen there, whose student form this reads.
+            if (V10AddNewMode && Globals.ORAddNewStudentFromUHD && Globals.ORAddNewStudentFromUHDYearV10 != null)
+                Globals.ORUserPackets = await Globals.SisService.GetOnlineRegistrationUserPacket(string.Empty, false, Globals.ORAddNewStudentFromUHDYearV10.Id);
             PageData = await Globals.SisService.GetOnlineRegistrationStudent(LinkScreenId);
             Globals.ORStudent = PageData;
             GradesDataV10 = PageData.ORActivatedForGradeLevels;
