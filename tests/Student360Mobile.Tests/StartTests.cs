@@ -124,6 +124,8 @@ namespace Student360Mobile.Tests
             phone.Type("(Password)", "Staff#2026");
             phone.Tap("button: Login");
             phone.Expect("toolbar: Done");
+            // a file picked in an earlier test of this process (the host's picker never leaves the app) set the skip of the next check
+            Globals.IgnoreOnResumeCheck = false;
             phone.Screen.Sleep();
             // the signed-in sessions end on the server while the app sleeps
             var sessions = (System.Collections.Generic.Dictionary<string, Session>)typeof(Store)
