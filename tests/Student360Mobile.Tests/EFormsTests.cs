@@ -20,6 +20,18 @@ namespace Student360Mobile.Tests
         /// <summary>The PDF the app saved when it showed a submitted form.</summary>
         static string ShownPdf() => File.ReadAllText(Regex.Matches(Phone.Output, @"\[document\] application/pdf saved at (\S+)").Last().Groups[1].Value);
 
+        /// <summary>parent1 signed in, the E Forms list opened from the menu and its optional forms shown.</summary>
+        static Phone OpenOptionalForms()
+        {
+            var phone = new Phone();
+            phone.SignIn("parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| E Forms");
+            phone.Tap("button: Optional");
+            return phone;
+        }
+
         [Fact]
         public void ParentFillsInAndSubmitsTheRequiredFormFromTheHomeHeadline()
         {
@@ -56,12 +68,7 @@ namespace Student360Mobile.Tests
         [Fact]
         public void ClosingTheCriticalMessageLeavesTheSubmittedForm()
         {
-            var phone = new Phone();
-            phone.SignIn("parent1", "Parent#2026");
-            phone.Tap("toolbar: Done");
-            phone.Screen.Menu();
-            phone.Tap("| E Forms");
-            phone.Tap("button: Optional");
+            var phone = OpenOptionalForms();
             phone.Tap("row: Photo release");
             phone.Tap("tap: No");
             phone.Tap("| Submit");
@@ -97,12 +104,7 @@ namespace Student360Mobile.Tests
             var photo = Path.Combine(Path.GetTempPath(), "release.jpg");
             File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xC0, 0, 11, 8, 0, 2, 0, 3, 1, 1, 0x11, 0, 0xFF, 0xD9 });
             var year = System.DateTime.Today.Month >= 8 ? System.DateTime.Today.Year : System.DateTime.Today.Year - 1;
-            var phone = new Phone();
-            phone.SignIn("parent1", "Parent#2026");
-            phone.Tap("toolbar: Done");
-            phone.Screen.Menu();
-            phone.Tap("| E Forms");
-            phone.Tap("button: Optional");
+            var phone = OpenOptionalForms();
             phone.Tap("row: Zoo trip permission");
             phone.Expect("For which year are you submitting this e-Form?");
             phone.Tap($"tap: {year}-{year + 1}");
