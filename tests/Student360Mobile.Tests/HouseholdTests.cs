@@ -27,17 +27,9 @@ namespace Student360Mobile.Tests
             phone.Screen.WaitIdle();
         }
 
-        /// <summary>The number of the first item under the line with the label.</summary>
-        static int After(Phone phone, string label)
-        {
-            phone.Expect(label);
-            var line = phone.Shows.Split('\n').SkipWhile(l => !l.Contains(label)).First(l => l.StartsWith("["));
-            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
-        }
-
         static void TypeAfter(Phone phone, string label, string text)
         {
-            phone.Screen.Type(After(phone, label), text);
+            phone.Screen.Type(phone.After(label), text);
             phone.Screen.WaitIdle();
         }
 
@@ -186,7 +178,7 @@ namespace Student360Mobile.Tests
             Pick(phone, "picker : -   [1) Female", 1);
             Pick(phone, "picker : -   [1) 01", 1);
             Pick(phone, "picker : -   [1) Hispanic", 2);
-            phone.Screen.Tap(After(phone, "Race"));
+            phone.Screen.Tap(phone.After("Race"));
             try
             {
                 phone.Tap("| Save");
@@ -226,7 +218,7 @@ namespace Student360Mobile.Tests
             TypeAfter(phone, "First Name *", "Lena");
             TypeAfter(phone, "Last Name *", "Park");
             Pick(phone, "picker : -", 4);
-            phone.Screen.Tap(After(phone, "Associated Student"));
+            phone.Screen.Tap(phone.After("Associated Student"));
             phone.Screen.WaitIdle();
             phone.Tap("button: Save");
             phone.Tap("row: Lena | Park | Aunt/Uncle");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -72,6 +73,14 @@ namespace Student360Mobile.Tests
         public void Tap(string text) { screen.Tap(Item(text)); screen.WaitIdle(); }
 
         public void Type(string field, string value) { screen.Type(Item(field), value); screen.WaitIdle(); }
+
+        /// <summary>The number of the first item under the line holding the label.</summary>
+        public int After(string label)
+        {
+            Expect(label);
+            var line = Shows.Split('\n').SkipWhile(l => !l.Contains(label)).First(l => l.StartsWith("["));
+            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+        }
 
         public void Answer(string button) { screen.Answer(button); screen.WaitIdle(); }
 

@@ -159,14 +159,6 @@ namespace Student360Mobile.Tests
             phone.Expect("Duplicate Student\nSofia Lopez 04/12/2018");
         }
 
-        /// <summary>The number of the first item after the line with the label.</summary>
-        static int After(Phone phone, string label)
-        {
-            phone.Expect(label);
-            var line = phone.Screen.Render().Split('\n').SkipWhile(l => !l.Contains(label)).First(l => l.StartsWith("["));
-            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
-        }
-
         /// <summary>From the packet list: Add Student, the student's name, birth date, gender, grade, ethnicity and race, then Save.</summary>
         static Phone AddStudent(string first, string last, string birth)
         {
@@ -176,13 +168,13 @@ namespace Student360Mobile.Tests
             // A student added before shows first: add another.
             if (phone.Screen.Find("picker : New Student") == 0)
                 phone.Tap("| Add Student");
-            phone.Screen.Type(After(phone, "First Name *"), first);
-            phone.Screen.Type(After(phone, "Last Name *"), last);
-            phone.Screen.Type(After(phone, "Birth Date"), birth);
-            phone.Screen.Pick(After(phone, "Gender"), 2);
-            phone.Screen.Pick(After(phone, "Grade"), 1);
-            phone.Screen.Pick(After(phone, "Ethnicity"), 2);
-            phone.Screen.Tap(After(phone, "Race"));
+            phone.Screen.Type(phone.After("First Name *"), first);
+            phone.Screen.Type(phone.After("Last Name *"), last);
+            phone.Screen.Type(phone.After("Birth Date"), birth);
+            phone.Screen.Pick(phone.After("Gender"), 2);
+            phone.Screen.Pick(phone.After("Grade"), 1);
+            phone.Screen.Pick(phone.After("Ethnicity"), 2);
+            phone.Screen.Tap(phone.After("Race"));
             phone.Tap("| Save");
             return phone;
         }
@@ -229,7 +221,7 @@ namespace Student360Mobile.Tests
         {
             var phone = OpenPacket();
             phone.Tap("Student Information");
-            phone.Screen.Type(After(phone, "Middle Name"), "Marie");
+            phone.Screen.Type(phone.After("Middle Name"), "Marie");
             phone.Tap("| Save");
             phone.Tap("| Return to List");
             phone.Tap("Student Information | Incomplete | Last Updated");
@@ -241,7 +233,7 @@ namespace Student360Mobile.Tests
         {
             var phone = OpenPacket();
             phone.Tap("Student Information");
-            phone.Screen.Type(After(phone, "First Name *"), "");
+            phone.Screen.Type(phone.After("First Name *"), "");
             phone.Screen.Tap(int.Parse(Regex.Match(phone.Screen.Render(), @"\[(\d+)\] check: \[ \]\n    ORI Agree").Groups[1].Value));
             phone.Tap("| Save");
             phone.Expect("!! alert: Error\nRequired Red Field\nFirst Name");
@@ -253,9 +245,9 @@ namespace Student360Mobile.Tests
             var phone = OpenPacket();
             phone.Tap("Emergency Contacts");
             phone.Type("entry: 217-555-0150", "217-555-0199");
-            phone.Screen.Pick(After(phone, "Relationship *"), 4);
+            phone.Screen.Pick(phone.After("Relationship *"), 4);
             // Sofia's relationship to the contact (the first student's picker).
-            phone.Screen.Pick(After(phone, "Relationship Of Contact *"), 5);
+            phone.Screen.Pick(phone.After("Relationship Of Contact *"), 5);
             // Return to List saves the form first.
             phone.Tap("| Return to List");
             phone.Tap("Emergency Contacts | Incomplete | Last Updated");
