@@ -271,10 +271,40 @@ namespace PhoneHost
                 foreach (var p in old.Except(now).Reverse()) ((IPageController)p).SendDisappearing();
                 foreach (var p in now.Except(old))
                 {
+                    if (hookedPages.TryAdd(p, null))
+                    {
+                        p.DescendantAdded += (s, a) => HookTimePickers(a.Element);
+                        HookTimePickers(p);
+                    }
                     p.IsPlatformEnabled = true;
                     ((IPageController)p).SendAppearing();
                 }
             }
+        }
+
+        readonly ConditionalWeakTable<Page, object> hookedPages = new ConditionalWeakTable<Page, object>();
+        readonly ConditionalWeakTable<TimePicker, object> hookedTimePickers = new ConditionalWeakTable<TimePicker, object>();
+
+        void HookTimePickers(Element e)
+        {
+            if (e is TimePicker t && hookedTimePickers.TryAdd(t, null)) t.FocusChangeRequested += PickTime;
+            foreach (var child in ((IElementController)e).LogicalChildren) HookTimePickers(child);
+        }
+
+        // A time picker asked for focus opens the phone's time dialog (here a prompt for hh:mm): an answer sets the time,
+        // and the dialog's closing, answered or cancelled, ends the focus.
+        void PickTime(object sender, VisualElement.FocusRequestArgs e)
+        {
+            var picker = (TimePicker)sender;
+            e.Result = true;
+            Focus(picker, e.Focus);
+            if (!e.Focus) return;
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                var answer = await Chain(Top, true).Last().DisplayPromptAsync("Pick a time", "hh:mm", initialValue: picker.Time.ToString(@"hh\:mm"));
+                if (TimeSpan.TryParse(answer, out var time)) ((IElementController)picker).SetValueFromRenderer(TimePicker.TimeProperty, time);
+                Focus(picker, false);
+            });
         }
 
         /// <summary>Waits until the main thread has nothing left to do (async handlers finished, waiting on a dialog, or a second with no work).</summary>

@@ -125,8 +125,8 @@ namespace Student360Mobile.Stubs.Server
             {
                 var d = (JObject)r.Json;
                 var id = (int)d["StudentId"];
-                // A notice without a reason is refused.
-                if (!S.CanSee(r.User, id) || string.IsNullOrWhiteSpace((string)d["Reason"]))
+                // The reason is optional (the app sends a blank one as "").
+                if (!S.CanSee(r.User, id))
                     return false;
                 var row = S.T("absentNotices").FirstOrDefault(a => (int)a["Id"] == (int)d["Id"] && (int)a["StudentId"] == id);
                 if (row == null)

@@ -10,7 +10,8 @@ namespace Student360Mobile.Stubs.Server
         {
             Get("Student/GetParentAssignedStudents", r => new JArray(r.UserType == 1 ? new JObject[0]
                 : S.StudentIds(r.User).Select(id => S.StudentOut(id, r.I("yearId"))).Where(s => s?["CurrentEnrollment"]?.Type == JTokenType.Object)));
-            Get("Student/GetStudentEnrollment", r => S.CanSee(r.User, r.I("studentId")) ? S.Enrollment(r.I("studentId"), r.I("academicYearId")) : null);
+            // A year without enrolment answers JSON null, which the app reads as "not enrolled".
+            Get("Student/GetStudentEnrollment", r => S.CanSee(r.User, r.I("studentId")) ? (JToken)S.Enrollment(r.I("studentId"), r.I("academicYearId")) ?? JValue.CreateNull() : null);
             Post("Student/GetStudentEnrollmentsByStudentIds", r => new JArray(r.Ids.Where(id => S.CanSee(r.User, id))
                 .Select(id => S.Enrollment(id, r.I("yearId"))).Where(e => e != null)));
             Get("Student/GetStudent", r => S.CanSee(r.User, r.I("id")) ? S.StudentOut(r.I("id"), (int)S.DefaultYear["Id"]) : null);

@@ -83,6 +83,10 @@ namespace Student360Mobile.Tests
             phone.Expect("Grade 04");
             phone.Expect("Projected");
             phone.Expect("No Grades");
+            phone.Screen.Menu();
+            phone.Screen.Pick(phone.Screen.Find("picker Select Student"), 2);
+            phone.Screen.WaitIdle();
+            phone.Expect("Not Enrolled In 2027-2028");
         }
 
         [Fact]
@@ -101,6 +105,10 @@ namespace Student360Mobile.Tests
             phone.Tap("toolbar: Done");
             TapAfter(phone, "Grades", "button: View");
             phone.Expect("== Traditional ==");
+            phone.Screen.Menu();
+            phone.Tap("| Home");
+            TapAfter(phone, "Student Schedule", "button: View");
+            phone.Expect("== Student Schedule ==");
         }
 
         [Fact]
@@ -167,7 +175,8 @@ namespace Student360Mobile.Tests
             var phone = Home(v9: true);
             phone.Tap("button: CHECK IN/ CHECK OUT");
             TapBefore(phone, "Check Out");
-            phone.Tap("button: Now");
+            phone.Tap("button: Change");
+            phone.Answer("07:45");
             phone.Type("(Reason)", "Dentist appointment");
             Attach(phone, "dentist.txt", "Dentist note");
             phone.Expect("dentist.txt.jpg");
@@ -176,6 +185,7 @@ namespace Student360Mobile.Tests
 
             phone.Tap("button: CHECK IN/ CHECK OUT");
             phone.Expect("You are editing an existing request that was submitted at");
+            phone.Expect("07:45 AM");
             phone.Expect("radio: (o)");
             Assert.Contains("(o)", phone.Shows.Split('\n').TakeWhile(l => l.Trim() != "Check Out").Last(l => l.Contains("radio")));
             phone.Expect("editor: Dentist appointment");
@@ -204,7 +214,7 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
-        public void AnAbsenceNoticeWithoutReasonOrOverFiveSchoolDaysIsRefused()
+        public void AnAbsenceNoticeWithoutReasonIsSavedButOneOverFiveSchoolDaysIsRefused()
         {
             var phone = Home(v9: true);
             phone.Screen.Menu();
@@ -213,8 +223,9 @@ namespace Student360Mobile.Tests
             phone.Tap("button: ABSENCE NOTICE");
             phone.Type("editor:", "");
             phone.Tap("| Save");
-            phone.Expect("== Absence Notice ==");
-            phone.Expect("editor: (Reason)");
+            phone.Expect("button: ABSENCE NOTICE");
+            phone.Tap("button: ABSENCE NOTICE");
+            phone.Expect("You are editing an existing request that was submitted on");
 
             phone.Type("editor:", "Surgery");
             var monday = DateTime.Today.AddDays(((int)DayOfWeek.Monday - (int)DateTime.Today.DayOfWeek + 7) % 7);
@@ -226,7 +237,6 @@ namespace Student360Mobile.Tests
             phone.Screen.Back();
             phone.Tap("button: ABSENCE NOTICE");
             phone.Expect("editor: (Reason)");
-            Assert.DoesNotContain("You are editing an existing request", phone.Shows);
         }
     }
 }
