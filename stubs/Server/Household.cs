@@ -26,21 +26,25 @@ namespace Student360Mobile.Stubs.Server
                     ["UserName"] = r.User["UserName"], ["PrimaryParent"] = true, ["ParentPortalDataUpdateForms"] = new JArray(forms),
                 };
             });
-            Form("HouseholdParent", "HouseholdParents", "parents", true);
-            Form("HouseholdAddress", "HouseholdAddresses", "addresses", new JArray());
-            Form("Student", "Student", "students", true);
-            Form("EmergencyContact", "EmergencyContacts", "emergency", true);
-            Form("NonResidentParent", "NonResidentParents", "nonresident", true);
-            Form("HealthMedical", "HealthMedical", "health", true);
+            Form("HouseholdParent", "HouseholdParents", "parents", true, "HouseholdParentContacts");
+            Form("HouseholdAddress", "HouseholdAddresses", "addresses", new JArray(), "HouseholdAddressesDetail");
+            Form("Student", "Student", "students", true, "StudentDetail");
+            Form("EmergencyContact", "EmergencyContacts", "emergency", true, "EmergencyContactDetail");
+            Form("NonResidentParent", "NonResidentParents", "nonresident", true, "FamilyStudents", "NonResidentParentDetail");
+            Form("HealthMedical", "HealthMedical", "health", true, "StudentsHealthMedical");
         }
 
-        /// <summary>Get..., Save...Data and Delete...Data of one form. Family: the familyId asked for (0 = the user's own).</summary>
-        void Form(string name, string getName, string area, JToken saveReply)
+        /// <summary>Get..., Save...Data and Delete...Data of one form. Family: the familyId asked for (0 = the user's own).
+        /// A family without the form's data gets its lists (ParentPortalDataUpdate + list) empty.</summary>
+        void Form(string name, string getName, string area, JToken saveReply, params string[] lists)
         {
             Get($"Student/GetParentPortalDataUpdate{getName}", r =>
             {
                 var family = Family(r, r.I("familyId"));
-                var doc = (JObject)(Saved(area, family) ?? S.T("uhd").FirstOrDefault(d => (string)d["_area"] == area && (int)d["_familyId"] == family) ?? new JObject()).DeepClone();
+                var doc = (JObject)(Saved(area, family) ?? S.T("uhd").FirstOrDefault(d => (string)d["_area"] == area && (int)d["_familyId"] == family)
+                    ?? new JObject(lists.Select(l => new JProperty("ParentPortalDataUpdate" + l, new JArray())))).DeepClone();
+                if (S.V9)
+                    StreetCodes(doc, "Code", "Id");
                 doc["FamilyId"] = family;
                 doc["CurrentUserMemberId"] = r.User["MemberId"];
                 return doc;
@@ -49,6 +53,8 @@ namespace Student360Mobile.Stubs.Server
             {
                 var doc = (JObject)r.Json;
                 var family = Family(r, (int?)doc["FamilyId"] ?? 0);
+                if (S.V9)
+                    StreetCodes(doc, "Id", "Code");
                 S.Arr("uhdSaved").Where(d => (string)d["_area"] == area && (int)d["_familyId"] == family).ToList().ForEach(d => d.Remove());
                 doc["_area"] = area;
                 doc["_familyId"] = family;
@@ -67,6 +73,16 @@ namespace Student360Mobile.Stubs.Server
         /// <summary>The family a request works on: the one asked for when the user belongs to it, else the user's own.</summary>
         int Family(Req r, int asked) =>
             S.T("orFamilies").Any(f => (int)f["FamilyId"] == asked && Store.Ints(f["_userIds"]).Contains(r.UserId)) ? asked : (int)r.User["FamilyId"];
+
+        /// <summary>V9 knows an address's street direction and type by the lookup's id, V10 (and the store) by its code.</summary>
+        void StreetCodes(JObject doc, string from, string to)
+        {
+            foreach (var a in doc["ParentPortalDataUpdateHouseholdAddressesDetail"] ?? new JArray())
+                foreach (var (field, lookup) in new[] { ("Direction", "StreetDirection"), ("StreetType", "StreetType") })
+                    foreach (var key in new[] { field, field + "New" })
+                        if (Lookup(lookup).FirstOrDefault(l => (string)l[from] == (string)a[key]) is JToken row)
+                            a[key] = row[to];
+        }
 
         JObject Saved(string area, int family) => S.T("uhdSaved").FirstOrDefault(d => (string)d["_area"] == area && (int)d["_familyId"] == family);
     }

@@ -125,8 +125,16 @@ namespace Student360Mobile.Stubs.Server
                 var year = S.T("years").FirstOrDefault(y => (string)y["AYIdentifier"] == r.Q("ayIdentifier") || (string)y["Description"] == r.Q("ayIdentifier")) ?? S.DefaultYear;
                 if (parent != null)
                 {
-                    // A family already signed in adds students to its packet for the year.
+                    // A family already signed in adds students to its packet for the year; the year's first one begins that packet, with the forms of the family's latest.
                     var p = S.T("orPackets").FirstOrDefault(x => (int)x["FamilyId"] == (int)parent["FamilyId"] && (int)x["YearId"] == (int)year["Id"]);
+                    if (p == null && S.T("orPackets").LastOrDefault(x => (int)x["FamilyId"] == (int)parent["FamilyId"]) is JObject last)
+                    {
+                        var forms = new JArray();
+                        foreach (JObject f in last["_forms"])
+                            forms.Add(new JObject(f) { ["Id"] = Next(S.T("orPackets").SelectMany(x => x["_forms"]).Concat(forms).Select(x => (int)x["Id"])) });
+                        S.Arr("orPackets").Add(p = new JObject { ["Id"] = Next(S.T("orPackets").Select(x => (int)x["Id"])), ["FamilyId"] = parent["FamilyId"], ["YearId"] = year["Id"], ["Status"] = false,
+                            ["PacketRejected"] = false, ["SubmitMessageEnglish"] = last["SubmitMessageEnglish"], ["_students"] = parent["_students"].DeepClone(), ["_forms"] = forms });
+                    }
                     foreach (var n in r.Json.Where(n => !S.T("students").Any(s => SameStudent(s, n))))
                     {
                         var id = AddStudent(n, (int)parent["FamilyId"]);

@@ -30,6 +30,9 @@ namespace Student360Mobile.Stubs.Server
             Get("Student/GetOnlineRegistrationStatus", r => (string)S.T("orFamilies").FirstOrDefault(f => (int)f["FamilyId"] == (int)r.User["FamilyId"] && (int)f["_yearId"] == r.I("yearId"))?["Status"] ?? "");
             Get("Student/GetORYears", r => new JArray(S.T("years").Where(y => (bool?)y["OnlineRegistration"] == true && (S.Year(r.I("YearId")) is not JObject from || Store.D(y["StartDate"]) >= Store.D(from["StartDate"])))
                 .Select(y => S.YearFor(null, y))), Auth.None);
+            // V9: the years open for online registration; with allowUserToAddStudent, those a family may add a student in.
+            Get("Student/GetOnlineRegistrationYears", r => new JArray(S.T("years").Where(y => (bool?)y["OnlineRegistration"] == true
+                && (!r.B("allowUserToAddStudent") || (bool?)y["OpenForRegistration"] == true)).Select(y => S.YearFor(r.User, y))));
         }
     }
 }

@@ -21,6 +21,19 @@ namespace Student360Mobile.Tests
             return phone;
         }
 
+        /// <summary>Signs in as parent1 on the V9 district and opens a form of the hub for one of parent1's families.</summary>
+        static Phone OpenV9(string family, string form)
+        {
+            var phone = new Phone();
+            phone.SignInV9("Parent", "parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| Update Household Data");
+            phone.Tap("tap: " + family);
+            phone.Tap("row: " + form);
+            return phone;
+        }
+
         static void Pick(Phone phone, string picker, int choice)
         {
             phone.Screen.Pick(phone.Screen.Find(picker), choice);
@@ -47,15 +60,56 @@ namespace Student360Mobile.Tests
         [Fact]
         public void FamilyChosenOnAV9DistrictOpensThatFamilysData()
         {
-            var phone = new Phone();
-            phone.SignInV9("Parent", "parent1", "Parent#2026");
-            phone.Tap("toolbar: Done");
-            phone.Screen.Menu();
-            phone.Tap("| Update Household Data");
-            phone.Expect("tap: Household Parent | Sofia Lopez | Daniel Lopez");
-            phone.Tap("tap: Non-Resident Parent | Daniel Lopez");
-            phone.Tap("row: Addresses");
+            var phone = OpenV9("Non-Resident Parent | Daniel Lopez", "Addresses");
             phone.Expect("baseentry: Lake");
+        }
+
+        [Fact]
+        public void FormsOfAFamilyWithoutTheirDataOpenEmpty()
+        {
+            var phone = OpenV9("Non-Resident Parent | Daniel Lopez", "Parent/Contact Information");
+            var log = Phone.Output.Length;
+            phone.Expect("== Parent/Contact Information ==");
+            phone.Screen.Back();
+            phone.Screen.WaitIdle();
+            phone.Tap("row: Student Information");
+            phone.Expect("Academic Year 2026-2027");
+            phone.Screen.Back();
+            phone.Screen.WaitIdle();
+            phone.Tap("row: Emergency Contacts");
+            phone.Expect("button: Add Contact");
+            Assert.DoesNotContain("[crash]", Phone.Output.Substring(log));
+        }
+
+        [Fact]
+        public void V9StreetDirectionAndTypeShowAndAreSaved()
+        {
+            var phone = OpenV9("Non-Resident Parent | Daniel Lopez", "Addresses");
+            phone.Expect("picker : RD - Road");
+            Pick(phone, "picker : -", 2);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Addresses");
+            phone.Expect("picker : S - South");
+            phone.Expect("picker : RD - Road");
+        }
+
+        [Fact]
+        public void V9StudentAddedFromTheStudentListOpensTheStudentForm()
+        {
+            var phone = OpenV9("Household Parent | Sofia Lopez | Daniel Lopez", "Student Information");
+            phone.Tap("button: Add Student");
+            phone.Answer("OK");
+            phone.Expect("First Name *");
+        }
+
+        [Fact]
+        public void V9ContactOffersNoStudentLink()
+        {
+            var phone = OpenV9("Household Parent | Sofia Lopez | Daniel Lopez", "Parent/Contact Information");
+            phone.Tap("row: Carlos");
+            phone.Expect("baseentry: Carlos");
+            Assert.DoesNotContain("Link Student", phone.Shows);
         }
 
         [Fact]
@@ -90,13 +144,28 @@ namespace Student360Mobile.Tests
             Assert.DoesNotContain("Link Student", phone.Shows);
             TypeAfter(phone, "    First Name", "Nora");
             TypeAfter(phone, "    Last Name", "Diaz");
-            Pick(phone, "picker : -   [1) Mother", 4);
+            Pick(phone, "[1) Mother", 4);
             phone.Tap("button: Save");
             phone.Tap("row: Nora | Diaz | Aunt/Uncle");
             phone.Expect("row: Sofia Lopez");
             phone.Expect("row: Daniel Lopez");
             phone.Tap("button: Delete");
             phone.Expect("row: Nora | Diaz | Aunt/Uncle |  (Marked for Deletion)");
+        }
+
+        [Fact]
+        public void NewContactWithoutRelationshipIsRefusedUntilOneIsPicked()
+        {
+            var phone = Open("Parent/Contact Information");
+            phone.Tap("button: Add New");
+            TypeAfter(phone, "    First Name", "Ines");
+            TypeAfter(phone, "    Last Name", "Ruiz");
+            phone.Tap("button: Save");
+            phone.Expect("Required Red Field");
+            phone.Answer("OK");
+            Pick(phone, "[1) Mother", 3);
+            phone.Tap("button: Save");
+            phone.Expect("row: Ines | Ruiz | Grandparent");
         }
 
         [Fact]
@@ -167,11 +236,37 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
-        public void StudentAddedFromTheStudentListJoinsTheRegistrationPacket()
+        public void StudentRaceIsKeptWhenTheStudentIsSaved()
         {
             var phone = Open("Student Information");
+            phone.Tap("row: Lopez, Sofia");
+            phone.Expect("check: [x]");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Lopez, Sofia");
+            phone.Expect("check: [x]");
+        }
+
+        [Fact]
+        public void PrimaryResidencePhoneOfAStudentIsSavedWithTheAddress()
+        {
+            var phone = Open("Student Information");
+            phone.Tap("row: Lopez, Daniel");
+            TypeAfter(phone, "    Phone", "217-555-0404");
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            phone.Tap("row: Lopez, Daniel");
+            phone.Expect("baseentry: 217-555-0404");
+            Assert.Contains("217-555-0404", phone.Shows.Split("Mailing Address")[0]);
+        }
+
+        [Fact]
+        public void StudentAddedForTheUpcomingYearJoinsThatYearsPacket()
+        {
+            var phone = Open("Student Information");
+            var packets = Program.LastStore.T("orPackets").ToList();
             phone.Tap("button: Add Student");
-            phone.Answer("The current school year 2026-2027");
+            phone.Answer("The upcoming school year 2027-2028");
             TypeAfter(phone, "First Name *", "Mia");
             TypeAfter(phone, "Last Name *", "Lopez");
             TypeAfter(phone, "Birth Date", "2020-05-05");
@@ -187,8 +282,9 @@ namespace Student360Mobile.Tests
             }
             finally
             {
-                // parent1's packet is the registration tests' too: the student leaves it again
+                // parent1's packet is the registration tests' too: the student leaves it again, and the year's new packet goes
                 var store = Program.LastStore;
+                store.T("orPackets").Except(packets).ToList().ForEach(p => p.Remove());
                 foreach (var mia in store.T("students").Where(st => (string)st["FirstName"] == "Mia").ToList())
                 {
                     foreach (var list in store.T("users").Concat(store.T("orPackets")).Select(o => o["_students"] as JArray).Where(l => l != null))

@@ -19,6 +19,7 @@ namespace Student360Mobile.Pages
             Title = name;
             peopleId = PeopleId;
             portalArea = prefix;
+            v10LinkedStudents.IsVisible = Globals.DistrictLogin.V10; // only V10 links students to a contact
             LinkStudentList.ItemTemplate = CreateLinkStudentListItemTemplate();
             MessagingCenter.Subscribe<HouseholdParentContctLinkedStudent>(this, "LinkedStudentDeleted", sender => AddLinkedStudents());
         }

@@ -20,6 +20,7 @@ namespace Student360Mobile.Pages
         public HouseholdParentsStudentInfoUpdate(int studentId, string studentName)
         {
             InitializeComponent();
+            PrimaryResidenceLabel.IsVisible = PrimaryAddressStack_v10.IsVisible = MailingAddressStack_v10.IsVisible = Globals.DistrictLogin.V10;
             StudentId = studentId;
             Title = studentName;
         }
@@ -36,8 +37,8 @@ namespace Student360Mobile.Pages
         async Task MakePage()
         {
             await FillLookupData();
+            SetControlsState(); // sets whether the race boxes show, before the data is bound
             bindDataToPage();
-            SetControlsState();
         }
 
         async void ToolbarBackButton_Clicked(object sender, EventArgs e)
