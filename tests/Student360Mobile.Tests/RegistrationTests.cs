@@ -60,6 +60,21 @@ namespace Student360Mobile.Tests
             phone.Expect("entry: Maria");
         }
 
+        [Fact]
+        public void HouseholdAddressSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Household Addresses");
+            phone.Screen.Type(phone.After("Street *"), "Maple");
+            phone.Screen.Pick(phone.After("Street Type *"), 3);
+            phone.Tap("check: [ ]");
+            phone.Tap("button: Save");
+            phone.Tap("button: List");
+            phone.Tap("Household Addresses | Complete | Last Updated");
+            phone.Expect("baseentry: Maple");
+            phone.Expect("picker : RD - Road");
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {

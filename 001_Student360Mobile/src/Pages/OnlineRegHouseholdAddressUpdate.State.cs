@@ -28,6 +28,15 @@ namespace Student360Mobile.Pages
             StateLookUp = state.Result;
             CountyLookup = county.Result;
             LanguageSpokenLookUp = language.Result;
+            StreetDirectionPicker.ItemsSource = StreetDirectionPicker1.ItemsSource = StreetDirectionLookUp;
+            StreetTypePicker.ItemsSource = StreetTypePicker1.ItemsSource = StreetTypeLookup;
+            StatePicker.ItemsSource = StatePicker1.ItemsSource = StateLookUp;
+            CountyPicker.ItemsSource = CountyPicker1.ItemsSource = CountyLookup;
+            LanguageSpokenPicker.ItemsSource = LanguageSpokenLookUp;
+            SendMailingPicker.ItemsSource = new List<LookUpData> { new LookUpData { CodeDescription = "English" }, new LookUpData { CodeDescription = "Spanish" } };
+            // V9 keeps the house and street type labels, the typed state and the one-part zip; V10 its own labels, the state picker and the two-part zip.
+            HouseLabel.IsVisible = StreetTypeLabel.IsVisible = ZipV9.IsVisible = State.IsVisible = !Globals.DistrictLogin.V10;
+            HouseLabelV10.IsVisible = StreetTypeLabelReq.IsVisible = Globals.DistrictLogin.V10;
             await BindDataToPage();
             InitialLoad = false;
         }
