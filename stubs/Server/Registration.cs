@@ -291,6 +291,18 @@ namespace Student360Mobile.Stubs.Server
                 }
                 details.Where(d => !students.Contains((int)d["StudentId"])).ToList().ForEach(d => d.Remove());
             }
+            if (area == "nonresident")
+                // Online registration gives each non-resident household its two parents, numbered 1 and 2 (the second blank when there is none).
+                foreach (var h in doc["OnlineRegistrationNonResidentParentDetail"] ?? new JArray())
+                {
+                    var parents = (JArray)(h["OnlineRegistrationNonResidentParentList"] ?? (h["OnlineRegistrationNonResidentParentList"] = new JArray()));
+                    while (parents.Count < 2)
+                        parents.Add(new JObject { ["Id"] = 0, ["PeopleId"] = 0, ["FirstName"] = "", ["FirstNameNew"] = "", ["MiddleName"] = "", ["MiddleNameNew"] = "", ["LastName"] = "", ["LastNameNew"] = "",
+                            ["Relationship"] = "0", ["RelationshipNew"] = "0", ["WorkPhone"] = "", ["WorkPhoneNew"] = "", ["CellPhone"] = "", ["CellPhoneNew"] = "", ["EmailAddress"] = "", ["EmailAddressNew"] = "",
+                            ["WorkEmailAddress"] = "", ["WorkEmailAddressNew"] = "", ["Employer"] = "", ["EmployerNew"] = "" });
+                    for (var i = 0; i < parents.Count; i++)
+                        parents[i]["Sequence"] = i + 1;
+                }
             if (area == "custom")
             {
                 var s = S.ById("students", (int)form["StudentId"]);

@@ -75,6 +75,20 @@ namespace Student360Mobile.Tests
             phone.Expect("picker : RD - Road");
         }
 
+        [Fact]
+        public void NonResidentParentSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Non-Resident Parents");
+            phone.Tap("tap: Ruiz, Elena");
+            phone.Type("entry: 217-555-0160", "217-555-0188");
+            phone.Tap("button: Back");
+            phone.Tap("| Return to List");
+            phone.Tap("Non-Resident Parents | Incomplete | Last Updated");
+            phone.Tap("tap: Ruiz, Elena");
+            phone.Expect("entry: 217-555-0188");
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {
