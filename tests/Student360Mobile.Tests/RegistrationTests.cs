@@ -89,6 +89,23 @@ namespace Student360Mobile.Tests
             phone.Expect("entry: 217-555-0188");
         }
 
+        [Fact]
+        public void LinkedStudentOfAParentSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Household Parents");
+            phone.Tap("tap: Sofia Lopez");
+            // The calling order.
+            phone.Screen.Pick(phone.After("Primary Contact") + 1, 3);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            // Return to List (its icon) saves the form first.
+            phone.Tap("tap: \ue241");
+            phone.Tap("Household Parents | Incomplete | Last Updated");
+            phone.Tap("tap: Sofia Lopez");
+            phone.Expect("picker : 2");
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {
