@@ -56,6 +56,21 @@ namespace Student360Mobile.Stubs.Server
                 old?.Remove();
                 if ((int)app["ID"] <= 0)
                     app["ID"] = S.T("frmaApps").Select(a => (int)a["ID"]).DefaultIfEmpty(80100).Max() + 1;
+                // Rows the app added (its temporary negative ids) get ids of their own; a child who is no student of the district has no StudentID.
+                var rowId = S.T("frmaApps").SelectMany(a => (a["Children"] ?? new JArray()).Concat(a["Adults"] ?? new JArray())).Select(x => (int)x["ID"]).Append(80500).Max();
+                foreach (var (rows, key) in new[] { ("Children", "ChildID"), ("Adults", "AdultID") })
+                    foreach (var row in app[rows] ?? new JArray())
+                    {
+                        row["AppID"] = app["ID"];
+                        if ((int)row["ID"] <= 0)
+                        {
+                            row["ID"] = ++rowId;
+                            foreach (var sub in (row["Income"] ?? new JArray()).Concat(row["Programs"] ?? new JArray()))
+                                sub[key] = rowId;
+                        }
+                        if (key == "ChildID" && (int?)row["StudentID"] <= 0)
+                            row["StudentID"] = null;
+                    }
                 var name = $"{r.User["FirstName"]} {r.User["LastName"]}";
                 app["CreatedDate"] = old?["CreatedDate"] ?? Store.Iso(DateTime.Now);
                 app["CreatedByName"] = old?["CreatedByName"] ?? name;

@@ -48,6 +48,34 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void ApplicationWithAnAddedChildIsReopened()
+        {
+            var phone = StartAndSign();
+            phone.Tap("| Next");
+            phone.Tap("button: No");          // foster care
+            phone.Tap("| Next");
+            phone.Expect("[12] button: No");
+            foreach (var no in new[] { 8, 10, 12 }) // homeless, migrant, runaway
+            {
+                phone.Screen.Tap(no);
+                phone.Screen.WaitIdle();
+            }
+            phone.Tap("| Next");
+            phone.Tap("Add Child");
+            phone.Screen.Type(phone.After("First Name *"), "Mateo");
+            phone.Screen.Type(phone.After("Last Name *"), "Lopez");
+            phone.Tap("| Save");
+            phone.Expect("Mateo Lopez");
+            phone.Tap("| Save And Finish Later");
+            phone.Tap("Status | Not Submitted");
+            phone.Answer("Edit");
+            // From the introduction to the children's page, through the answers saved.
+            for (var page = 0; page < 7; page++)
+                phone.Tap("| Next");
+            phone.Expect("Mateo Lopez");
+        }
+
+        [Fact]
         public void ParentSubmitsANewApplicationWithACaseNumber()
         {
             var phone = StartAndSign();
