@@ -73,6 +73,8 @@ namespace Student360Mobile.Tests
             for (var page = 0; page < 7; page++)
                 phone.Tap("| Next");
             phone.Expect("Mateo Lopez");
+            // The year takes one open application: this one goes, for the tests that start another.
+            Program.LastStore.T("frmaApps").Where(a => a["Children"].Any(c => (string)c["FirstName"] == "Mateo")).ToList().ForEach(a => a.Remove());
         }
 
         [Fact]
