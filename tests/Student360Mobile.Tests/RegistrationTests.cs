@@ -106,6 +106,18 @@ namespace Student360Mobile.Tests
             phone.Expect("picker : 2");
         }
 
+        [Fact]
+        public void V9MenuOpensThePacket()
+        {
+            var phone = new Phone();
+            phone.SignInV9("Parent", "parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| Online Registration");
+            phone.Tap("tap: Household Parent");
+            phone.Expect("Household Addresses | Incomplete");
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {
