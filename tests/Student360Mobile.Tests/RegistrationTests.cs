@@ -60,6 +60,64 @@ namespace Student360Mobile.Tests
             phone.Expect("entry: Maria");
         }
 
+        [Fact]
+        public void HouseholdAddressSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Household Addresses");
+            phone.Screen.Type(phone.After("Street *"), "Maple");
+            phone.Screen.Pick(phone.After("Street Type *"), 3);
+            phone.Tap("check: [ ]");
+            phone.Tap("button: Save");
+            phone.Tap("button: List");
+            phone.Tap("Household Addresses | Complete | Last Updated");
+            phone.Expect("baseentry: Maple");
+            phone.Expect("picker : RD - Road");
+        }
+
+        [Fact]
+        public void NonResidentParentSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Non-Resident Parents");
+            phone.Tap("tap: Ruiz, Elena");
+            phone.Type("entry: 217-555-0160", "217-555-0188");
+            phone.Tap("button: Back");
+            phone.Tap("| Return to List");
+            phone.Tap("Non-Resident Parents | Incomplete | Last Updated");
+            phone.Tap("tap: Ruiz, Elena");
+            phone.Expect("entry: 217-555-0188");
+        }
+
+        [Fact]
+        public void LinkedStudentOfAParentSavedShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Household Parents");
+            phone.Tap("tap: Sofia Lopez");
+            // The calling order.
+            phone.Screen.Pick(phone.After("Primary Contact") + 1, 3);
+            phone.Tap("button: Save");
+            phone.Tap("button: Back");
+            // Return to List (its icon) saves the form first.
+            phone.Tap("tap: \ue241");
+            phone.Tap("Household Parents | Incomplete | Last Updated");
+            phone.Tap("tap: Sofia Lopez");
+            phone.Expect("picker : 2");
+        }
+
+        [Fact]
+        public void V9MenuOpensThePacket()
+        {
+            var phone = new Phone();
+            phone.SignInV9("Parent", "parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| Online Registration");
+            phone.Tap("tap: Household Parent");
+            phone.Expect("Household Addresses | Incomplete");
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {
