@@ -81,6 +81,16 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void EmailTeacherOfACourseAddressesItsTeacherAboutTheCourse()
+        {
+            var phone = Open("Assignments");
+            Pick(phone, "picker : Upcoming Missing", 2);
+            var before = Phone.Output.Length;
+            phone.Tap("tap: Linda Nguyen");
+            Assert.Contains("[open] mailto:staff1@springfield.example?subject=Lopez%2C%20Daniel%20-%20Algebra%20II", Phone.Output.Substring(before));
+        }
+
+        [Fact]
         public void AttendanceByDateAndByCourseWithLegend()
         {
             var phone = Open("Attendance");

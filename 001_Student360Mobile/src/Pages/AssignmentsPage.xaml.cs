@@ -258,7 +258,7 @@ namespace Student360Mobile.Pages
 
         private async void EmailTeacher(object sender, EventArgs e)
         {
-            var sysCol = viewModel.Assignments.FirstOrDefault(a => a.SystemGrade);
+            var sysCol = viewModel.SysCol;
             string address = sysCol?.TeacherEmail;
             string subject = Globals.SelectedStudent.DisplayName + " - " + sysCol?.Course;
 
