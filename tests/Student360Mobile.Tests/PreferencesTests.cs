@@ -124,6 +124,24 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void V9NotificationSwitchOfTwoChildrenIsSavedAndShownOnEachReopening()
+        {
+            var phone = new Phone();
+            phone.SignInV9("Parent", "parent1", "Parent#2026");
+            OpenSettings(phone);
+            phone.Tap("button: Notification Preferences");
+            phone.Screen.Command("toggle " + phone.Screen.Find("switch: off"));
+            phone.Tap("toolbar: Save");
+            for (int i = 0; i < 3; i++)
+            {
+                phone.Tap("button: Notification Preferences");
+                phone.Expect("Available For");
+                Assert.Contains("switch: on\n    Attendance", phone.Shows);
+                phone.Tap("toolbar: Cancel");
+            }
+        }
+
+        [Fact]
         public void StaffTogglesAreSavedAndReadBackAfterSigningIn()
         {
             var phone = new Phone();

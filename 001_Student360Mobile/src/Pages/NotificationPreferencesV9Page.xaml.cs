@@ -54,7 +54,7 @@ namespace Student360Mobile.Pages
                 {
                     await Task.Run(() =>
                     {
-                        Parallel.ForEach(Globals.StudentList, student =>
+                        Globals.StudentList.ForEach(student =>
                         {
                             var notificationPreferences = Globals.SisService.GetStudentNotificationPrefernces(student.Id).Result;
                             notificationPreferences.V9StudentId = student.Id;
