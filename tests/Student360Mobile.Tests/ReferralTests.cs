@@ -51,6 +51,22 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void TheCourseOfASavedReferralShowsWhenItIsViewed()
+        {
+            var phone = OpenReferrals();
+            phone.Tap("tap: \uE147");
+            phone.Tap("button: CURRENT");
+            phone.Screen.Pick(phone.Screen.Find("[1) Classroom"), 2);
+            phone.Screen.Pick(phone.Screen.Find("[1) Algebra II"), 2);
+            phone.Type("editor: ()", "Left the lab without cleaning up.");
+            phone.Tap("| Save");
+            phone.Tap("| In Progress | Left the lab without cleaning up.");
+            phone.Answer("View");
+            phone.Expect("Show Administrative Comments");
+            Assert.Contains("picker : Biology", phone.Shows);
+        }
+
+        [Fact]
         public void DeletingAnInProgressReferralRemovesItFromTheListAndTheServer()
         {
             var phone = OpenReferrals();

@@ -266,10 +266,8 @@ namespace Student360Mobile.ViewModels
             
             if (!string.IsNullOrEmpty(data.FunctionalMotivationId) && FunctionalMotivationLookUp.Where(o => o.Id == data.FunctionalMotivationId).Any())
                 FunctionalMotivationLookUpItem = FunctionalMotivationLookUp.Where(o => o.Id == data.FunctionalMotivationId).FirstOrDefault();
-            // This assigns the field directly, so CourseId is not written back and no change
-            // notification is raised for CourseLookUpItem.
             if (formData.FirstOrDefault().CourseId > 0 && CourseLookUp.Where(o => o.Id == data.CourseId.ToString()).Any())
-                courseItem = CourseLookUp.Where(o => o.Id == data.CourseId.ToString()).FirstOrDefault();
+                CourseLookUpItem = CourseLookUp.Where(o => o.Id == data.CourseId.ToString()).FirstOrDefault();
             if (!string.IsNullOrEmpty(data.Location) && LocationLookUp.Where(o => o.Id == data.LocationId).Any())
                 LocationLookUpItem = LocationLookUp.Where(o => o.Id == data.LocationId).FirstOrDefault();
             // An Id of 0 or less is treated as a new referral. A saved referral takes its time of
