@@ -61,6 +61,18 @@ namespace Student360Mobile.Tests
             phone.Tap("| " + entry);
         }
 
+        /// <summary>teacher2 starts a communication log entry on Ava Thompson, found by searching.</summary>
+        static Phone NewLogOnAva()
+        {
+            var phone = SignInTeacher();
+            Open(phone, "Communication Log");
+            phone.Tap("toolbar: Add New");
+            phone.Type("(Last Name)", "thom");
+            phone.Tap("button: Search");
+            phone.Tap("row: Ava Thompson");
+            return phone;
+        }
+
         [Fact]
         public void StaffMenuListsTheStaffEntriesAndLoginLandsOnStudentSearch()
         {
@@ -171,14 +183,24 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void CommunicationLogAttachmentWithADocumentTypeIsAdded()
+        {
+            var phone = NewLogOnAva();
+            phone.Tap("button: Add Attachments");
+            phone.Screen.Pick(phone.Screen.Find("picker Document Type"), 2);
+            var file = System.IO.Path.Combine(phone.Files, "permission.txt");
+            System.IO.File.WriteAllText(file, "Field trip permission");
+            phone.Tap("button: BROWSE");
+            phone.Answer("Choose image from Photo Library");
+            phone.Answer(file);
+            phone.Tap("button: SAVE");
+            phone.Expect("Type - Note");
+        }
+
+        [Fact]
         public void CommunicationLogEntryIsAddedForASearchedStudentEditedAndDeleted()
         {
-            var phone = SignInTeacher();
-            Open(phone, "Communication Log");
-            phone.Tap("toolbar: Add New");
-            phone.Type("(Last Name)", "thom");
-            phone.Tap("button: Search");
-            phone.Tap("row: Ava Thompson");
+            var phone = NewLogOnAva();
             phone.Tap("button: Save");
             phone.Expect("Required Red Field");
             phone.Answer("OK");
