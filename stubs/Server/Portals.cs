@@ -56,7 +56,12 @@ namespace Student360Mobile.Stubs.Server
                 o["Added"] = Store.D(p["Added"]).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
                 return o;
             })));
-            Get("Student/GetTransportation", r => new JArray(Mine(r, "transportation")));
+            // V9 names the pick-up the inbound trip and the drop-off the outbound one.
+            Get("Student/GetTransportation", r => new JArray(Mine(r, "transportation").Select(t => S.V10 ? t : new JObject
+            {
+                ["Id"] = t["Id"], ["InBoundBus"] = t["PickUpBus"], ["InBoundRoute"] = t["PickUpRoute"], ["InBoundStopID"] = t["PickUpLocation"], ["InBoundStopTime"] = t["PickUp"],
+                ["OutBoundBus"] = t["DropOffBus"], ["OutBoundRoute"] = t["DropOffRoute"], ["OutBoundStopID"] = t["DropOffLocation"], ["OutBoundStopTime"] = t["DropOff"],
+            })));
             Get("Student/GetStudentDetails", r => Allowed(r) ? Details(r.I("studentId"), YearId(r)) : new JObject());
 
             Get("Student/GetAcademicHistory", r => new JArray(History(r).Where(h => !r.B("isShowHSTranscript") || (bool?)h["_hs"] == true)));
