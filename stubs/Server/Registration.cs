@@ -46,7 +46,8 @@ namespace Student360Mobile.Stubs.Server
                 a["DocumentFileId"] = 0;
                 return true;
             });
-            Get("Student/GetORFormDocumentType", r => S.Arr("orDocumentTypes"));
+            // One list of the district's document types: those of communication-log attachments and of registration forms.
+            Get("Student/GetORFormDocumentType", r => new JArray(S.T("documentTypes").Concat(S.T("orDocumentTypes"))));
 
             OrForm("HouseholdParents", "HouseholdParentData", "parents", true);
             OrForm("HouseholdAddresses", "HouseholdAddressData", "addresses", true);

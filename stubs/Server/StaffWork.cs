@@ -13,7 +13,6 @@ namespace Student360Mobile.Stubs.Server
             Get("Student/GetCommunicationLogPersonCodesLookup", r => S.Arr("commLogPersonCodes"));
             Get("Student/GetCommunicationLogResultLookup", r => S.Arr("commLogResults"));
             Get("Student/GetStudentRegCodes", r => new JArray(S.T("regCodes").Where(c => (int)c["_regType"] == r.I("regType"))));
-            Get("Student/GetORFormDocumentType", r => S.Arr("documentTypes"));
 
             // Entries of the year and school; staffId 1 = the user's own, 0 = every staff member's (with CL_VIEWALL); LogId > 0 = that entry.
             Get("Classroom/GetCommunicationLog", r => new JArray(S.T("commLogs").Where(l => r.I("LogId") > 0 ? (int)l["Id"] == r.I("LogId")
