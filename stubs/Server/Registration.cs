@@ -72,6 +72,48 @@ namespace Student360Mobile.Stubs.Server
                     }
                 return new Raw("null");
             });
+            // V9: the new students of a student form, each with the packet's emergency contacts and non-resident parents to link it to (as last saved).
+            Get("Student/GetNewStudentLinkedContacts", r =>
+            {
+                var p = S.T("orPackets").FirstOrDefault(x => (int)x["FamilyId"] == Family(r, r.I("familyId")) && OrFormOf(x, r.I("formId"), "students") != null);
+                var saved = p == null ? null : OrSaved(OrFormOf(p, r.I("formId"), "students"));
+                JToken Doc(string area) => p["_forms"].Cast<JObject>().FirstOrDefault(f => (string)f["_area"] == area) is JObject f ? OrDoc(r, p, f) : new JObject();
+                string Name(JToken c) => $"{c["FirstNameNew"]} {c["LastNameNew"]}".Trim();
+                return new JArray((saved?["OnlineRegistrationStudentDetail"] ?? new JArray()).Where(s => (bool?)s["NewStudent"] == true && (bool?)s["RemoveStudent"] != true).Select(s =>
+                {
+                    var links = S.T("orLinkedContacts").FirstOrDefault(l => (int)l["_packetId"] == (int)p["Id"] && (int)l["StudentId"] == (int)s["StudentId"]);
+                    JToken Link(string list, string key, JToken id) => links?[list]?.FirstOrDefault(l => (string)l[key] == (string)id);
+                    return new JObject
+                    {
+                        ["StudentId"] = s["StudentId"], ["StudentName"] = Name(s),
+                        ["OnlineRegistrationLinkedStudentToNonResidentParent"] = new JArray((Doc("nonresident")["OnlineRegistrationNonResidentParentDetail"] ?? new JArray()).Where(h => (bool?)h["RemoveContact"] != true).Select(h => new JObject
+                        {
+                            ["Id"] = h["Id"], ["ParentName"] = string.Join(" / ", h["OnlineRegistrationNonResidentParentList"].Select(Name).Where(n => n != "")),
+                            ["Selected"] = (bool?)Link("OnlineRegistrationLinkedStudentToNonResidentParent", "Id", h["Id"])?["Selected"] ?? false,
+                        })),
+                        ["OnlineRegistrationLinkedStudentToEmergencyContact"] = new JArray((Doc("emergency")["OnlineRegistrationEmergencyContactDetail"] ?? new JArray()).Where(c => (bool?)c["RemoveContact"] != true).Select(c => new JObject
+                        {
+                            ["PeopleId"] = c["PeopleId"], ["ParentName"] = Name(c),
+                            ["Selected"] = (bool?)Link("OnlineRegistrationLinkedStudentToEmergencyContact", "PeopleId", c["PeopleId"])?["Selected"] ?? false,
+                            ["RelationshipId"] = (int?)Link("OnlineRegistrationLinkedStudentToEmergencyContact", "PeopleId", c["PeopleId"])?["RelationshipId"] ?? 0,
+                            ["AllowToLeave"] = (bool?)Link("OnlineRegistrationLinkedStudentToEmergencyContact", "PeopleId", c["PeopleId"])?["AllowToLeave"] ?? false,
+                        })),
+                    };
+                }));
+            });
+            Post("Student/SaveNewStudentLinkedContacts", r =>
+            {
+                var p = S.T("orPackets").FirstOrDefault(x => (int)x["Id"] == r.I("packetId") && (int)x["FamilyId"] == Family(r, r.I("familyId")));
+                if (p == null || (bool)p["Status"])
+                    return false;
+                foreach (JObject s in r.Json)
+                {
+                    S.Arr("orLinkedContacts").Where(l => (int)l["_packetId"] == (int)p["Id"] && (int)l["StudentId"] == (int)s["StudentId"]).ToList().ForEach(l => l.Remove());
+                    s["_packetId"] = p["Id"];
+                    S.Arr("orLinkedContacts").Add(s);
+                }
+                return true;
+            });
 
             // New-family registration. Nobody is signed in yet: the registration is found by its e-mail and code, then by its id.
             Post("Student/RegisterParent", r =>
@@ -297,7 +339,8 @@ namespace Student360Mobile.Stubs.Server
                         ["GradeLevelNew"] = (int?)s["_grade"] ?? (int?)S.EnrollmentRow(id, (int)S.DefaultYear["Id"])?["GradeLevelId"] ?? 0,
                     });
                 }
-                details.Where(d => !students.Contains((int)d["StudentId"])).ToList().ForEach(d => d.Remove());
+                // A student added on a V9 form stays in the form (its id is the app's own) until the packet is submitted.
+                details.Where(d => !students.Contains((int)d["StudentId"]) && !(S.V9 && (bool?)d["NewStudent"] == true)).ToList().ForEach(d => d.Remove());
             }
             if (area == "nonresident")
                 // Online registration gives each non-resident household its two parents, numbered 1 and 2 (the second blank when there is none).

@@ -118,6 +118,38 @@ namespace Student360Mobile.Tests
             phone.Expect("Household Addresses | Incomplete");
         }
 
+        [Fact]
+        public void V9NewStudentLinkedToAnEmergencyContactShowsAgainOnReopening()
+        {
+            var phone = new Phone();
+            phone.SignInV9("Parent", "parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| Online Registration");
+            phone.Tap("tap: Household Parent");
+            phone.Tap("Student Information");
+            phone.Tap("| Add New Student");
+            phone.Screen.Type(phone.After("First Name *"), "Lily");
+            phone.Screen.Type(phone.After("Last Name *"), "Lopez");
+            phone.Screen.Pick(phone.After("Grade"), 1);
+            phone.Screen.Tap(int.Parse(Regex.Match(phone.Screen.Render(), @"\[(\d+)\] check: \[ \]\n    ORI Agree").Groups[1].Value));
+            phone.Tap("| Save");
+            // The page that links the new student to the packet's contacts: Rosa Garcia, as a grandparent.
+            phone.Screen.Tap(phone.After("Emergency Contacts"));
+            phone.Screen.Pick(phone.After("Relationship Of Contact *"), 3);
+            phone.Tap("| Save");
+            // Return to List saves the form, which offers the links again.
+            phone.Tap("| Return to List");
+            phone.Expect("[x]\n    Rosa Garcia\n    Relationship Of Contact *\n[5] picker : Grandparent");
+            // The form is started over, for the tests that read it as not complete.
+            phone.Tap("| Back");
+            phone.Answer("Yes");
+            phone.Tap("Student Information");
+            phone.Tap("| Start Over");
+            phone.Answer("OK");
+            phone.Expect("picker : Sofia Ana Lopez   [1) Sofia Ana Lopez  2) Daniel José Lopez]");
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {
