@@ -72,6 +72,28 @@ namespace Student360Mobile.Stubs.Server
                     }
                 return new Raw("null");
             });
+            // V10: the students given the address offered above; their addresses in the student form open last.
+            Post("Student/ORStudentSyncStudentAddresses", r =>
+            {
+                var p = OrPacket(r, 0, 0);
+                var saved = orOpen.TryGetValue((r.UserId, "students"), out var open) && OrFormOf(p, open, "students") is JObject form ? OrSaved(form) : null;
+                if (saved == null || (bool)p["Status"])
+                    return false;
+                foreach (var s in r.Json)
+                    if (saved["OnlineRegistrationStudentDetail"]?.FirstOrDefault(d => (int)d["StudentId"] == (int)s["StudentId"]) is JObject d)
+                        d["OnlineRegistrationStudentAddress"] = s["OnlineRegistrationStudentAddress"];
+                return true;
+            });
+            // The parents' side of that sync: the addresses flagged SyncAddress are taken as synced (the stand-in's parents keep no address of their own).
+            Get("Student/ORStudentSyncParentAddresses", r =>
+            {
+                var p = OrPacket(r, 0, 0);
+                var flagged = p?["_forms"].Where(f => (string)f["_area"] == "students").Select(OrSaved).Where(d => d != null)
+                    .SelectMany(d => d["OnlineRegistrationStudentDetail"] ?? new JArray()).SelectMany(d => d["OnlineRegistrationStudentAddress"] ?? new JArray())
+                    .Where(a => (bool?)a["SyncAddress"] == true).ToList() ?? new List<JToken>();
+                flagged.ForEach(a => a["SyncAddress"] = false);
+                return flagged.Count > 0;
+            });
             // V9: the new students of a student form, each with the packet's emergency contacts and non-resident parents to link it to (as last saved).
             Get("Student/GetNewStudentLinkedContacts", r =>
             {
@@ -340,6 +362,10 @@ namespace Student360Mobile.Stubs.Server
                     });
                 }
                 // A student added on a V9 form stays in the form (its id is the app's own) until the packet is submitted.
+                // Each student's addresses in order: 0 the student's residence, 1 the other (mailing) address.
+                foreach (var d in details)
+                    foreach (var (a, i) in (d["OnlineRegistrationStudentAddress"] ?? new JArray()).Select((a, i) => (a, i)).Where(x => x.a["Sequence"] == null))
+                        a["Sequence"] = i;
                 details.Where(d => !students.Contains((int)d["StudentId"]) && !(S.V9 && (bool?)d["NewStudent"] == true)).ToList().ForEach(d => d.Remove());
             }
             if (area == "nonresident")

@@ -319,6 +319,26 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
+        public void StudentAddressGivenToAnotherStudentShowsAgainOnReopening()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Student Information");
+            // Sofia's own address: a street Daniel does not have, which is offered to him.
+            phone.Screen.Type(phone.After("Street"), "Maple");
+            phone.Tap("| Save");
+            phone.Expect("Daniel Lopez");
+            phone.Tap("Apply this address to the students below");
+            phone.Tap("| Return to List");
+            phone.Tap("Student Information | Incomplete | Last Updated");
+            phone.Screen.Pick(phone.Screen.Find("picker : Sofia"), 2);
+            phone.Expect("picker : Daniel José Lopez");
+            phone.Expect("entry: Maple");
+            // The form is started over, for the tests that read it.
+            phone.Tap("| Start Over");
+            phone.Answer("OK");
+        }
+
+        [Fact]
         public void StudentInformationMarkedCompleteWithoutFirstNameIsRefused()
         {
             var phone = OpenPacket();
