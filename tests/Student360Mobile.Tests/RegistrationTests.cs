@@ -106,18 +106,7 @@ namespace Student360Mobile.Tests
             phone.Expect("picker : 2");
         }
 
-        [Fact]
-        public void V9MenuOpensThePacket()
-        {
-            var phone = new Phone();
-            phone.SignInV9("Parent", "parent1", "Parent#2026");
-            phone.Tap("toolbar: Done");
-            phone.Screen.Menu();
-            phone.Tap("| Online Registration");
-            phone.Tap("tap: Household Parent");
-            phone.Expect("Household Addresses | Incomplete");
-        }
-
+        /// <summary>The packet opened from the V9 menu's "Online Registration".</summary>
         [Fact]
         public void V9NewStudentLinkedToAnEmergencyContactShowsAgainOnReopening()
         {
