@@ -47,8 +47,8 @@ namespace Student360Mobile.Tests
             return phone;
         }
 
-        [Fact]
-        public void ApplicationWithAnAddedChildIsReopened()
+        /// <summary>A new application signed, past the questions on foster care, homelessness, migrancy and running away (all No), on the children's step.</summary>
+        static Phone ToTheChildren()
         {
             var phone = StartAndSign();
             phone.Tap("| Next");
@@ -61,6 +61,13 @@ namespace Student360Mobile.Tests
                 phone.Screen.WaitIdle();
             }
             phone.Tap("| Next");
+            return phone;
+        }
+
+        [Fact]
+        public void ApplicationWithAnAddedChildIsReopened()
+        {
+            var phone = ToTheChildren();
             phone.Tap("Add Child");
             phone.Screen.Type(phone.After("First Name *"), "Mateo");
             phone.Screen.Type(phone.After("Last Name *"), "Lopez");
@@ -154,17 +161,7 @@ namespace Student360Mobile.Tests
         [Fact]
         public void RequiredIncomeLeftEmptyIsRefused()
         {
-            var phone = StartAndSign();
-            phone.Tap("| Next");
-            phone.Tap("button: No");          // foster care
-            phone.Tap("| Next");
-            phone.Expect("[12] button: No");
-            foreach (var no in new[] { 8, 10, 12 }) // homeless, migrant, runaway
-            {
-                phone.Screen.Tap(no);
-                phone.Screen.WaitIdle();
-            }
-            phone.Tap("| Next");
+            var phone = ToTheChildren();
             phone.Expect("Daniel José Lopez");
             phone.Tap("| Next");
             phone.Expect("Does <B>Daniel José Lopez</B>");
