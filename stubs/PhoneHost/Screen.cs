@@ -273,7 +273,7 @@ namespace PhoneHost
                 {
                     if (hookedPages.TryAdd(p, null))
                     {
-                        p.DescendantAdded += (s, a) => HookTimePickers(a.Element);
+                        p.DescendantAdded += (s, a) => HookTimePicker(a.Element);
                         HookTimePickers(p);
                     }
                     p.IsPlatformEnabled = true;
@@ -285,9 +285,15 @@ namespace PhoneHost
         readonly ConditionalWeakTable<Page, object> hookedPages = new ConditionalWeakTable<Page, object>();
         readonly ConditionalWeakTable<TimePicker, object> hookedTimePickers = new ConditionalWeakTable<TimePicker, object>();
 
-        void HookTimePickers(Element e)
+        // DescendantAdded reports each element of an added subtree, so only a page's first appearance walks its tree.
+        void HookTimePicker(Element e)
         {
             if (e is TimePicker t && hookedTimePickers.TryAdd(t, null)) t.FocusChangeRequested += PickTime;
+        }
+
+        void HookTimePickers(Element e)
+        {
+            HookTimePicker(e);
             foreach (var child in ((IElementController)e).LogicalChildren) HookTimePickers(child);
         }
 

@@ -114,12 +114,13 @@ namespace Student360Mobile.Stubs.Server
                             ["Id"] = h["Id"], ["ParentName"] = string.Join(" / ", h["OnlineRegistrationNonResidentParentList"].Select(Name).Where(n => n != "")),
                             ["Selected"] = (bool?)Link("OnlineRegistrationLinkedStudentToNonResidentParent", "Id", h["Id"])?["Selected"] ?? false,
                         })),
-                        ["OnlineRegistrationLinkedStudentToEmergencyContact"] = new JArray((Doc("emergency")["OnlineRegistrationEmergencyContactDetail"] ?? new JArray()).Where(c => (bool?)c["RemoveContact"] != true).Select(c => new JObject
+                        ["OnlineRegistrationLinkedStudentToEmergencyContact"] = new JArray((Doc("emergency")["OnlineRegistrationEmergencyContactDetail"] ?? new JArray()).Where(c => (bool?)c["RemoveContact"] != true)
+                            .Select(c => (c, link: Link("OnlineRegistrationLinkedStudentToEmergencyContact", "PeopleId", c["PeopleId"]))).Select(x => new JObject
                         {
-                            ["PeopleId"] = c["PeopleId"], ["ParentName"] = Name(c),
-                            ["Selected"] = (bool?)Link("OnlineRegistrationLinkedStudentToEmergencyContact", "PeopleId", c["PeopleId"])?["Selected"] ?? false,
-                            ["RelationshipId"] = (int?)Link("OnlineRegistrationLinkedStudentToEmergencyContact", "PeopleId", c["PeopleId"])?["RelationshipId"] ?? 0,
-                            ["AllowToLeave"] = (bool?)Link("OnlineRegistrationLinkedStudentToEmergencyContact", "PeopleId", c["PeopleId"])?["AllowToLeave"] ?? false,
+                            ["PeopleId"] = x.c["PeopleId"], ["ParentName"] = Name(x.c),
+                            ["Selected"] = (bool?)x.link?["Selected"] ?? false,
+                            ["RelationshipId"] = (int?)x.link?["RelationshipId"] ?? 0,
+                            ["AllowToLeave"] = (bool?)x.link?["AllowToLeave"] ?? false,
                         })),
                     };
                 }));
