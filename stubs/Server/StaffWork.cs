@@ -48,7 +48,7 @@ namespace Student360Mobile.Stubs.Server
                 log["_schoolId"] = r.I("schoolId");
                 old?.Remove();
                 S.Arr("commLogs").Add(log);
-                foreach (JObject a in attachments.Where(a => (int?)a["Id"] is null or 0 && !string.IsNullOrEmpty((string)a["MyFileBase64String"])))
+                foreach (JObject a in attachments.Where(a => (int?)a["Id"] is null or <= 0 && !string.IsNullOrEmpty((string)a["MyFileBase64String"])))
                 {
                     a["Id"] = NextId("commLogAttachments", 70700);
                     a["CommunicationLogId"] = id;

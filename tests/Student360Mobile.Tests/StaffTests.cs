@@ -183,7 +183,7 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
-        public void CommunicationLogAttachmentWithADocumentTypeIsAdded()
+        public void CommunicationLogAttachmentWithADocumentTypeIsAddedAndComesBackOnReopening()
         {
             var phone = NewLogOnAva();
             phone.Tap("button: Add Attachments");
@@ -195,6 +195,23 @@ namespace Student360Mobile.Tests
             phone.Answer(file);
             phone.Tap("button: SAVE");
             phone.Expect("Type - Note");
+            phone.Tap("Reason | Select Reason");
+            phone.Screen.Tap(PreferencesTests.After(phone, "check: [ ]"));
+            phone.Tap("button: Ok");
+            PreferencesTests.Set(phone, "Subject *", "Permission slip");
+            try
+            {
+                phone.Tap("button: Save");
+                phone.Tap("row: " + DateTime.Today.ToString("MM/dd/yy") + " | Ava Thompson");
+                phone.Answer("View");
+                phone.Expect("permission.txt");
+                phone.Expect("Type - Note");
+            }
+            finally
+            {
+                // The next test counts Ava's entries.
+                Program.LastStore.T("commLogs").Where(l => (int)l["StudentId"] == 70001).ToList().ForEach(l => l.Remove());
+            }
         }
 
         [Fact]
