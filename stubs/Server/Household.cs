@@ -55,6 +55,7 @@ namespace Student360Mobile.Stubs.Server
                 var family = Family(r, (int?)doc["FamilyId"] ?? 0);
                 if (S.V9)
                     StreetCodes(doc, "Id", "Code");
+                NewIds(doc);
                 S.Arr("uhdSaved").Where(d => (string)d["_area"] == area && (int)d["_familyId"] == family).ToList().ForEach(d => d.Remove());
                 doc["_area"] = area;
                 doc["_familyId"] = family;
@@ -74,14 +75,29 @@ namespace Student360Mobile.Stubs.Server
         int Family(Req r, int asked) =>
             S.T("orFamilies").Any(f => (int)f["FamilyId"] == asked && Store.Ints(f["_userIds"]).Contains(r.UserId)) ? asked : (int)r.User["FamilyId"];
 
-        /// <summary>V9 knows an address's street direction and type by the lookup's id, V10 (and the store) by its code.</summary>
+        /// <summary>V9 knows an address's street direction and type by the lookup's id, V10 (and the store) by its code
+        /// (household data and the online-registration form of household addresses).</summary>
         void StreetCodes(JObject doc, string from, string to)
         {
-            foreach (var a in doc["ParentPortalDataUpdateHouseholdAddressesDetail"] ?? new JArray())
+            foreach (var a in doc["ParentPortalDataUpdateHouseholdAddressesDetail"] ?? doc["OnlineRegistrationHouseholdAddressesDetail"] ?? new JArray())
                 foreach (var (field, lookup) in new[] { ("Direction", "StreetDirection"), ("StreetType", "StreetType") })
                     foreach (var key in new[] { field, field + "New" })
                         if (Lookup(lookup).FirstOrDefault(l => (string)l[from] == (string)a[key]) is JToken row)
                             a[key] = row[to];
+        }
+
+        /// <summary>Rows the app added (Id / PeopleId 0 or its temporary negative ids, which it counts from 0 again in each session)
+        /// get ids of the stand-in's own; a negative id is changed the same way wherever the document names it. Students keep theirs.</summary>
+        void NewIds(JObject doc)
+        {
+            var ids = S.T("uhd").Concat(S.T("uhdSaved")).SelectMany(d => d.Descendants()).OfType<JProperty>()
+                .Where(p => p.Value.Type == JTokenType.Integer).Select(p => (int)p.Value).Append(60000).Max();
+            var map = new Dictionary<int, int>();
+            foreach (var p in doc.Descendants().OfType<JProperty>().Where(p => p.Value.Type == JTokenType.Integer && !p.Name.StartsWith("Student")).ToList())
+                if ((int)p.Value < 0)
+                    p.Value = map.TryGetValue((int)p.Value, out var id) ? id : map[(int)p.Value] = ++ids;
+                else if ((int)p.Value == 0 && p.Name is "Id" or "PeopleId")
+                    p.Value = ++ids;
         }
 
         JObject Saved(string area, int family) => S.T("uhdSaved").FirstOrDefault(d => (string)d["_area"] == area && (int)d["_familyId"] == family);

@@ -46,6 +46,17 @@ namespace Student360Mobile.Tests
             phone.Screen.WaitIdle();
         }
 
+        /// <summary>Removes the packets begun since the list was taken, and what was saved in them (parent1's packet is the registration tests' too).</summary>
+        static void DropPacketsSince(System.Collections.Generic.List<JObject> packets)
+        {
+            var store = Program.LastStore;
+            foreach (var packet in store.T("orPackets").Except(packets).ToList())
+            {
+                store.T("orSaved").Where(d => packet["_forms"].Any(f => (int)f["Id"] == (int)d["_formId"])).ToList().ForEach(d => d.Remove());
+                packet.Remove();
+            }
+        }
+
         [Fact]
         public void HubListsThePacketFormsInSequence()
         {
@@ -95,12 +106,28 @@ namespace Student360Mobile.Tests
         }
 
         [Fact]
-        public void V9StudentAddedFromTheStudentListOpensTheStudentForm()
+        public void V9StudentAddedFromTheStudentListIsSavedInTheOfferedYearsPacket()
         {
             var phone = OpenV9("Household Parent | Sofia Lopez | Daniel Lopez", "Student Information");
-            phone.Tap("button: Add Student");
-            phone.Answer("OK");
-            phone.Expect("First Name *");
+            var store = Program.LastStore;
+            var packets = store.T("orPackets").ToList();
+            try
+            {
+                phone.Tap("button: Add Student");
+                phone.Answer("OK");
+                TypeAfter(phone, "First Name *", "Zoe");
+                TypeAfter(phone, "Last Name *", "Lopez");
+                Pick(phone, "picker : -   [1) 01", 1);
+                RegistrationTests.TickAgree(phone);
+                phone.Tap("| Save");
+                var packet = store.T("orPackets").Except(packets).Single();
+                Assert.Equal("2027-2028", (string)store.Year((int)packet["YearId"])["Description"]);
+                Assert.Contains(store.T("orSaved"), d => packet["_forms"].Any(f => (int)f["Id"] == (int)d["_formId"]) && d.ToString().Contains("Zoe"));
+            }
+            finally
+            {
+                DropPacketsSince(packets);
+            }
         }
 
         [Fact]
@@ -151,6 +178,28 @@ namespace Student360Mobile.Tests
             phone.Expect("row: Daniel Lopez");
             phone.Tap("button: Delete");
             phone.Expect("row: Nora | Diaz | Aunt/Uncle |  (Marked for Deletion)");
+        }
+
+        [Fact]
+        public void ContactAddedInAnEarlierSessionIsKeptWhenTheNextIsAdded()
+        {
+            foreach (var name in new[] { "Luis", "Pablo" })
+            {
+                Globals.TempID = 0; // as in a new launch of the app, whose temporary ids count down from 0 again
+                var phone = Open("Parent/Contact Information");
+                phone.Tap("button: Add New");
+                phone.Expect("    First Name");
+                Assert.DoesNotContain("baseentry: Luis", phone.Shows);
+                TypeAfter(phone, "    First Name", name);
+                TypeAfter(phone, "    Last Name", "Vega");
+                Pick(phone, "[1) Mother", 6);
+                Pick(phone, "picker : English", 2);
+                phone.Tap("button: Save");
+            }
+            var again = Open("Parent/Contact Information");
+            again.Expect("row: Pablo | Vega | Other");
+            again.Tap("row: Luis | Vega | Other");
+            again.Expect("picker : Spanish");
         }
 
         [Fact]
@@ -279,12 +328,15 @@ namespace Student360Mobile.Tests
                 phone.Tap("| Save");
                 phone.Expect("== Online Registration ==");
                 phone.Expect("Student Information 1 Added | Incomplete");
+                phone.Tap("Student Information 1 Added");
+                Pick(phone, "picker : Sofia Ana Lopez", 3);
+                phone.Expect("check: [x]\n    White");
             }
             finally
             {
                 // parent1's packet is the registration tests' too: the student leaves it again, and the year's new packet goes
+                DropPacketsSince(packets);
                 var store = Program.LastStore;
-                store.T("orPackets").Except(packets).ToList().ForEach(p => p.Remove());
                 foreach (var mia in store.T("students").Where(st => (string)st["FirstName"] == "Mia").ToList())
                 {
                     foreach (var list in store.T("users").Concat(store.T("orPackets")).Select(o => o["_students"] as JArray).Where(l => l != null))
