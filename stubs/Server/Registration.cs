@@ -191,16 +191,9 @@ namespace Student360Mobile.Stubs.Server
                 var year = S.T("years").FirstOrDefault(y => (string)y["AYIdentifier"] == r.Q("ayIdentifier") || (string)y["Description"] == r.Q("ayIdentifier")) ?? S.DefaultYear;
                 if (parent != null)
                 {
-                    // A family already signed in adds students to its packet for the year; the year's first one begins that packet, with the forms of the family's latest.
-                    var p = S.T("orPackets").FirstOrDefault(x => (int)x["FamilyId"] == (int)parent["FamilyId"] && (int)x["YearId"] == (int)year["Id"]);
-                    if (p == null && S.T("orPackets").LastOrDefault(x => (int)x["FamilyId"] == (int)parent["FamilyId"]) is JObject last)
-                    {
-                        var forms = new JArray();
-                        foreach (JObject f in last["_forms"])
-                            forms.Add(new JObject(f) { ["Id"] = Next(S.T("orPackets").SelectMany(x => x["_forms"]).Concat(forms).Select(x => (int)x["Id"])) });
-                        S.Arr("orPackets").Add(p = new JObject { ["Id"] = Next(S.T("orPackets").Select(x => (int)x["Id"])), ["FamilyId"] = parent["FamilyId"], ["YearId"] = year["Id"], ["Status"] = false,
-                            ["PacketRejected"] = false, ["SubmitMessageEnglish"] = last["SubmitMessageEnglish"], ["_students"] = parent["_students"].DeepClone(), ["_forms"] = forms });
-                    }
+                    // A family already signed in adds students to its packet for the year; the year's first one begins that packet.
+                    var p = S.T("orPackets").FirstOrDefault(x => (int)x["FamilyId"] == (int)parent["FamilyId"] && (int)x["YearId"] == (int)year["Id"])
+                        ?? BeginPacket((int)parent["FamilyId"], (int)year["Id"], parent["_students"]);
                     foreach (var n in r.Json.Where(n => !S.T("students").Any(s => SameStudent(s, n))))
                     {
                         var id = AddStudent(n, (int)parent["FamilyId"]);
@@ -266,15 +259,21 @@ namespace Student360Mobile.Stubs.Server
                 if (form == null)
                     return null;
                 orOpen[(r.UserId, area)] = (int)form["Id"];
-                return OrDoc(r, p, form);
+                var doc = OrDoc(r, p, form);
+                if (S.V9)
+                    StreetCodes(doc, "Code", "Id");
+                return doc;
             });
             Post($"Student/SaveOnlineRegistration{name}", r =>
             {
                 var doc = (JObject)r.Json;
-                var p = OrPacket(r, 0, 0);
-                var form = OrFormOf(p, (int?)doc["Id"] ?? 0, area) ?? OrFormOf(p, orOpen.TryGetValue((r.UserId, area), out var open) ? open : 0, area);
+                var open = orOpen.TryGetValue((r.UserId, area), out var last) ? last : 0;
+                var p = OrPacketOf(r, (int?)doc["Id"] ?? 0, area) ?? OrPacketOf(r, open, area);
+                var form = OrFormOf(p, (int?)doc["Id"] ?? 0, area) ?? OrFormOf(p, open, area);
                 if (form == null || (bool)p["Status"])
                     return false;
+                if (S.V9)
+                    StreetCodes(doc, "Id", "Code");
                 S.Arr("orSaved").Where(d => (int)d["_formId"] == (int)form["Id"]).ToList().ForEach(d => d.Remove());
                 doc["_formId"] = form["Id"];
                 doc["_saved"] = Store.Iso(DateTime.Now);
@@ -283,18 +282,38 @@ namespace Student360Mobile.Stubs.Server
             });
             Get($"Student/DeleteOnlineRegistration{name}", r =>
             {
-                var form = OrFormOf(OrPacket(r, 0, 0), r.I("onlineRegistrationLinkScreenId"), area);
+                var form = OrFormOf(OrPacketOf(r, r.I("onlineRegistrationLinkScreenId"), area), r.I("onlineRegistrationLinkScreenId"), area);
                 S.Arr("orSaved").Where(d => form != null && (int)d["_formId"] == (int)form["Id"]).ToList().ForEach(d => d.Remove());
                 return form != null;
             });
         }
 
-        /// <summary>The user's family packet for a year (or the family's latest one when there is none for that year).</summary>
+        /// <summary>The user's family packet for a year; a year open for online registration begins its own, another year
+        /// gets the family's latest one.</summary>
         JObject OrPacket(Req r, int familyId, int yearId)
         {
             var family = Family(r, familyId);
             var packets = S.T("orPackets").Where(p => (int)p["FamilyId"] == family).ToList();
-            return packets.FirstOrDefault(p => (int)p["YearId"] == yearId) ?? packets.LastOrDefault();
+            return packets.FirstOrDefault(p => (int)p["YearId"] == yearId)
+                ?? ((bool?)S.Year(yearId)?["OnlineRegistration"] == true ? BeginPacket(family, yearId, packets.LastOrDefault()?["_students"]) : null) ?? packets.LastOrDefault();
+        }
+
+        /// <summary>The packet of the user's family that holds the form (a family may have one for each year).</summary>
+        JObject OrPacketOf(Req r, int formId, string area) =>
+            S.T("orPackets").FirstOrDefault(x => Family(r, (int)x["FamilyId"]) == (int)x["FamilyId"] && OrFormOf(x, formId, area) != null);
+
+        /// <summary>A family's packet for a year begins with the forms of its latest one (none when it has none).</summary>
+        JObject BeginPacket(int family, int yearId, JToken students)
+        {
+            if (S.T("orPackets").LastOrDefault(x => (int)x["FamilyId"] == family) is not JObject last)
+                return null;
+            var forms = new JArray();
+            foreach (JObject f in last["_forms"])
+                forms.Add(new JObject(f) { ["Id"] = Next(S.T("orPackets").SelectMany(x => x["_forms"]).Concat(forms).Select(x => (int)x["Id"])) });
+            var p = new JObject { ["Id"] = Next(S.T("orPackets").Select(x => (int)x["Id"])), ["FamilyId"] = family, ["YearId"] = yearId, ["Status"] = false,
+                ["PacketRejected"] = false, ["SubmitMessageEnglish"] = last["SubmitMessageEnglish"], ["_students"] = students.DeepClone(), ["_forms"] = forms };
+            S.Arr("orPackets").Add(p);
+            return p;
         }
 
         static JObject OrFormOf(JObject packet, int formId, string area) =>
@@ -359,7 +378,7 @@ namespace Student360Mobile.Stubs.Server
                     {
                         ["Id"] = id, ["StudentId"] = id, ["StudentMemberId"] = s["MemId"], ["ParentHasViewPermission"] = true, ["NewStudent"] = s["_new"] != null, ["FirstName"] = s["FirstName"], ["FirstNameNew"] = s["FirstName"],
                         ["MiddleName"] = s["MiddleName"], ["MiddleNameNew"] = s["MiddleName"], ["LastName"] = s["LastName"], ["LastNameNew"] = s["LastName"], ["BirthDate"] = s["DateOfBirth"],
-                        ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = new JArray(), ["RaceNew"] = new JArray(), ["OnlineRegistrationStudentAddress"] = new JArray(new JObject { ["Sequence"] = 0, ["SameAsPrimaryResidence"] = true }),
+                        ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = s["_race"] ?? new JArray(), ["RaceNew"] = s["_race"] ?? new JArray(), ["OnlineRegistrationStudentAddress"] = new JArray(new JObject { ["Sequence"] = 0, ["SameAsPrimaryResidence"] = true }),
                         ["GradeLevelNew"] = (int?)s["_grade"] ?? (int?)S.EnrollmentRow(id, (int)S.DefaultYear["Id"])?["GradeLevelId"] ?? 0,
                     });
                 }
@@ -461,7 +480,7 @@ namespace Student360Mobile.Stubs.Server
             {
                 ["Id"] = id, ["FirstName"] = n["FirstName"], ["MiddleName"] = n["MiddleName"] ?? "", ["LastName"] = n["LastName"], ["NickName"] = "", ["Suffix"] = "", ["StudentNumber"] = "",
                 ["DateOfBirth"] = Birth(n["BirthDate"]) is DateTime d ? Store.Iso(d) : "0001-01-01T00:00:00", ["Gender"] = n["Gender"], ["Ethnicity"] = n["Ethnicity"], ["FamilyId"] = family,
-                ["MemId"] = id, ["EMail"] = n["Email"] ?? "", ["CellPhone"] = n["CellPhone"] ?? "", ["Picture"] = null, ["NonStudent"] = false, ["_new"] = true, ["_grade"] = n["GradeLevel"],
+                ["MemId"] = id, ["EMail"] = n["Email"] ?? "", ["CellPhone"] = n["CellPhone"] ?? "", ["Picture"] = null, ["NonStudent"] = false, ["_new"] = true, ["_grade"] = n["GradeLevel"], ["_race"] = n["Race"],
             });
             return id;
         }

@@ -29,12 +29,28 @@ namespace Student360Mobile.Tests
             phone.Screen.WaitIdle();
         }
 
+        /// <summary>Ticks the unticked box whose label "ORI Agree" is listed under it (the box carries no text of its own).</summary>
+        internal static void TickAgree(Phone phone) =>
+            phone.Screen.Tap(int.Parse(Regex.Match(phone.Screen.Render(), @"\[(\d+)\] check: \[ \]\n    ORI Agree").Groups[1].Value));
+
         static Phone OpenPacket(string user = "parent1", string password = "Parent#2026")
         {
             var phone = new Phone();
             phone.SignIn(user, password);
             phone.Tap("toolbar: Done");
             TapAfter(phone, "Online Registration In Progress", "View");
+            return phone;
+        }
+
+        /// <summary>parent1 on the V9 district opens the packet of one family from the menu's "Online Registration".</summary>
+        static Phone OpenV9Packet(string family)
+        {
+            var phone = new Phone();
+            phone.SignInV9("Parent", "parent1", "Parent#2026");
+            phone.Tap("toolbar: Done");
+            phone.Screen.Menu();
+            phone.Tap("| Online Registration");
+            phone.Tap("tap: " + family);
             return phone;
         }
 
@@ -73,6 +89,21 @@ namespace Student360Mobile.Tests
             phone.Tap("Household Addresses | Complete | Last Updated");
             phone.Expect("baseentry: Maple");
             phone.Expect("picker : RD - Road");
+            phone.Expect("check: [x]");
+            Assert.DoesNotContain("Language Spoken At Home", phone.Shows);
+            phone.Tap("button: List");
+            phone.Expect("Household Addresses | Complete | Last Updated");
+        }
+
+        /// <summary>V9 knows street directions and types by id, and has no county on this form.</summary>
+        [Fact]
+        public void V9NonResidentParentsPacketOpensItsHouseholdAddress()
+        {
+            var phone = OpenV9Packet("Non-Resident Parent");
+            phone.Tap("Household Addresses");
+            phone.Expect("baseentry: Lake");
+            phone.Expect("picker : RD - Road");
+            Assert.DoesNotContain("County", phone.Shows);
         }
 
         [Fact]
@@ -110,18 +141,13 @@ namespace Student360Mobile.Tests
         [Fact]
         public void V9NewStudentLinkedToAnEmergencyContactShowsAgainOnReopening()
         {
-            var phone = new Phone();
-            phone.SignInV9("Parent", "parent1", "Parent#2026");
-            phone.Tap("toolbar: Done");
-            phone.Screen.Menu();
-            phone.Tap("| Online Registration");
-            phone.Tap("tap: Household Parent");
+            var phone = OpenV9Packet("Household Parent");
             phone.Tap("Student Information");
             phone.Tap("| Add New Student");
             phone.Screen.Type(phone.After("First Name *"), "Lily");
             phone.Screen.Type(phone.After("Last Name *"), "Lopez");
             phone.Screen.Pick(phone.After("Grade"), 1);
-            phone.Screen.Tap(int.Parse(Regex.Match(phone.Screen.Render(), @"\[(\d+)\] check: \[ \]\n    ORI Agree").Groups[1].Value));
+            TickAgree(phone);
             phone.Tap("| Save");
             // The page that links the new student to the packet's contacts: Rosa Garcia, as a grandparent.
             phone.Screen.Tap(phone.After("Emergency Contacts"));
@@ -333,7 +359,7 @@ namespace Student360Mobile.Tests
             var phone = OpenPacket();
             phone.Tap("Student Information");
             phone.Screen.Type(phone.After("First Name *"), "");
-            phone.Screen.Tap(int.Parse(Regex.Match(phone.Screen.Render(), @"\[(\d+)\] check: \[ \]\n    ORI Agree").Groups[1].Value));
+            TickAgree(phone);
             phone.Tap("| Save");
             phone.Expect("!! alert: Error\nRequired Red Field\nFirst Name");
         }

@@ -37,7 +37,11 @@ namespace Student360Mobile.Pages
             // V9 keeps the house and street type labels, the typed state and the one-part zip; V10 its own labels, the state picker and the two-part zip.
             HouseLabel.IsVisible = StreetTypeLabel.IsVisible = ZipV9.IsVisible = State.IsVisible = !Globals.DistrictLogin.V10;
             HouseLabelV10.IsVisible = StreetTypeLabelReq.IsVisible = Globals.DistrictLogin.V10;
+            // V9 fills the language spoken at home and the mailings' language, V10 the counties.
+            LanguageSpokenStack.IsVisible = SendMailingStack.IsVisible = !Globals.DistrictLogin.V10;
+            CountyLabel.IsVisible = CountyPicker.IsVisible = CountyLabel1.IsVisible = CountyPicker1.IsVisible = Globals.DistrictLogin.V10;
             await BindDataToPage();
+            cBoxIAgree.IsChecked = familyAddress.Status;
             InitialLoad = false;
         }
     }
