@@ -93,7 +93,7 @@ namespace Student360Mobile.Tests
         public void HomeCardsShowTheChildsDataAndOpenTheirDetailsAndEntries()
         {
             var phone = Home();
-            phone.Expect("12/16/26 - Welcome back");
+            phone.Expect(DateTime.Today.AddDays(-2).ToString("MM/dd/yy") + " - Welcome back");
             phone.Expect("Grade 3 Homeroom");
             phone.Expect("tap: Lunch Menus");
             phone.Expect("Fee Title | $27.50 Due");
