@@ -18,7 +18,10 @@ namespace Student360Mobile.Stubs.Server
                 return new JArray(S.T("announcements").Where(a => (bool?)a["_staff"] == true && Current(a, r.I("yearId"), day)
                     && ((int?)a["_schoolId"] ?? 0) is var sc && (sc == 0 || (sc == r.I("schoolId") && schools.Contains(sc)))).Select(a => AnnouncementOut(a, null)));
             });
-            Get("Student/GetAttachment", r => r.Q("screenName") != "/studentdocuments" ? S.ById("attachments", r.I("attachmentId"))
+            // V9 opens a communication-log attachment by its document id.
+            Get("Student/GetAttachment", r => r.Q("screenName") == "Communication Log"
+                ? S.T("commLogAttachments").Where(a => (int?)a["DocumentId"] == r.I("attachmentId")).Select(a => new JObject { ["FileName"] = a["FileName"], ["DocumentBase64"] = a["MyFileBase64String"] }).FirstOrDefault()
+                : r.Q("screenName") != "/studentdocuments" ? S.ById("attachments", r.I("attachmentId"))
                 : S.T("documents").Where(d => (string)d["DocumentId"] == r.Q("attachmentId") && S.CanSee(r.User, (int)d["_studentId"])).Select(d => new JObject
                 {
                     ["DocumentName"] = d["FileName"], ["FileName"] = d["FileName"], ["DocumentMimeType"] = d["FileMimeType"], ["DocumentBase64"] = d["_file"] ?? d["FileBase64"],

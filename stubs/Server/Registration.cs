@@ -187,6 +187,8 @@ namespace Student360Mobile.Stubs.Server
                 .Select(n => $"{n["FirstName"]} {n["LastName"]} {n["BirthDate"]}")), Auth.None);
             Post("Student/SaveFamilyRegistrationStudent", r =>
             {
+                if (S.V10)
+                    RaceCodes(r.Json, "Code", "Id");
                 var parent = Parent(r);
                 var year = S.T("years").FirstOrDefault(y => (string)y["AYIdentifier"] == r.Q("ayIdentifier") || (string)y["Description"] == r.Q("ayIdentifier")) ?? S.DefaultYear;
                 if (parent != null)
@@ -194,12 +196,16 @@ namespace Student360Mobile.Stubs.Server
                     // A family already signed in adds students to its packet for the year; the year's first one begins that packet.
                     var p = S.T("orPackets").FirstOrDefault(x => (int)x["FamilyId"] == (int)parent["FamilyId"] && (int)x["YearId"] == (int)year["Id"])
                         ?? BeginPacket((int)parent["FamilyId"], (int)year["Id"], parent["_students"]);
-                    foreach (var n in r.Json.Where(n => !S.T("students").Any(s => SameStudent(s, n))))
-                    {
-                        var id = AddStudent(n, (int)parent["FamilyId"]);
-                        ((JArray)parent["_students"]).Add(id);
-                        ((JArray)p?["_students"])?.Add(id);
-                    }
+                    // A student the family added before is updated when saved again; the district's students stay as they are.
+                    foreach (var n in r.Json)
+                        if (S.T("students").FirstOrDefault(s => SameStudent(s, n)) is not JObject old)
+                        {
+                            var id = AddStudent(n, (int)parent["FamilyId"]);
+                            ((JArray)parent["_students"]).Add(id);
+                            ((JArray)p?["_students"])?.Add(id);
+                        }
+                        else if (old["_new"] != null && Store.Ints(parent["_students"]).Contains((int)old["Id"]))
+                            AddStudent(n, (int)parent["FamilyId"], old);
                     return new JArray();
                 }
                 // A new family: its registration (ParentUserId); the account's user name is its e-mail.
@@ -262,6 +268,8 @@ namespace Student360Mobile.Stubs.Server
                 var doc = OrDoc(r, p, form);
                 if (S.V9)
                     StreetCodes(doc, "Code", "Id");
+                else
+                    RaceCodes(doc["OnlineRegistrationStudentDetail"], "Id", "Code");
                 return doc;
             });
             Post($"Student/SaveOnlineRegistration{name}", r =>
@@ -274,6 +282,8 @@ namespace Student360Mobile.Stubs.Server
                     return false;
                 if (S.V9)
                     StreetCodes(doc, "Id", "Code");
+                else
+                    RaceCodes(doc["OnlineRegistrationStudentDetail"], "Code", "Id");
                 S.Arr("orSaved").Where(d => (int)d["_formId"] == (int)form["Id"]).ToList().ForEach(d => d.Remove());
                 doc["_formId"] = form["Id"];
                 doc["_saved"] = Store.Iso(DateTime.Now);
@@ -378,10 +388,15 @@ namespace Student360Mobile.Stubs.Server
                     {
                         ["Id"] = id, ["StudentId"] = id, ["StudentMemberId"] = s["MemId"], ["ParentHasViewPermission"] = true, ["NewStudent"] = s["_new"] != null, ["FirstName"] = s["FirstName"], ["FirstNameNew"] = s["FirstName"],
                         ["MiddleName"] = s["MiddleName"], ["MiddleNameNew"] = s["MiddleName"], ["LastName"] = s["LastName"], ["LastNameNew"] = s["LastName"], ["BirthDate"] = s["DateOfBirth"],
-                        ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = s["_race"] ?? new JArray(), ["RaceNew"] = s["_race"] ?? new JArray(), ["OnlineRegistrationStudentAddress"] = new JArray(new JObject { ["Sequence"] = 0, ["SameAsPrimaryResidence"] = true }),
-                        ["GradeLevelNew"] = (int?)s["_grade"] ?? (int?)S.EnrollmentRow(id, (int)S.DefaultYear["Id"])?["GradeLevelId"] ?? 0,
+                        ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = s["_race"] ?? new JArray(), ["RaceNew"] = s["_race"] ?? new JArray(),
+                        ["Ethnicity"] = s["Ethnicity"], ["EthnicityNew"] = s["Ethnicity"], ["LivesWith"] = s["_livesWith"], ["LivesWithNew"] = s["_livesWith"], ["Email"] = s["EMail"], ["EmailNew"] = s["EMail"],
+                        ["CellPhone"] = s["CellPhone"], ["CellPhoneNew"] = s["CellPhone"],
+                        ["OnlineRegistrationStudentAddress"] = s["_address"]?.DeepClone() ?? new JArray(new JObject { ["Sequence"] = 0, ["SameAsPrimaryResidence"] = true }),
                     });
                 }
+                // The household document has no grade: each student's own (a student the family added) or the year's enrollment.
+                foreach (var d in details.Where(d => d["GradeLevelNew"] == null))
+                    d["GradeLevelNew"] = (int?)S.ById("students", (int)d["StudentId"])?["_grade"] ?? (int?)S.EnrollmentRow((int)d["StudentId"], (int)S.DefaultYear["Id"])?["GradeLevelId"] ?? 0;
                 // A student added on a V9 form stays in the form (its id is the app's own) until the packet is submitted.
                 // Each student's addresses in order: 0 the student's residence, 1 the other (mailing) address.
                 foreach (var d in details)
@@ -473,16 +488,40 @@ namespace Student360Mobile.Stubs.Server
             && string.Equals(((string)s["LastName"])?.Trim(), ((string)n["LastName"])?.Trim(), StringComparison.OrdinalIgnoreCase)
             && Birth(s["DateOfBirth"]) != null && Birth(s["DateOfBirth"]) == Birth(n["BirthDate"]);
 
-        int AddStudent(JToken n, int family)
+        /// <summary>A student the family adds (old: the one it added before, now replaced), with all it sent: the residence and mailing addresses are kept as
+        /// the form's addresses 0 and 1.</summary>
+        int AddStudent(JToken n, int family, JObject old = null)
         {
-            var id = Next(S.T("students").Select(s => (int)s["Id"]));
-            S.Arr("students").Add(new JObject
+            var id = (int?)old?["Id"] ?? Next(S.T("students").Select(s => (int)s["Id"]));
+            var student = new JObject
             {
                 ["Id"] = id, ["FirstName"] = n["FirstName"], ["MiddleName"] = n["MiddleName"] ?? "", ["LastName"] = n["LastName"], ["NickName"] = "", ["Suffix"] = "", ["StudentNumber"] = "",
                 ["DateOfBirth"] = Birth(n["BirthDate"]) is DateTime d ? Store.Iso(d) : "0001-01-01T00:00:00", ["Gender"] = n["Gender"], ["Ethnicity"] = n["Ethnicity"], ["FamilyId"] = family,
                 ["MemId"] = id, ["EMail"] = n["Email"] ?? "", ["CellPhone"] = n["CellPhone"] ?? "", ["Picture"] = null, ["NonStudent"] = false, ["_new"] = true, ["_grade"] = n["GradeLevel"], ["_race"] = n["Race"],
-            });
+                ["_livesWith"] = n["LivesWith"], ["_address"] = new JArray(new[] { "Home", "Mailing" }.Select((kind, i) =>
+                {
+                    var a = new JObject { ["Sequence"] = i, ["SameAsPrimaryResidence"] = n["SameAsPrimaryResidence"] ?? true };
+                    foreach (var (sent, field) in new[] { ("POBOXNum", "POBox"), ("HouseNumber", "HouseNumber"), ("Direction", "Direction"), ("Street", "StreetName"), ("StreetType", "StreetType"),
+                        ("AptBldNo", "ApartmentNumber"), ("City", "City"), ("State", "State"), ("ZipCode", "ZipCode"), ("ZipCode2", "ZipCode2"), ("County", "Country"), ("Phone", "Phone") })
+                        a[field] = a[field + "New"] = n[kind + sent] ?? "";
+                    return a;
+                })),
+            };
+            if (old != null)
+                old.Replace(student);
+            else
+                S.Arr("students").Add(student);
             return id;
+        }
+
+        /// <summary>V10's online-registration student form knows a race by the lookup's code, V9 and the store by its id.</summary>
+        void RaceCodes(JToken students, string from, string to)
+        {
+            foreach (var d in students ?? new JArray())
+                foreach (var races in new[] { d["Race"], d["RaceNew"] }.OfType<JArray>())
+                    foreach (var v in races.OfType<JValue>())
+                        if (Lookup("RaceType").FirstOrDefault(l => (string)l[from] == (string)v) is JToken row)
+                            v.Value = (string)row[to];
         }
     }
 }

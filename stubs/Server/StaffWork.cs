@@ -21,6 +21,9 @@ namespace Student360Mobile.Stubs.Server
                 .Where(l => S.CanSee(r.User, (int)l["StudentId"])).Select(l =>
                 {
                     var o = (JObject)l.DeepClone();
+                    // V9 knows the writer by the staff id (Student/GetStaffIdByUserId), the store by the member id.
+                    if (S.V9)
+                        o["StaffId"] = S.T("users").FirstOrDefault(u => (int)u["MemberId"] == (int)l["StaffId"])?["_staffId"] ?? l["StaffId"];
                     o["AttachmentRecords"] = new JArray(S.T("commLogAttachments").Where(a => (int)a["CommunicationLogId"] == (int)l["Id"]).Select(a => (JObject)a.DeepClone())
                         .Select(a => { a.Remove("MyFileBase64String"); return a; }));
                     return o;
@@ -50,7 +53,7 @@ namespace Student360Mobile.Stubs.Server
                 S.Arr("commLogs").Add(log);
                 foreach (JObject a in attachments.Where(a => (int?)a["Id"] is null or <= 0 && !string.IsNullOrEmpty((string)a["MyFileBase64String"])))
                 {
-                    a["Id"] = NextId("commLogAttachments", 70700);
+                    a["Id"] = a["DocumentId"] = NextId("commLogAttachments", 70700);
                     a["CommunicationLogId"] = id;
                     a["UploadedDate"] = Store.Iso(DateTime.Now);
                     S.Arr("commLogAttachments").Add(a);

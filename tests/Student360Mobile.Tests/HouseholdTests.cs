@@ -322,15 +322,35 @@ namespace Student360Mobile.Tests
             Pick(phone, "picker : -   [1) Female", 1);
             Pick(phone, "picker : -   [1) 01", 1);
             Pick(phone, "picker : -   [1) Hispanic", 2);
+            Pick(phone, "picker : -   [1) Both Parents", 2);
+            TypeAfter(phone, "Email", "mia.lopez@example.com");
+            TypeAfter(phone, "    Street", "Birch");
             phone.Screen.Tap(phone.After("Race"));
-            try
+            // Back from the packet list, the student is opened again the same way: every value comes back, and a race ticked then is kept.
+            void SaveAndReopen()
             {
                 phone.Tap("| Save");
                 phone.Expect("== Online Registration ==");
                 phone.Expect("Student Information 1 Added | Incomplete");
-                phone.Tap("Student Information 1 Added");
-                Pick(phone, "picker : Sofia Ana Lopez", 3);
+                phone.Screen.Tap(1);
+                phone.Screen.WaitIdle();
+                phone.Screen.Menu();
+                phone.Tap("| Update Household Data");
+                phone.Tap("row: Student Information");
+                phone.Tap("button: Add Student");
+                phone.Answer("The upcoming school year 2027-2028");
+                phone.Expect("picker : Mia Lopez");
+            }
+            try
+            {
+                SaveAndReopen();
+                phone.Expect("picker : Mother");
+                phone.Expect("entry: mia.lopez@example.com");
+                phone.Expect("entry: Birch");
                 phone.Expect("check: [x]\n    White");
+                phone.Screen.Tap(phone.After("    White"));
+                SaveAndReopen();
+                phone.Expect("check: [x]\n    Black");
             }
             finally
             {

@@ -165,6 +165,20 @@ namespace Student360Mobile.Tests
             phone.Expect("picker : Sofia Ana Lopez   [1) Sofia Ana Lopez  2) Daniel José Lopez]");
         }
 
+        /// <summary>The packet's student form gives each student's grade, and the race V10 knows by code and V9 by id.</summary>
+        [Fact]
+        public void StudentFormShowsTheStudentsGradeAndRaceOnEachVersion()
+        {
+            foreach (var open in new Func<Phone>[] { () => OpenPacket(), () => OpenV9Packet("Household Parent") })
+            {
+                var phone = open();
+                phone.Tap("Student Information");
+                phone.Expect("picker : Sofia Ana Lopez");
+                phone.Expect("picker : 03   [1) 01");
+                phone.Expect("check: [x]\n    White");
+            }
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {

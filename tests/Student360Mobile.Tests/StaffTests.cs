@@ -243,5 +243,54 @@ namespace Student360Mobile.Tests
             Assert.DoesNotContain("Ava Thompson", phone.Shows);
             Assert.DoesNotContain(Program.LastStore.T("commLogs"), l => (int)l["StudentId"] == 70001);
         }
+
+        /// <summary>On V9 the entry is staff1's own by the staff id, its attachment opens by the document id, and Notes may stay empty.</summary>
+        [Fact]
+        public void V9CommunicationLogEntryWithAnAttachmentIsSavedOpenedEditedAndDeleted()
+        {
+            var phone = new Phone();
+            phone.SignInV9("Staff", "staff1", "Staff#2026");
+            phone.Tap("toolbar: Done");
+            Open(phone, "Communication Log");
+            phone.Tap("toolbar: Add New");
+            phone.Type("(Last Name)", "lo");
+            phone.Tap("button: Search");
+            phone.Tap("row: Daniel Lopez");
+            phone.Screen.Pick(phone.Screen.Find("Phone call  2) E-mail"), 3);
+            phone.Screen.Pick(phone.Screen.Find("Parent  2) Student"), 1);
+            phone.Tap("button: Add Attachments");
+            var file = System.IO.Path.Combine(phone.Files, "conference.txt");
+            System.IO.File.WriteAllText(file, "Signed conference note");
+            phone.Tap("button: BROWSE");
+            phone.Answer("Choose image from Photo Library");
+            phone.Answer(file);
+            phone.Type("entry: (Description *)", "Conference note");
+            phone.Tap("button: SAVE");
+            try
+            {
+                phone.Tap("button: Save");
+                var row = "row: " + DateTime.Today.ToString("MM/dd/yy") + " | Daniel Lopez | MEET";
+                phone.Tap(row);
+                phone.Answer("View");
+                System.IO.File.Delete(file + ".jpg");
+                phone.Tap("tap: conference.txt.jpg");
+                Assert.Equal("Signed conference note", System.IO.File.ReadAllText(file + ".jpg"));
+                phone.Tap("button: Back");
+
+                phone.Tap(row);
+                phone.Answer("Edit");
+                phone.Type("editor: ()", "Met with both parents.");
+                phone.Tap("button: Save");
+                phone.Expect(row + " | Met with both parents.");
+                phone.Tap(row);
+                phone.Answer("Delete");
+                phone.Answer("OK");
+                Assert.DoesNotContain("MEET", phone.Shows);
+            }
+            finally
+            {
+                Program.LastStore.T("commLogs").Where(l => (string)l["TypeId"] == "MEET").ToList().ForEach(l => l.Remove());
+            }
+        }
     }
 }
