@@ -326,6 +326,7 @@ namespace Student360Mobile.Tests
             TypeAfter(phone, "Email", "mia.lopez@example.com");
             TypeAfter(phone, "    Street", "Birch");
             phone.Screen.Tap(phone.After("Race"));
+            phone.Tap("switch: off");
             // Back from the packet list, the student is opened again the same way: every value comes back, and a race ticked then is kept.
             void SaveAndReopen()
             {
@@ -348,9 +349,17 @@ namespace Student360Mobile.Tests
                 phone.Expect("entry: mia.lopez@example.com");
                 phone.Expect("entry: Birch");
                 phone.Expect("check: [x]\n    White");
+                // The mailing address the same as the residence: the switch comes back on, and the residence is kept as the mailing address.
+                phone.Expect("switch: on");
+                Assert.Equal("Birch", (string)Program.LastStore.T("students").Single(st => (string)st["FirstName"] == "Mia")["_address"][1]["StreetNameNew"]);
                 phone.Screen.Tap(phone.After("    White"));
+                phone.Tap("switch: on");
+                var street = System.Text.RegularExpressions.Regex.Match(phone.Shows, @"Mailing Address[\s\S]*?Street\n\[(\d+)\]").Groups[1].Value;
+                phone.Screen.Type(int.Parse(street), "Cedar");
                 SaveAndReopen();
                 phone.Expect("check: [x]\n    Black");
+                phone.Expect("switch: off");
+                phone.Expect("entry: Cedar");
             }
             finally
             {

@@ -179,6 +179,24 @@ namespace Student360Mobile.Tests
             }
         }
 
+        /// <summary>V9's student form has no addresses (V9's load prepares none); a race ticked is saved and comes back.</summary>
+        [Fact]
+        public void V9StudentFormChangeIsSavedAndComesBack()
+        {
+            var phone = OpenV9Packet("Household Parent");
+            phone.Tap("Student Information");
+            phone.Expect("picker : Sofia Ana Lopez");
+            Assert.DoesNotContain("Same As Primary Residence", phone.Shows);
+            phone.Screen.Tap(phone.After("    White"));
+            phone.Tap("| Return to List");
+            phone.Tap("Student Information");
+            phone.Expect("check: [x]\n    Black");
+            // The form is started over, for the tests that read it as not complete.
+            phone.Tap("| Start Over");
+            phone.Answer("OK");
+            phone.Expect("check: [ ]\n    Black");
+        }
+
         /// <summary>From the sign-in page to the step where the code sent by mail is typed; the mail's text is on the server's log.</summary>
         static Phone StartRegistration(string email, out string mail)
         {

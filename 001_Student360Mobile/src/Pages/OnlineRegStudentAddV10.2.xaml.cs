@@ -87,7 +87,7 @@ namespace Student360Mobile.Pages
                             HomeZipCode2 = ord.OnlineRegistrationStudentAddress.Where(o => o.Sequence == 0).FirstOrDefault().ZipCode2New ?? string.Empty,
                             HomeCounty = ord.OnlineRegistrationStudentAddress.Where(o => o.Sequence == 0).FirstOrDefault().CountryNew ?? string.Empty,
                             HomePhone = ord.OnlineRegistrationStudentAddress.Where(o => o.Sequence == 0).FirstOrDefault().PhoneNew ?? string.Empty,
-                            SameAsPrimaryResidence = ord.OnlineRegistrationStudentAddress.Where(o => o.Sequence == 0).FirstOrDefault().SameAsPrimaryResidence
+                            SameAsPrimaryResidence = ord.OnlineRegistrationStudentAddress.Where(o => o.Sequence == 1).FirstOrDefault().SameAsPrimaryResidence
                         };
 
                         frs.MailingAddressType = frs.SameAsPrimaryResidence ? "" : "Preferred Mailing Address";

@@ -49,7 +49,9 @@ namespace Student360Mobile.Pages
             var addresses = new StackLayout { Spacing = 0 };
             addresses.SetBinding(BindableLayout.ItemsSourceProperty, "OnlineRegistrationStudentAddress");
             BindableLayout.SetItemTemplate(addresses, new DataTemplate(() => Address(textChanged, sameAsPrimary)));
-            stack.Children.Add(addresses);
+            // Only V10's load prepares the student addresses (lookups, sequence, the mailing address's flag).
+            if (Globals.DistrictLogin.V10)
+                stack.Children.Add(addresses);
             return stack;
         }
 
