@@ -185,7 +185,6 @@ namespace Student360Mobile.Tests
         {
             foreach (var name in new[] { "Luis", "Pablo" })
             {
-                Globals.TempID = 0; // as in a new launch of the app, whose temporary ids count down from 0 again
                 var phone = Open("Parent/Contact Information");
                 phone.Tap("button: Add New");
                 phone.Expect("    First Name");

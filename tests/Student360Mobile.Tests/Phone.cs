@@ -48,10 +48,15 @@ namespace Student360Mobile.Tests
             Launch();
         }
 
-        /// <summary>Starts the app again on the same phone (settings and database kept), as a second launch does.</summary>
+        /// <summary>Starts the app again on the same phone (settings and database kept), as a second launch does. A launch is a new process:
+        /// the app's globals hold no one signed in (Globals.Clear, as after Log Out), not what the previous test's user left in this process.</summary>
         public void Launch()
         {
-            screen.Start(() => new App(Path.Combine(Files, "Student360Mobile.db3")));
+            screen.Start(() =>
+            {
+                Globals.Clear();
+                return new App(Path.Combine(Files, "Student360Mobile.db3"));
+            });
             screen.WaitIdle();
         }
 

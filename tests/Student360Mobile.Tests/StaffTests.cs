@@ -248,6 +248,8 @@ namespace Student360Mobile.Tests
         [Fact]
         public void V9CommunicationLogEntryWithAnAttachmentIsSavedOpenedEditedAndDeleted()
         {
+            // A parent signed in on an earlier launch: the next launch holds none of the parent's students (Daniel is searched, not the parent's first child).
+            new Phone().SignIn("parent1", "Parent#2026");
             var phone = new Phone();
             phone.SignInV9("Staff", "staff1", "Staff#2026");
             phone.Tap("toolbar: Done");
