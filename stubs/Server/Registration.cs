@@ -391,7 +391,7 @@ namespace Student360Mobile.Stubs.Server
                         ["BirthDateNew"] = s["DateOfBirth"], ["Gender"] = s["Gender"], ["GenderNew"] = s["Gender"], ["Race"] = s["_race"] ?? new JArray(), ["RaceNew"] = s["_race"] ?? new JArray(),
                         ["Ethnicity"] = s["Ethnicity"], ["EthnicityNew"] = s["Ethnicity"], ["LivesWith"] = s["_livesWith"], ["LivesWithNew"] = s["_livesWith"], ["Email"] = s["EMail"], ["EmailNew"] = s["EMail"],
                         ["CellPhone"] = s["CellPhone"], ["CellPhoneNew"] = s["CellPhone"],
-                        ["OnlineRegistrationStudentAddress"] = s["_address"]?.DeepClone() ?? new JArray(new JObject { ["Sequence"] = 0, ["SameAsPrimaryResidence"] = true }),
+                        ["OnlineRegistrationStudentAddress"] = s["_address"]?.DeepClone() ?? new JArray(new JObject { ["Sequence"] = 0 }, new JObject { ["Sequence"] = 1, ["SameAsPrimaryResidence"] = true }),
                     });
                 }
                 // The household document has no grade: each student's own (a student the family added) or the year's enrollment.

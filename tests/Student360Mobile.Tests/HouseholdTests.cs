@@ -350,7 +350,7 @@ namespace Student360Mobile.Tests
                 phone.Expect("check: [x]\n    White");
                 // The mailing address the same as the residence: the switch comes back on, and the residence is kept as the mailing address.
                 phone.Expect("switch: on");
-                Assert.Equal("Birch", (string)Program.LastStore.T("students").Single(st => (string)st["FirstName"] == "Mia")["_address"][1]["StreetNameNew"]);
+                Assert.Equal("Birch", (string)Program.LastStore.T("students").Single(st => (string)st["FirstName"] == "Mia" && (string)st["LastName"] == "Lopez")["_address"][1]["StreetNameNew"]);
                 phone.Screen.Tap(phone.After("    White"));
                 phone.Tap("switch: on");
                 var street = System.Text.RegularExpressions.Regex.Match(phone.Shows, @"Mailing Address[\s\S]*?Street\n\[(\d+)\]").Groups[1].Value;
@@ -365,7 +365,7 @@ namespace Student360Mobile.Tests
                 // parent1's packet is the registration tests' too: the student leaves it again, and the year's new packet goes
                 DropPacketsSince(packets);
                 var store = Program.LastStore;
-                foreach (var mia in store.T("students").Where(st => (string)st["FirstName"] == "Mia").ToList())
+                foreach (var mia in store.T("students").Where(st => (string)st["FirstName"] == "Mia" && (string)st["LastName"] == "Lopez").ToList())
                 {
                     foreach (var list in store.T("users").Concat(store.T("orPackets")).Select(o => o["_students"] as JArray).Where(l => l != null))
                         list.Where(id => (int)id == (int)mia["Id"]).ToList().ForEach(id => id.Remove());
