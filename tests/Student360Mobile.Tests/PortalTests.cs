@@ -126,6 +126,8 @@ namespace Student360Mobile.Tests
             phone.Expect("== Algebra II Class Information ==");
             phone.Expect("Bring a graphing calculator");
             phone.Screen.Back();
+            // The schedule reloads its rows when it shows again: a row of the old list tapped meanwhile is not selected.
+            phone.Screen.WaitIdle();
             phone.Tap("row: 1 | Full Year | Algebra II");
             phone.Answer("Assignments");
             phone.Expect("picker : Algebra II");
