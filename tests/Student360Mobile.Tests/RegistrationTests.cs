@@ -9,13 +9,12 @@ namespace Student360Mobile.Tests
     /// <summary>Online registration (the packet and its forms) and registering a new family from the sign-in page.</summary>
     public class RegistrationTests : IDisposable
     {
-        // The registration pages keep the registration years in Globals.YearList, which the next sign-in in this process would reuse,
-        // and the students typed in Globals.FamilyRegistrationStudentList, which the next registration in this process would show.
+        // The registration pages keep the students typed in Globals.FamilyRegistrationStudentList, which the next registration in this
+        // process would show (Globals.Clear, run at each launch, leaves it).
         public RegistrationTests() => Dispose();
 
         public void Dispose()
         {
-            Globals.YearList = null;
             Globals.FamilyRegistrationStudentList = null;
         }
 
