@@ -11,7 +11,7 @@ namespace Student360Mobile.Converters
         {
             DateTime dt = (DateTime)value;
             DateTime today = DateTime.Now.Date;
-            TimeSpan diff = dt - today;
+            TimeSpan diff = dt.Date - today;
             if (diff.TotalDays == 0)
                 return AppResources.Today;
             if (diff.TotalDays == 1)
