@@ -10,9 +10,10 @@ namespace Student360Mobile.Converters
 		{
             int iValue;
             decimal dValue;
-            if (!string.IsNullOrEmpty(value.ToString()) && value.ToString().Contains("."))
+            string sValue = System.Convert.ToString(value, CultureInfo.InvariantCulture);
+            if (!string.IsNullOrEmpty(sValue) && sValue.Contains("."))
             {
-                if (decimal.TryParse(value.ToString(), out dValue))
+                if (decimal.TryParse(sValue, NumberStyles.Number, CultureInfo.InvariantCulture, out dValue))
                 {
                     return (dValue > 0);
                 }
