@@ -76,7 +76,7 @@ namespace Student360Mobile.Converters {
                             return true;
                         }
                     }
-                    if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6") {
+                    if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6" || FieldName == "R7") {
                         //V9 and v10 have all the races here. SO we are going to show these fields based on how many race fields the org has.. 7 total I think
                         //At this time its decided that the offical way to enter races is via the eligibility page, so lock this down read only
                         if (FieldName == "R1" && Globals.ORStudent.RaceList.Count >= 1)
@@ -128,7 +128,7 @@ namespace Student360Mobile.Converters {
                             return true;
                         }
                     }
-                    if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6") {
+                    if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6" || FieldName == "R7") {
                         //Parent will never see races, no edit or noedit.Yes, this is per product
                         int RaceCount = 5;
                         if (Globals.ORStudent != null && Globals.ORStudent.OnlineRegistrationStudentDetail != null && Globals.ORStudent.OnlineRegistrationStudentDetail.Any()) {
