@@ -9,7 +9,7 @@ namespace Student360Mobile.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             double retVal;
-            if (Double.TryParse(value.ToString(), out retVal))
+            if (Double.TryParse(value?.ToString(), out retVal))
             {
                 if (retVal == 0)
                 {
