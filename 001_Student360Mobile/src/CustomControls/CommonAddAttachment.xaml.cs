@@ -150,7 +150,7 @@ namespace Student360Mobile.CustomControls
             }
             else
             {
-               if(string.IsNullOrEmpty(pageData.FileName))
+               if(string.IsNullOrEmpty(pageData.FileName) && !(pageData.RedirectFrom == "OnlineRegDataFormList" && !string.IsNullOrEmpty(_OriginalData.FileName)))
                 {
                     IsValid = false;
                     await DisplayAlert(AppResources.Error, "Please choose file to upload", "OK");
@@ -213,7 +213,12 @@ namespace Student360Mobile.CustomControls
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    UserDialogs.Instance.HideLoading();
+                    Utilities.DebugTrace("Error attaching file: " + ex.Message);
+                    await DisplayAlert("Error", "Error attaching file.", "OK");
+                }
             }
             else
             {
@@ -257,10 +262,14 @@ namespace Student360Mobile.CustomControls
             }
             else
             {
+                using (file)
                 using (var stream = new MemoryStream())
                 {
                     UserDialogs.Instance.ShowLoading();
-                    file.GetStream().CopyTo(stream);
+                    using (var fileStream = file.GetStream())
+                    {
+                        fileStream.CopyTo(stream);
+                    }
                     byte[] imageBytes = stream.ToArray();
                     var path = file.AlbumPath.Split('/');
                     string fileName1 = path.LastOrDefault();
@@ -289,10 +298,14 @@ namespace Student360Mobile.CustomControls
             }
             else
             {
+                using (file)
                 using (var stream = new MemoryStream())
                 {
                     UserDialogs.Instance.ShowLoading();
-                    file.GetStream().CopyTo(stream);
+                    using (var fileStream = file.GetStream())
+                    {
+                        fileStream.CopyTo(stream);
+                    }
                     byte[] imageBytes = stream.ToArray();
                     string fileName = file.AlbumPath.Split('/').LastOrDefault();
                     if (fileName.Contains('?'))
@@ -346,7 +359,7 @@ namespace Student360Mobile.CustomControls
             pageData.DocumentBase64 = base64string;
             pageData.FieldDescription = DescriptionEditor.Text;
             pageData.FileName = FileName.Text;
-            if (pageData.ShowDocumentType == true)
+            if (pageData.ShowDocumentType == true && DocumentTypePicker.SelectedItem != null)
             {
                 pageData.DocumentType = ((LookUpData)DocumentTypePicker.SelectedItem).Id;
             }
