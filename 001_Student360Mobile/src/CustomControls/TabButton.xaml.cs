@@ -54,7 +54,7 @@ namespace Student360Mobile.CustomControls
             TabButtonView.TextColor = SecondaryColor;
             VerticalSeparator.Color = PrimaryColor;
 
-            TabButtonView.TextColor = PrimaryColor;
+            TabButtonView.TextColor = SecondaryColor;
             HorizontalSeparator.Color = PrimaryColor;
         }
 
