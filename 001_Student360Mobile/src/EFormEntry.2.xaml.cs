@@ -235,7 +235,7 @@ namespace Student360Mobile
         {
             Utilities.DebugTrace(MethodBase.GetCurrentMethod().Name);
             bool htmlInString = false;
-            if (ctrl.Value.ToLower().Replace("<p", "").Replace("</p", "").Replace("<strong", "").Replace("</strong", "").Replace("<span", "").Replace("</span", "").IndexOf("<") == -1)
+            if ((ctrl.Value ?? "").ToLower().Replace("<p", "").Replace("</p", "").Replace("<strong", "").Replace("</strong", "").Replace("<span", "").Replace("</span", "").IndexOf("<") == -1)
             {
                 htmlInString = true;
             }
