@@ -10,6 +10,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DevicePlatform = Xamarin.Essentials.DevicePlatform;
 using System.Reflection;
+using System.Globalization;
 using Xamarin.Essentials;
 
 namespace Student360Mobile
@@ -203,7 +204,7 @@ namespace Student360Mobile
 
             if (!String.IsNullOrEmpty(ctrl.Value))
             {
-                dateBox.Date = Convert.ToDateTime(ctrl.Value);
+                dateBox.Date = Convert.ToDateTime(ctrl.Value, CultureInfo.InvariantCulture);
                 BaseEntryBox.IsVisible = false;
                 dateBox.IsVisible = true;
             }
@@ -355,7 +356,7 @@ namespace Student360Mobile
             };
 
             BaseEntryBox.Text = ctrl.Value ?? string.Empty;
-            BaseEntryBox.IsEnabled = true;
+            BaseEntryBox.IsEnabled = !FormInReadOnlyMode;
 
             BaseEntryBox.WidthRequest = 400;
 
@@ -432,7 +433,7 @@ namespace Student360Mobile
                 AutoSize = EditorAutoSizeOption.TextChanges,
             };
 
-            BaseEntryBox.IsEnabled = true;
+            BaseEntryBox.IsEnabled = !FormInReadOnlyMode;
 
             BaseEntryBox.WidthRequest = 400;
 
