@@ -383,11 +383,12 @@ namespace Student360Mobile
             bool IsValid = true;
             double sizeKb = 0;
             //compute attachment size
-            foreach (var ctrl in formControls.Where(o => o.ControlType == EFormControlTypes.attachment.ToString() && o.IsVisible && o.Attachment != null && !string.IsNullOrEmpty(o.Attachment.ToString())))
+            foreach (var ctrl in formControls.Where(o => o.ControlType == EFormControlTypes.attachment.ToString() && o.IsVisible && o.Attachment != null && !string.IsNullOrEmpty(o.Attachment.FileDataBase64)))
             {
-                double imageSizeinKB = ctrl.Attachment.FileDataBase64.ToString().Length / 4 / 1000;
-                sizeKb = sizeKb + (3 * (Math.Ceiling(imageSizeinKB)));
-                if (sizeKb > 5000)
+                double imageSizeinKB = ctrl.Attachment.FileDataBase64.ToString().Length / 4.0 / 1000;
+                double fileSizeKb = 3 * (Math.Ceiling(imageSizeinKB));
+                sizeKb = sizeKb + fileSizeKb;
+                if (fileSizeKb > 5000)
                 {
                     IsValid = false;
                     await DisplayAlert("Error", "Size of upload file should be less than 5 MB", "OK");
