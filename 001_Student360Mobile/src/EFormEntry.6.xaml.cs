@@ -125,7 +125,7 @@ namespace Student360Mobile
             {
                 foreach (var c in recersiveRow.Controls.Where(o => o.ObjectId != null))
                 {
-                    if (c.ParentObjectId == 0)
+                    if (c.ParentObjectId == 0 && c.Id == control.ParentObjectId)
                     {
                         var value = c.Value == null ? "" : c.Value;
                         if ((control.Condition == null ? "" : control.Condition).ToLower() != value.ToLower())
@@ -152,6 +152,7 @@ namespace Student360Mobile
                         childControl.Value = string.Empty;
                 }
                 formControls.Where(o => o.Id == childControl.Id).FirstOrDefault().IsVisible = childControl.IsVisible;
+                formControls.Where(o => o.Id == childControl.Id).FirstOrDefault().Value = childControl.Value;
                 
             }
 
@@ -192,7 +193,8 @@ namespace Student360Mobile
                         }
                         if (i.Id == CurrentTabId)
                             OldTabIndex = ControlIndex;
-                        ControlIndex++;
+                        if (i.Visible == true)
+                            ControlIndex++;
 
                     }
                     tabControl.TabButtonsSource = NO_of_Visible_Tabs;
@@ -283,7 +285,8 @@ namespace Student360Mobile
                         }
                         if (i.Id == CurrentTabId)
                             OldTabIndex = ControlIndex;
-                        ControlIndex++;
+                        if (i.Visible == true)
+                            ControlIndex++;
 
                     }
                     tabControl.TabButtonsSource = NO_of_Visible_Tabs;
