@@ -209,7 +209,7 @@ namespace Student360Mobile
                     {
                         ((DatePicker)chidControl).Date = DateTime.MinValue;
                     }
-                    else if (chidControl.GetType() == typeof(SegmentedControl))
+                    else if (chidControl.GetType() == typeof(SegmentedControl) && NeedRefreshChildren)
                     {
                         ((SegmentedControl)chidControl).SelectedTabIndex = -1;
                     }
