@@ -78,7 +78,7 @@ namespace Student360Mobile
                 return;
             }
 
-            Utilities.DebugTrace(System.Reflection.MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(OnAppearing));
 
             if (!InitialLoad)
                 return;
@@ -212,11 +212,13 @@ namespace Student360Mobile
             foreach (EFormTab tab in formDataInstance_BuildUI.Tabs.Where(o => o.Visible == true))
             {
                 displayPageNumber = 0;
+                int tabPageNo = 0;
                 foreach (EFormPage page in tab.Pages.Where(o => o.Visible == true))
                 {
+                    tabPageNo++;
                     if (displayFormIndex == ctr)
                     {
-                        displayPageNumber = ctr + 1;
+                        displayPageNumber = tabPageNo;
                         displayFormIndex = ctr;
                         RenderPage(tab.Id, page.Id);
                     }
@@ -310,7 +312,7 @@ namespace Student360Mobile
 
             if (formDataInstance_BuildUI != null && formDataInstance_BuildUI.Tabs != null && formDataInstance_BuildUI.Tabs.Count > 0)
             {
-                var pagesNoTabDependency = formDataInstance_BuildUI.Tabs.Where(o => o.Visible == true).Last().Pages.Where(o => o.Visible == true);
+                var pagesNoTabDependency = formDataInstance_BuildUI.Tabs.Where(o => o.Visible == true).SelectMany(o => o.Pages.Where(p => p.Visible == true));
                 if (pagesNoTabDependency != null && pagesNoTabDependency.Any())
                 {
                     var lastPageNoDependency = pagesNoTabDependency.Last();
