@@ -143,6 +143,7 @@ namespace Student360Mobile.Helpers
                         {
                             UserDialogs.Instance.ShowLoading();
                             await GetMultiplePhotosFromLibrary();
+                            UserDialogs.Instance.HideLoading();
                         }
                     }
                 }
@@ -205,7 +206,7 @@ namespace Student360Mobile.Helpers
 			{
 				UserDialogs.Instance.ShowLoading();
 
-				file.GetStream().CopyTo(ms);
+				using (var stream = file.GetStream()) stream.CopyTo(ms);
 				byte[] fileBytes = ms.ToArray();
 				// The file name is the last segment of the album path, with "Photo.jpg" as the
 				// fallback.
@@ -243,7 +244,7 @@ namespace Student360Mobile.Helpers
 			{
 				UserDialogs.Instance.ShowLoading();
 
-				file.GetStream().CopyTo(ms);
+				using (var stream = file.GetStream()) stream.CopyTo(ms);
 				byte[] fileBytes = ms.ToArray();
 				// The name is normalised so it ends in .jpg. For example, "IMG_1.HEIC?v=2" becomes
 				// "img_1.jpg", and "scan.png" becomes "scan.png.jpg". Only the name changes; the
@@ -319,6 +320,7 @@ namespace Student360Mobile.Helpers
                         FileTypes = FilePickerFileType.Images
                     };
 
+                    media = new ObservableCollection<MediaFile>();
                     var result = await FilePicker.PickMultipleAsync(options);
                     if (result != null)
                     {
@@ -343,7 +345,8 @@ namespace Student360Mobile.Helpers
                 }
                 catch (Exception ex)
                 {
-
+                    Utilities.DebugTrace(ex.Message);
+                    UserDialogs.Instance.HideLoading();
                 }
             }
             else
@@ -379,14 +382,14 @@ namespace Student360Mobile.Helpers
                 // each picked file to it.
                 media = new ObservableCollection<MediaFile>();
                 var multimediaService = DependencyService.Get<IMultiMediaPickerService>();
-                multimediaService.OnMediaPicked += (s, f) =>
+                void onMediaPicked(object s, MediaFile f)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         this.media.Add(f);
                     });
-                };
-                multimediaService.OnMediaPickedCompleted += (sender, f) =>
+                }
+                void onMediaPickedCompleted(object sender, object f)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -394,12 +397,16 @@ namespace Student360Mobile.Helpers
                         await MergeMultiplePhotoIntoPDF();
                         resultProcessed?.TrySetResult(true);
                     });
-                };
+                }
+                multimediaService.OnMediaPicked += onMediaPicked;
+                multimediaService.OnMediaPickedCompleted += onMediaPickedCompleted;
                 Globals.ReturningFromPhotoSelectOrCamera = true;
                 // This call is not awaited. Completion is observed through resultProcessed
                 // instead.
                 OpenMultiplePhotoSelector(multimediaService).ConfigureAwait(false);
                 await resultProcessed.Task;
+                multimediaService.OnMediaPicked -= onMediaPicked;
+                multimediaService.OnMediaPickedCompleted -= onMediaPickedCompleted;
             }
         }
 
