@@ -42,13 +42,14 @@ namespace Student360Mobile.Models
             if (Comparator == null)
             {
                 int result;
-                // "2021" parses whole; "2020-2021" fails and falls back to its last two
-                // characters, giving "21".
+                // "2021" parses whole; "2020-2021" fails and falls back to its last four
+                // characters, giving "2021", then to its last two. Keys are padded to four digits.
                 if (!int.TryParse(AcademicYear, out result))
-                    if (!int.TryParse(AcademicYear.Substring(AcademicYear.Length-2,2), out result))
-                        result = 0;
+                    if (AcademicYear.Length < 4 || !int.TryParse(AcademicYear.Substring(AcademicYear.Length-4,4), out result))
+                        if (!int.TryParse(AcademicYear.Substring(AcademicYear.Length-2,2), out result))
+                            result = 0;
 
-                Comparator = result.ToString();
+                Comparator = result.ToString("D4");
             }
 
             AcademicHistory c = obj as AcademicHistory;
@@ -58,10 +59,11 @@ namespace Student360Mobile.Models
             {
                 int result;
                 if (!int.TryParse(c.AcademicYear, out result))
-                    if(!int.TryParse(c.AcademicYear.Substring(c.AcademicYear.Length - 2, 2), out result))
-                        result = 0;
+                    if (c.AcademicYear.Length < 4 || !int.TryParse(c.AcademicYear.Substring(c.AcademicYear.Length - 4, 4), out result))
+                        if(!int.TryParse(c.AcademicYear.Substring(c.AcademicYear.Length - 2, 2), out result))
+                            result = 0;
 
-                c.Comparator = result.ToString();
+                c.Comparator = result.ToString("D4");
             }
             return c.Comparator.CompareTo(Comparator);
         }
