@@ -65,6 +65,9 @@ namespace Student360Mobile.Models
 
         public int CompareTo(object obj)
         {
+            AttendancePeriod p = obj as AttendancePeriod;
+            if (p != null)
+                return DisplayName.CompareTo(p.DisplayName);
             ClassroomAttendance c = obj as ClassroomAttendance;
             return DisplayName.CompareTo(c.DisplayName);
         }
