@@ -175,9 +175,9 @@ namespace Student360Mobile.Models
                 else if (propertyName == "DoNotAllowToLeave" || propertyName == "DoNotAllowToLeaveNew")
                 {
                     // Only this pair is compared case-insensitively, so "Yes" against "yes" keeps
-                    // EntryBoxBGColor. While either side is null, ToLower throws, the catch below
-                    // swallows it, and the colour keeps its last value.
-                    DoNotAllowToLeaveNewBGColor = DoNotAllowToLeave.ToLower() == DoNotAllowToLeaveNew.ToLower() ? IxroliaColors.EntryBoxBGColor : IxroliaColors.IxroliaOrange;
+                    // EntryBoxBGColor. Two nulls count as equal, and null against a value counts
+                    // as a change.
+                    DoNotAllowToLeaveNewBGColor = DoNotAllowToLeave?.ToLower() == DoNotAllowToLeaveNew?.ToLower() ? IxroliaColors.EntryBoxBGColor : IxroliaColors.IxroliaOrange;
                 }
                 else if (propertyName == "FirstName" || propertyName == "FirstNameNew")
                 {
