@@ -725,7 +725,7 @@ namespace Student360Mobile.Models
 
         /// <summary>
         /// The state pair for the PO box address is compared after trimming, unlike every other
-        /// pair. Both values must be non-null for the comparison to run.
+        /// pair. A null value is compared as null.
         /// </summary>
         string _POBoxAddressState;
         public string POBoxAddressState
@@ -1214,9 +1214,9 @@ namespace Student360Mobile.Models
                 else if (propertyName == "POBoxAddressState" || propertyName == "POBoxAddressStateNew")
                 {
                     // This is the only pair that is trimmed before comparing, so "TX " against
-                    // "TX" keeps EntryBoxBGColor. If either side is null, Trim throws, the catch
-                    // above absorbs it, and POBoxAddressStateBGColor keeps its previous value.
-                    this.POBoxAddressStateBGColor = POBoxAddressState.Trim() == POBoxAddressStateNew.Trim() ? IxroliaColors.EntryBoxBGColor : IxroliaColors.IxroliaOrange;
+                    // "TX" keeps EntryBoxBGColor. A null side is not trimmed, so null against a
+                    // value gives orange and both null give EntryBoxBGColor.
+                    this.POBoxAddressStateBGColor = POBoxAddressState?.Trim() == POBoxAddressStateNew?.Trim() ? IxroliaColors.EntryBoxBGColor : IxroliaColors.IxroliaOrange;
                 }
                 else if (propertyName == "LanguageAtHome" || propertyName == "LanguageAtHomeNew")
                 {
