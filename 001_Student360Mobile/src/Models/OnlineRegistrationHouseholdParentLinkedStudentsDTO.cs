@@ -341,9 +341,10 @@ namespace Student360Mobile.Models
             get => _bgColor;
             set
             {
-                // This setter raises no PropertyChanged, unlike every other property here. A bound
-                // view sees a new value only when the binding itself is set up again.
+                // This setter raises PropertyChanged, like every other property here. A bound
+                // view sees each new value as it is assigned.
                 _bgColor = value;
+                OnPropertyChanged();
             }
         }
 
