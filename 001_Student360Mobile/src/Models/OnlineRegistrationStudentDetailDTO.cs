@@ -1309,19 +1309,19 @@ namespace Student360Mobile.Models
                     // Assigning GenderNew re-enters this method as "GenderNew", which recolors the
                     // Gender pair. GenderBGColor's event and GenderNew's event are both raised
                     // before the GenderTypeItem event at the end of this call.
-                    GenderNew = GenderTypeItem.Id;
+                    if (GenderTypeItem != null) GenderNew = GenderTypeItem.Id;
                 }
                 else if (propertyName == "LivesWithItem")
                 {
                     // As with GenderTypeItem, the copied Id re-enters this method and recolors the
                     // LivesWith pair before this item's own event is raised.
-                    LivesWithNew = LivesWithItem.Id;
+                    if (LivesWithItem != null) LivesWithNew = LivesWithItem.Id;
                 }
                 else if (propertyName == "EthnicityItem")
                 {
                     // As with GenderTypeItem, the copied Id re-enters this method and recolors the
                     // Ethnicity pair before this item's own event is raised.
-                    EthnicityNew = EthnicityItem.Id;
+                    if (EthnicityItem != null) EthnicityNew = EthnicityItem.Id;
                 }
                 else if (propertyName == "SuffixItem")
                 {
