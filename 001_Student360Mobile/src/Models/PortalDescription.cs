@@ -12,7 +12,7 @@ namespace Student360Mobile.Models
         public const string Awards = "/awards";
         public const string Behavior = "/behavior";
         public const string Calendar = "/calendar";
-        public const string CourseRequests = "/automaticcallingpreferences";
+        public const string CourseRequests = "/courserequests";
         public const string CourseSchedule = "/schedule";
         public const string Discipline = "/discipline";
         public const string Documents = "/studentdocuments";
