@@ -25,7 +25,9 @@ namespace Student360Mobile.Models
         public int CompareTo(object obj)
         {
             var schoolYear = obj as SchoolYear;
-            return SchoolName.CompareTo(schoolYear.SchoolName);
+            if (obj == null) return 1;
+            if (schoolYear == null) throw new ArgumentException("Object is not a SchoolYear.", nameof(obj));
+            return string.Compare(SchoolName, schoolYear.SchoolName);
         }
 
         public override string ToString()
