@@ -36,8 +36,9 @@ namespace Student360Mobile.Pages
                 _firstTime = false;
                 string grade = Globals.SelectedStudent.CurrentEnrollment.GradeLevel;
                 bool setChecked = grade == "09" || grade == "10" || grade == "11" || grade == "12";
+                bool switchChanges = HSTranscriptSwitch.IsChecked != setChecked;
                 HSTranscriptSwitch.IsChecked = setChecked;
-                if (!setChecked)
+                if (!switchChanges)
                     await MakePage();
             }
         }
@@ -47,8 +48,14 @@ namespace Student360Mobile.Pages
             HistoryStack.Children.Clear();
             GPAStack.Children.Clear();
             UserDialogs.Instance.ShowLoading();
-            await bindDataToPage();
-            UserDialogs.Instance.HideLoading();
+            try
+            {
+                await bindDataToPage();
+            }
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         private async Task bindDataToPage()
