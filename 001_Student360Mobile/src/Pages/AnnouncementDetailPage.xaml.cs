@@ -20,21 +20,22 @@ namespace Student360Mobile.Pages {
 
         protected override void OnAppearing()
         {
+            string description = _announcement.Description;
             if (!Globals.DistrictLogin.V10)
             {
-                _announcement.Description = _announcement.Description.Replace("font-family: &quot;Times New Roman&quot", "font-family: &quot;Roboto-Regular&quot");
-                _announcement.Description = _announcement.Description.Replace("font-family: Times New Roman", "font-family: Roboto-Regular");
+                description = description.Replace("font-family: &quot;Times New Roman&quot", "font-family: &quot;Roboto-Regular&quot");
+                description = description.Replace("font-family: Times New Roman", "font-family: Roboto-Regular");
             }
 
 
-            _announcement.Description = "<!DOCTYPE html><html><head><meta name=\"viewport\" content=\"width=device-width, initial-scale=1\"></head><body style=\"font-family:Roboto-Regular;\">" + _announcement.Description +
+            description = "<!DOCTYPE html><html><head><meta name=\"viewport\" content=\"width=device-width, initial-scale=1\"></head><body style=\"font-family:Roboto-Regular;\">" + description +
                 "</body></html>";
 
             BindingContext = _announcement;
 
             var source = new HtmlWebViewSource();
             source.SetBinding(HtmlWebViewSource.HtmlProperty, "HTMLDesc");
-            source.Html = _announcement.Description;
+            source.Html = description;
             WebView.Source = source;
 
             ShowAttachments();
