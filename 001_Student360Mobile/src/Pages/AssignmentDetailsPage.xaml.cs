@@ -60,12 +60,14 @@ namespace Student360Mobile.Pages
 			if (Globals.StaffHomePressed)
 			{
 				await Navigation.PopAsync(false);
+				return;
 			}
 			
 			// if they had this page loaded while switching students, just clicked back twice to exit
 			if (_oldStuId != Globals.SelectedStudent.Id)
 			{
 				await Navigation.PopAsync(false);
+				return;
 			}
 			
 			LeftMetarialIcon.Text = "\ue5c4";
