@@ -233,6 +233,7 @@ namespace Student360Mobile.Pages
 
         protected override void OnAppearing()
         {
+            NoAssignmentsLabel.IsVisible = false; // always try to hide 'no assignments' label
             if (!DependencyService.Get<IConnectivity>().IsInternetAvailable())
             {
                 ContentStackLayout.IsVisible = false;
@@ -253,7 +254,6 @@ namespace Student360Mobile.Pages
                 ((ListView)AssignmentsListView).SelectedItem = null;
             }
 
-            NoAssignmentsLabel.IsVisible = false; // always try to hide 'no assignments' label
             UserDialogs.Instance.HideLoading(); // hide 'Fetching Assignments' loading indicator
             base.OnAppearing();
         }
@@ -275,7 +275,8 @@ namespace Student360Mobile.Pages
                 var courses = pickerItems.Select(x => new { x.ClassOrg, x.ClassID, x.ClassFriendlyName }).Distinct().ToList();
                 foreach (var course in courses)
                 {
-                    CoursePicker.Items.Add(course.ClassFriendlyName);
+                    if (!CoursePicker.Items.Contains(course.ClassFriendlyName))
+                        CoursePicker.Items.Add(course.ClassFriendlyName);
                 }
                 // remove duplicated teacher and grade values, but selected picker item's values will remain unchanged
                 foreach (var pickerItem in pickerItems)
@@ -289,15 +290,14 @@ namespace Student360Mobile.Pages
                         break;
                     }
                 }
-                CoursePicker.Items.Clear();
 
                 // add unique data to term picker items
                 var terms = pickerItems.Select(x => new { x.ClassFriendlyName, x.DateRange }).Distinct().ToList();
                 foreach (var term in terms)
                 {
-                    TermPicker.Items.Add(term.DateRange);
+                    if (!TermPicker.Items.Contains(term.DateRange))
+                        TermPicker.Items.Add(term.DateRange);
                 }
-                TermPicker.Items.Clear();
             }
             // end of adding distinct picker values
 
@@ -406,7 +406,7 @@ namespace Student360Mobile.Pages
         {
             // assignments list depends on both pickers, so ensure change event on last picker, to avoid too many
             // queries to the local database (and it only needs to happen once)
-            if (TermPicker.SelectedIndex == 1)
+            if (TermPicker.SelectedIndex != -1)
             {
                 OnCourseSelectedIndexChanged(sender, e);
             }
