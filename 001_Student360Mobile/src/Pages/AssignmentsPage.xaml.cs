@@ -15,6 +15,7 @@ namespace Student360Mobile.Pages
     {
         private AssignmentsViewModel viewModel;
         private string _courseName;
+        private View _smallHeader;
 
         public AssignmentsPage ()
 		{
@@ -57,7 +58,18 @@ namespace Student360Mobile.Pages
 
             BindingContext = viewModel;
 
-            PageGrid.Children.Add(Utilities.SmallHeader(), 0, 0);
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
+            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
+
+            if (_smallHeader != null)
+            {
+                PageGrid.Children.Remove(_smallHeader);
+            }
+            _smallHeader = Utilities.SmallHeader();
+            PageGrid.Children.Add(_smallHeader, 0, 0);
 
             if (viewModel.FirstTime)
             {
@@ -68,6 +80,12 @@ namespace Student360Mobile.Pages
             if(viewModel.OldStuId==Globals.SelectedStudent.Id) { return; }
             await MakePage();
             viewModel.OldStuId = Globals.SelectedStudent.Id;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
         async Task MakePage()
         {
