@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Acr.UserDialogs;
 using Newtonsoft.Json.Linq;
 using Plugin.Settings;
@@ -37,16 +38,19 @@ namespace Student360Mobile.Pages
             if (Globals.StaffHomePressed)
             {
                 await Navigation.PopAsync(false);
+                return;
             }
 
             if (Globals.SelectedStudent.Id != _oldStuId)
             {
                 await Navigation.PopAsync(false);
+                return;
             }
 
             UserDialogs.Instance.ShowLoading();
 
-            if (!string.IsNullOrEmpty(_course.TeacherEmail))
+            if (!string.IsNullOrEmpty(_course.TeacherEmail)
+                && !TeacherValue.Effects.Any(x => x.ResolveId == "Student360Mobile.UnderlineEffect"))
             {
                 TeacherValue.Effects.Add(Effect.Resolve("Student360Mobile.UnderlineEffect"));
             }
