@@ -23,11 +23,13 @@ namespace Student360Mobile.Pages
             if (Globals.StaffHomePressed)
             {
                 await Navigation.PopAsync(false);
+                return;
             }
 
             if (Globals.SelectedStudent.Id != _oldStuId)
             {
                 await Navigation.PopAsync(false);
+                return;
             }
 
             int row = 0;
