@@ -68,6 +68,8 @@ namespace Student360Mobile.Pages
         {
             IsBusy = false;
             UserDialogs.Instance.ShowLoading(null, null);
+            try
+            {
 
             bool hideTeams = false;
 
@@ -76,7 +78,6 @@ namespace Student360Mobile.Pages
                 var prefTask = Globals.SisService.GetBehaviorReferralPreferences();
                 await System.Threading.Tasks.Task.WhenAll(prefTask);
                 Globals.DisciplineReferralPreferences = await prefTask;
-                blnFirstTimeLoad = false;
 
                 if (Globals.DisciplineReferralPreferences == null)
                 {
@@ -93,6 +94,7 @@ namespace Student360Mobile.Pages
                     this.ShowEntriesByAllStaffToggle.IsToggled = false;
                     this.stackAllEntries.IsVisible = false;
                 }
+                blnFirstTimeLoad = false;
             }
 
             if (HasViewAllPermission)
@@ -127,7 +129,15 @@ namespace Student360Mobile.Pages
             }
             BehaviorList.ItemsSource = referrals;
             BehaviorList.SelectedItem = null;
-            UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception ex)
+            {
+                Utilities.DebugTrace(ex.Message);
+            }
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         private void AddFormHeader()
@@ -209,7 +219,7 @@ namespace Student360Mobile.Pages
                     //owner of full entry for status of Rejected or disciplinarian
                     else if (item.Status == "Rejected")
                     {
-                        if (this.canSubmit(item) || LoggedInUserIsDisciplinarian(item))
+                        if (this.LoggedInUserIsOwner(item) || LoggedInUserIsDisciplinarian(item))
                         {
                             buttons.Add("Submit to Admin");
                         }
