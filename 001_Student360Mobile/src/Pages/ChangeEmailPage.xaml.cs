@@ -27,5 +27,12 @@ namespace Student360Mobile.Pages
                 DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
             });
         }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+
+            base.OnDisappearing();
+        }
     }
 }
