@@ -277,6 +277,7 @@ namespace Student360Mobile.Pages
 
             if (_File.Id <= 0)
             {
+                UserDialogs.Instance.HideLoading();
                 if (!string.IsNullOrEmpty(_File.DocumentBase64))
                 {
                     await Utilities.ShowDocument(_File.FileName, _File.DocumentBase64, _File.DocumentMimeType);
