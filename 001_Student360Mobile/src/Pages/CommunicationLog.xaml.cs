@@ -279,7 +279,7 @@ namespace Student360Mobile.Pages
                 IsBusy = true;
                 UserDialogs.Instance.ShowLoading();
 
-                StudentId = commLogData.Where(o => o.StudentDisplayName == ((Label)sender).Text).FirstOrDefault().StudentId;
+                StudentId = ((((Label)sender).BindingContext as CommunicationLogDTO) ?? commLogData.Where(o => o.StudentDisplayName == ((Label)sender).Text).FirstOrDefault()).StudentId;
 
                 Globals.StudentList = await Globals.SisService.GetStudents(new int[] { StudentId });
                 Globals.StudentEnrollments = await Globals.SisService.GetStudentEnrollmentsByStudentIds();
