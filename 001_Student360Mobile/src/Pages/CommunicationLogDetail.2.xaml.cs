@@ -25,6 +25,7 @@ namespace Student360Mobile.Pages
             DocTypeLookUp = await DocTypeTask;
 
             AttachmentList.Children.Add(new BoxView { Style = (Style)Application.Current.Resources["separator"] });
+            ForceRefreshLogList = false;
             foreach (CommunicationLogAttachmentDTO attachment in _pageData.AttachmentRecords)
             {
                 string DocTypeDesc = string.Empty;
@@ -56,7 +57,6 @@ namespace Student360Mobile.Pages
                     Margin = new Thickness(0, 5, 0, 0)
                 };
 
-                ForceRefreshLogList = false;
                 if ((!Globals.DistrictLogin.V10 && attachment.DocumentId == 0) || (Globals.DistrictLogin.V10 && massEmailLogId!=0 ))
                 {
                     ForceRefreshLogList = true;
@@ -343,7 +343,7 @@ namespace Student360Mobile.Pages
                 v10SubjectEditor.BackgroundColor = Color.LightGray;
             }
 
-            if (v10Stack.IsVisible && v10RequestedByPicker.SelectedIndex > 0 && v10RequestedByName.Text== null)
+            if (v10Stack.IsVisible && v10RequestedByPicker.SelectedIndex > 0 && string.IsNullOrEmpty(v10RequestedByName.Text))
             {
                 v10RequestedByName.BackgroundColor = IxroliaColors.IxroliaRed;
                 IsValid = false;
