@@ -100,7 +100,7 @@ namespace Student360Mobile.Pages
                         //**Update for V9 region START**
                         if (v9Stack.IsVisible)
                         {                            
-                            _pageData.Notes = v9NotesEditor.Text.Replace("\n\r", "<br>");
+                            _pageData.Notes = v9NotesEditor.Text.Replace("\n\r", "<br>").Replace("\r\n", "<br>").Replace("\n", "<br>");
 
                             if (TypePicker.IsEnabled && TypePicker.SelectedItem != null)
                                 _pageData.TypeId = ((LookUpData)TypePicker.SelectedItem).Id;
@@ -132,8 +132,8 @@ namespace Student360Mobile.Pages
                                 }                                                                 
                             }
 
-                            _pageData.Notes = v10SubjectEditor.Text.Replace("\n\r", "<br>");
-                            _pageData.Comments = string.IsNullOrEmpty(v10CommentEditor.Text) ? "" : v10CommentEditor.Text.Replace("\n\r", "<br>");
+                            _pageData.Notes = v10SubjectEditor.Text.Replace("\n\r", "<br>").Replace("\r\n", "<br>").Replace("\n", "<br>");
+                            _pageData.Comments = string.IsNullOrEmpty(v10CommentEditor.Text) ? "" : v10CommentEditor.Text.Replace("\n\r", "<br>").Replace("\r\n", "<br>").Replace("\n", "<br>");
 
                             if (TypePicker.IsEnabled && TypePicker.SelectedItem != null)
                                 _pageData.TypeId = ((LookUpData)TypePicker.SelectedItem).Code;
