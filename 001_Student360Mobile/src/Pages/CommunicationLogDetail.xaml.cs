@@ -46,8 +46,8 @@ namespace Student360Mobile.Pages
                 _pageData = pageData;
                 DateValue.Date = pageData.Date;
                 DateTime DateTimeValue = DateValue.Date;
-                DateTimeValue.Add(pageData.Time.TimeOfDay);
-                _pageData.DateTimeText = pageData.Date.ToString("MM/dd/yyyy hh:mm tt");
+                DateTimeValue = DateTimeValue.Add(pageData.Time.TimeOfDay);
+                _pageData.DateTimeText = DateTimeValue.ToString("MM/dd/yyyy hh:mm tt");
             }
 
             
