@@ -59,6 +59,9 @@ namespace Student360Mobile.Pages
             _OriginalData.DocumentId = this.pageData.DocumentId;
             _OriginalData.DocumentTypeId = this.pageData.DocumentTypeId;
             _OriginalData.Description = this.pageData.Description;
+            _OriginalData.FileExtension = this.pageData.FileExtension;
+            _OriginalData.FileType = this.pageData.FileType;
+            _OriginalData.UploadedDate = this.pageData.UploadedDate;
 
             this.Title = "Add Attachment";
         }
@@ -242,6 +245,9 @@ namespace Student360Mobile.Pages
             this.pageData.DocumentId = _OriginalData.DocumentId;
             this.pageData.DocumentTypeId = _OriginalData.DocumentTypeId;
             this.pageData.Description = _OriginalData.Description;
+            this.pageData.FileExtension = _OriginalData.FileExtension;
+            this.pageData.FileType = _OriginalData.FileType;
+            this.pageData.UploadedDate = _OriginalData.UploadedDate;
 
             await Navigation.PopModalAsync();
         }
