@@ -139,7 +139,7 @@ namespace Student360Mobile.Pages
             // Hidden time picker
             TimeValue = new TimePicker
             {
-                Format = "hh:MM tt",
+                Format = "hh:mm tt",
                 HeightRequest = 0,
                 WidthRequest = 0
             };
