@@ -138,6 +138,7 @@ namespace Student360Mobile.Pages
                         if (data.ManualSubmission == true)
                         {
                             await DisplayAlert(AppResources.ManualSubmission, AppResources.FormWasManuallySubmitted, "OK");
+                            if (sender is ListView manualListView) manualListView.SelectedItem = null;
                             return;
                         }
                         //######## ALLOW MULTIPLE STARTS: DISPLAY MULTIPLE #########
@@ -191,7 +192,11 @@ namespace Student360Mobile.Pages
 
                                     string selectedName = action;
                                     Student selectedStudent = distinctStudents.FirstOrDefault(s => s.DisplayName == selectedName);
-                                    if (selectedStudent == null) return;
+                                    if (selectedStudent == null)
+                                    {
+                                        if (sender is ListView chooserListView) chooserListView.SelectedItem = null;
+                                        return;
+                                    }
 
                                     data.Student_ID = selectedStudent.Id;
                                     data.Family_ID = selectedStudent.FamilyId;
