@@ -42,10 +42,10 @@ namespace Student360Mobile.Pages
                 await MakePage(); //refresh the user context
             else
             {
-                if (Globals.SelectedStudent.Id != _oldStuId)
+                if (Globals.SelectedStudent == null || Globals.SelectedStudent.Id != _oldStuId)
                     await MakePage(); //refresh the page
 
-                _oldStuId = Globals.SelectedStudent.Id; //remember in case they change in the burger
+                _oldStuId = Globals.SelectedStudent?.Id ?? 0; //remember in case they change in the burger
             }
         }
 
