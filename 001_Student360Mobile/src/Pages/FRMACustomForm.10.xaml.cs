@@ -114,7 +114,7 @@ namespace Student360Mobile.Pages
 
             if (application.LastFourSSN != null)
             {
-                BaseEntryBox.Text = application.LastFourSSN.ToString();
+                BaseEntryBox.Text = application.LastFourSSN.Value.ToString("0000");
             }
 
             BaseEntryBox.TextChanged += (s, e) =>
@@ -145,7 +145,7 @@ namespace Student360Mobile.Pages
             };
             // If the application has already been checked off as no SSN
             cBox.IsChecked = application.NoSSN;
-            BaseEntryBox.IsEnabled = !application.NoSSN;
+            BaseEntryBox.IsEnabled = !application.NoSSN && !ReadMode;
 
             cBox.ClassId = $"{ctrl.Id}";
             cBox.CheckedChanged += (sender, e) =>
