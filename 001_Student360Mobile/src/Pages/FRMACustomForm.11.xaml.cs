@@ -208,11 +208,10 @@ namespace Student360Mobile.Pages
                                     }
 
 
-                                    MessagingCenter.Unsubscribe<Object, Object>(this, EventMessage.SharingProgramOptionChanged);
                                 }
                             };
 
-                            MessagingCenter.Subscribe<Object, Object>(this, EventMessage.SharingProgramOptionChanged, (sender, args) =>
+                            MessagingCenter.Subscribe<Object>(this, EventMessage.SharingProgramOptionChanged, (sender) =>
                             {
                                 if (application.InfoSharing.Where(data => data.WaiverProgramID.ToString() == waiver.Id).Count() == 0)
                                 {
