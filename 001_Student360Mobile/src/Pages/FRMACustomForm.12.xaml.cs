@@ -128,7 +128,7 @@ namespace Student360Mobile.Pages
                                 ParentStack.Children.Add(new Label() { ClassId = "" + ctrl.Id, Text = "&#x2022; Foster child", VerticalTextAlignment = TextAlignment.Center, TextType = TextType.Html, HorizontalOptions = LayoutOptions.StartAndExpand, Style = (Style)Application.Current.Resources["minorLabelHTML"], Padding = new Thickness(20, 0, 0, 0), Margin = new Thickness(0, 0, 0, 0) });
                                 HTMLSummary += GetBulletTextHTML("Foster child", false, 20, 14, "black");
                             }
-                            if(stud.Programs.Any(o => o.Selected == true))
+                            if(stud.Programs != null && stud.Programs.Any(o => o.Selected == true))
                             {
                                 foreach (FreeReducedMealAppChildProgram prog in stud.Programs.Where(o => o.Selected == true))
                                 {
