@@ -26,9 +26,11 @@ namespace Student360Mobile.Pages
             }
 
             //override child ref here as we added fields every sheet
-            if (currentPage.Order == 11 && currentChild != null)
+            if (currentPage.Order == 11 && currentChild != null && MergeFields != null)
             {
-                MergeFields.Where(o => o.FieldName == "<<Child Name>>" && o.UseOnFRMA).FirstOrDefault().Value = currentChild.FirstName + " " + (string.IsNullOrEmpty(currentChild.MiddleName) ? "" : currentChild.MiddleName + " ") + currentChild.LastName;
+                var childNameField = MergeFields.Where(o => o.FieldName == "<<Child Name>>" && o.UseOnFRMA).FirstOrDefault();
+                if (childNameField != null)
+                    childNameField.Value = currentChild.FirstName + " " + (string.IsNullOrEmpty(currentChild.MiddleName) ? "" : currentChild.MiddleName + " ") + currentChild.LastName;
             }
 
             if (MergeFields != null)
