@@ -57,7 +57,7 @@ namespace Student360Mobile.Pages {
 
             if (sharingProgram != null)
             {
-                return sharingProgram.Rows.Where(o => o.RadioValue.Checked).Count() > 1;
+                return sharingProgram.Rows.Where(o => o.RadioValue.Checked).Count() > 0;
             }
             return false;
         }
