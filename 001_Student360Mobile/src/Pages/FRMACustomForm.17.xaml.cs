@@ -176,7 +176,7 @@ namespace Student360Mobile.Pages
                 var grade = new LookUpData() { DescriptionEn = nameof(Grade), DescriptionSp = nameof(Grade) };
                 if (student.SuffixID.HasValue)
                 {
-                    grade = LookupsTable.GetLookupDataForLookup(nameof(Grade)).Where(o => student.SuffixID.HasValue && o.Id == student.SuffixID.ToString()).FirstOrDefault();
+                    grade = LookupsTable.GetLookupDataForLookup(nameof(Grade)).Where(o => student.SuffixID.HasValue && o.Id == student.SuffixID.ToString()).FirstOrDefault() ?? grade;
                 }
 
                 Label labelGrade = new Label() { StyleId = "disclaimerLabel", Text = grade.Name, Margin = new Thickness(3, 0, 0, 2) };
