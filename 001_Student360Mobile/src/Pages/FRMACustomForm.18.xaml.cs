@@ -67,6 +67,10 @@ namespace Student360Mobile.Pages {
                         if (rbSingleOneChildInfoSharing == null) {
                             rbSingleThreeChild.IsChecked = true;
                         }
+                        else {
+                            rbSingleOneChild.IsChecked = rbSingleOneChildInfoSharing.ShareWith == "none";
+                            rbSingleTwoChild.IsChecked = rbSingleOneChildInfoSharing.ShareWith == "all";
+                        }
 
                         radioButtonGridSingleWaiver.Children.Add(rbSingleOneChild, 0, 0);
                         radioButtonGridSingleWaiver.Children.Add(rbSingleTwoChild, 0, 1);
@@ -77,14 +81,20 @@ namespace Student360Mobile.Pages {
                         rbSingleOneChild.CheckedChanged += (sender, e) => {
                             IsDirty = true;
                             if (rbSingleOneChild.IsChecked) {
-                                application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiver.Id).FirstOrDefault().ShareWith = "none";
+                                FreeReducedMealAppInfoSharing info = application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiver.Id).FirstOrDefault();
+                                if (info != null) {
+                                    info.ShareWith = "none";
+                                }
                             }
                             MessagingCenter.Send<object, object>(this, EventMessage.SharingProgramOptionChanged, null);
                         };
                         rbSingleTwoChild.CheckedChanged += (sender, e) => {
                             IsDirty = true;
                             if (rbSingleTwoChild.IsChecked) {
-                                application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiver.Id).FirstOrDefault().ShareWith = "all";
+                                FreeReducedMealAppInfoSharing info = application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiver.Id).FirstOrDefault();
+                                if (info != null) {
+                                    info.ShareWith = "all";
+                                }
                             }
                             MessagingCenter.Send<object, object>(this, EventMessage.SharingProgramOptionChanged, null);
                         };
@@ -154,6 +164,7 @@ namespace Student360Mobile.Pages {
                         waiverContainer.Children.Add(singleWaiverContainer);
                         break;
                     }
+                waiverDetails.Children.Add(waiverContainer);
                 break;
                 case 1:
                 singleWaiverSigHeader.IsVisible = true;
@@ -211,14 +222,20 @@ namespace Student360Mobile.Pages {
                 rbOneChild.CheckedChanged += (sender, e) => {
                     IsDirty = true;
                     if (rbOneChild.IsChecked) {
-                        application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiverId.ToString()).FirstOrDefault().ShareWith = "none";
+                        FreeReducedMealAppInfoSharing info = application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiverId.ToString()).FirstOrDefault();
+                        if (info != null) {
+                            info.ShareWith = "none";
+                        }
                     }
                     MessagingCenter.Send<object, object>(this, EventMessage.SharingProgramOptionChanged, null);
                 };
                 rbTwoChild.CheckedChanged += (sender, e) => {
                     IsDirty = true;
                     if (rbTwoChild.IsChecked) {
-                        application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiverId.ToString()).FirstOrDefault().ShareWith = "all";
+                        FreeReducedMealAppInfoSharing info = application.InfoSharing.Where(o => o.WaiverProgramID.ToString() == waiverId.ToString()).FirstOrDefault();
+                        if (info != null) {
+                            info.ShareWith = "all";
+                        }
                     }
                     MessagingCenter.Send<object, object>(this, EventMessage.SharingProgramOptionChanged, null);
                 };
@@ -277,7 +294,9 @@ namespace Student360Mobile.Pages {
 
                 signatureType_signature.Add(Convert.ToInt32(waiverId), waiverSigInfo);
                 waiverContainer.Children.Add(sharingAndSignatureContainer);
-                waiverDetails.Children.Add(waiverContainer);
+                if (!waiverDetails.Children.Contains(waiverContainer)) {
+                    waiverDetails.Children.Add(waiverContainer);
+                }
                 MessagingCenter.Send(this, EventMessage.CustomFRMAFormIsPopulated, waiverId);
                 break;
             }
