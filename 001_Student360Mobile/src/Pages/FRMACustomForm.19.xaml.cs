@@ -131,6 +131,7 @@ namespace Student360Mobile.Pages {
             StackLayout BoxAmount = createPickerBoxFor9Patch(Language.totalAmount, "0.00", true, false);
 
             Entry AmountEntry = (Entry)BoxAmount.Children[1];
+            var firstRowID = incomeRowID;
 
             AmountEntry.Completed += (s, e) => {
                 decimal parseAmount;
@@ -151,18 +152,18 @@ namespace Student360Mobile.Pages {
                 decimal parseAmount;
                 if (decimal.TryParse(AmountEntry.Text, out parseAmount)) {
                     if (this.currentPage.Order == 11) {
-                        this.application.Children.Where(o => o.ID == this.currentChild.ID).FirstOrDefault().Income.Where(o => o.ChildIncomeTypeID == IncomeTypeId && o.ChildID == this.currentChild.ID && o.ID == incomeRowID).FirstOrDefault().Amount = parseAmount;
+                        this.application.Children.Where(o => o.ID == this.currentChild.ID).FirstOrDefault().Income.Where(o => o.ChildIncomeTypeID == IncomeTypeId && o.ChildID == this.currentChild.ID && o.ID == firstRowID).FirstOrDefault().Amount = parseAmount;
                     }
                     else if (this.currentPage.Order == 14 || this.currentPage.Order == 15 || this.currentPage.Order == 16 || this.currentPage.Order == 17 || this.currentPage.Order == 18 || this.currentPage.Order == 19 || this.currentPage.Order == 20) {
-                        this.application.Adults.Where(o => o.ID == this.currentAdult.ID).FirstOrDefault().Income.Where(o => o.AdultIncomeSubTypeID == incomeSubTypeId && o.AdultID == this.currentAdult.ID && o.ID == incomeRowID).FirstOrDefault().Amount = parseAmount;
+                        this.application.Adults.Where(o => o.ID == this.currentAdult.ID).FirstOrDefault().Income.Where(o => o.AdultIncomeSubTypeID == incomeSubTypeId && o.AdultID == this.currentAdult.ID && o.ID == firstRowID).FirstOrDefault().Amount = parseAmount;
                     }
                 }
                 else if (String.IsNullOrEmpty(AmountEntry.Text)) {
                     if (this.currentPage.Order == 11) {
-                        this.application.Children.Where(o => o.ID == this.currentChild.ID).FirstOrDefault().Income.Where(o => o.ChildIncomeTypeID == IncomeTypeId && o.ChildID == this.currentChild.ID && o.ID == incomeRowID).FirstOrDefault().Amount = null;
+                        this.application.Children.Where(o => o.ID == this.currentChild.ID).FirstOrDefault().Income.Where(o => o.ChildIncomeTypeID == IncomeTypeId && o.ChildID == this.currentChild.ID && o.ID == firstRowID).FirstOrDefault().Amount = null;
                     }
                     else if (this.currentPage.Order == 14 || this.currentPage.Order == 15 || this.currentPage.Order == 16 || this.currentPage.Order == 17 || this.currentPage.Order == 18 || this.currentPage.Order == 19 || this.currentPage.Order == 20) {
-                        this.application.Adults.Where(o => o.ID == this.currentAdult.ID).FirstOrDefault().Income.Where(o => o.AdultIncomeSubTypeID == incomeSubTypeId && o.AdultID == this.currentAdult.ID && o.ID == incomeRowID).FirstOrDefault().Amount = null;
+                        this.application.Adults.Where(o => o.ID == this.currentAdult.ID).FirstOrDefault().Income.Where(o => o.AdultIncomeSubTypeID == incomeSubTypeId && o.AdultID == this.currentAdult.ID && o.ID == firstRowID).FirstOrDefault().Amount = null;
                     }
                 }
             };
@@ -194,6 +195,10 @@ namespace Student360Mobile.Pages {
                 }
                 Label JobTypeLabel = getJobTypeLabel(JobTypeText);
 
+                BoxHours = createPickerBoxFor9Patch(Language.hours, "0", false, true);
+                BoxPer = createPickerBoxFor9Patch(Language.perHourPer, "-----", false, true, TableJobs.Children.Count);
+                BoxFrequency = createPickerBoxFor9Patch("", "-----", false, true, TableJobs.Children.Count);
+                BoxAmount = createPickerBoxFor9Patch(Language.totalAmount, "0.00", true, false);
                 StackLayout BoxWho = createPickerWho("Parent/Guardian", true);
 
                 Grid.SetRow(JobTypeLabel, itemPosition + 8);
@@ -246,7 +251,9 @@ namespace Student360Mobile.Pages {
                 if (this.currentPage.Order == 11) {
                     frequencyActionSheet = await this.application.getStudentIncomeFrequency(TableJobs.WidthRequest - 30, ((customForms)this.FindByName("frma_sponsor_frame")).getType(), ((customForms)this.FindByName("frma_frequency_frame")).getVal());
                 }
-                frequencyActionSheet = await this.application.getStudentIncomeFrequency(((TableJobs.WidthRequest / 2) - 30), ((customForms)this.FindByName("frma_sponsor_frame")).getType(), ((customForms)this.FindByName("frma_frequency_frame")).getVal());
+                else {
+                    frequencyActionSheet = await this.application.getStudentIncomeFrequency(((TableJobs.WidthRequest / 2) - 30), ((customForms)this.FindByName("frma_sponsor_frame")).getType(), ((customForms)this.FindByName("frma_frequency_frame")).getVal());
+                }
                 Entry FrequencyEntry = (Entry)BoxFrequency.Children[1];
                 FrequencyEntry.Text = null;
                 FrequencyEntry.Focused += (s1, e1) => {
@@ -315,7 +322,7 @@ namespace Student360Mobile.Pages {
                 var pickerPerModif = (Picker)BoxPer.Children[1];
                 pickerPerModif.SelectedIndex = -1;
                 ((Picker)pickerPerModif).SelectedIndexChanged += async (sender, args) => {
-                    if (pickerPerModif.SelectedItem.ToString() == Language.hours) {
+                    if (pickerPerModif.SelectedItem?.ToString() == Language.hours) {
                         frequencyActionSheet = await this.application.getStudentIncomeFrequency(pickerPerModif.Width - 40, ((customForms)this.FindByName("frma_sponsor_frame")).getType(), ((customForms)this.FindByName("frma_frequency_frame")).getVal());
                     }
                     else {
@@ -347,7 +354,7 @@ namespace Student360Mobile.Pages {
                 TableJobs.Children.Add(JobTypeLabel);
                 TableJobs.WidthRequest -= 1;
             };
-            Label JobTypeLabel1 = (Label)TableJobs.Children[TableJobs.Children.Count - 1];
+            Label JobTypeLabel1 = (Label)TableJobs.Children[TableJobs.Children.Count - 2];
 
             Grid.SetRow(JobTypeLabel1, 8);
             Grid.SetColumn(JobTypeLabel1, 0);
