@@ -274,7 +274,7 @@ namespace Student360Mobile.Pages
             string LastFourSSN = "";
             if (application.LastFourSSN.HasValue)
             {
-                LastFourSSN = application.LastFourSSN.ToString();
+                LastFourSSN = application.LastFourSSN.Value.ToString("0000");
             }
             HTMLString = HTMLString + GetInputBoxHTML(ctrl, "Last Four Digits ", LastFourSSN);
             HTMLString = HTMLString + GetCheckBoxHTML(10, "No SSN", application.NoSSN, false);
