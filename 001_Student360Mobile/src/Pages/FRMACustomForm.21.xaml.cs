@@ -21,7 +21,7 @@ namespace Student360Mobile.Pages
 
             var selectedPer = await DisplayActionSheet("Per:", "Cancel", null, new List<string> { "Week", "Month" }.ToArray());
 
-            if (selectedPer != "Cancel")
+            if (selectedPer != null && selectedPer != "Cancel")
             {
                 WeekMonthLabel1.Text = selectedPer;
 
