@@ -158,7 +158,7 @@ namespace Student360Mobile.Pages
                 returnValue += "participate in a program under the <strong>Runaway and Homeless Youth Act</strong>";
             }
 
-            returnValue += "</span>;";
+            returnValue += "</span>";
             return returnValue;
         }
 
@@ -245,8 +245,8 @@ namespace Student360Mobile.Pages
             row.Add(new htmlRow { column = columns, rowNo = row.Count() + 1, rowStyle = "" });
             //add amount and frequency value
             columns = new List<htmlColumn>();
-            columns.Add(new htmlColumn { colNo = 1, colStyle = "width:300px", htmlString = "<input style=\"width=200px\" type = \"text\" value=\"$ " + WebUtility.HtmlEncode(Amount) +"\" />" });
-            columns.Add(new htmlColumn { colNo = 2, colStyle = "width:300px", htmlString = "<input style=\"width=200px\" type = \"text\" value=\"" + WebUtility.HtmlEncode(Frequency) + "\" />" });
+            columns.Add(new htmlColumn { colNo = 1, colStyle = "width:300px", htmlString = "<input style=\"width:200px\" type = \"text\" value=\"$ " + WebUtility.HtmlEncode(Amount) +"\" />" });
+            columns.Add(new htmlColumn { colNo = 2, colStyle = "width:300px", htmlString = "<input style=\"width:200px\" type = \"text\" value=\"" + WebUtility.HtmlEncode(Frequency) + "\" />" });
             row.Add(new htmlRow { column = columns, rowNo = row.Count() + 1, rowStyle = "" });
             //add hourly label and value if selected
             if(Frequency.ToLower() == "hourly")
@@ -257,8 +257,8 @@ namespace Student360Mobile.Pages
                 row.Add(new htmlRow { column = columns, rowNo = row.Count() + 1, rowStyle = "" });
                 
                 columns = new List<htmlColumn>();
-                columns.Add(new htmlColumn { colNo = 1, colStyle = "width:300px", htmlString = "<input style=\"width=200px\" type = \"text\" value=\"$ " + WebUtility.HtmlEncode(Hours) + "\" />" });
-                columns.Add(new htmlColumn { colNo = 2, colStyle = "width:300px", htmlString = "<input style=\"width=200px\" type = \"text\" value=\"" + WebUtility.HtmlEncode(Per) + "\" />" });
+                columns.Add(new htmlColumn { colNo = 1, colStyle = "width:300px", htmlString = "<input style=\"width:200px\" type = \"text\" value=\"" + WebUtility.HtmlEncode(Hours) + "\" />" });
+                columns.Add(new htmlColumn { colNo = 2, colStyle = "width:300px", htmlString = "<input style=\"width:200px\" type = \"text\" value=\"" + WebUtility.HtmlEncode(Per) + "\" />" });
                 row.Add(new htmlRow { column = columns, rowNo = row.Count() + 1, rowStyle = "" });
             }
             return row;
