@@ -147,6 +147,7 @@ namespace Student360Mobile.Pages
             this.LeftMaterialLabel.IsEnabled = true;
             if (readMode == (int)FormMode.Add)
             {
+                this.SaveFinishLaterStack.IsVisible = true;
                 this.SaveFinishLaterMetarialIcon.IsVisible = true;
                 this.SaveFinishLaterMetarialLabel.IsVisible = true;
                 this.LeftMetarialIcon.IsVisible = false;
