@@ -162,7 +162,7 @@ namespace Student360Mobile.Pages
             switch (currentPage.ID)
             {
                 case 22:
-                    if (application.Programs.Exists(o => o.Selected == true))
+                    if (application.Programs.Exists(o => o.Selected == true && frmaProgram.Any(x => x.IsHouseholdProgram == true && x.ID == o.ProgramID)))
                     {
                         candidatePageIndex = allPages.Where(o => o.ID == 5).FirstOrDefault().Order;
                     }
@@ -170,7 +170,7 @@ namespace Student360Mobile.Pages
                     {
                         candidatePageIndex = allPages.Where(o => o.ID == 6).FirstOrDefault().Order;
                     }
-                    else if (application.Children.All(o => o.IsFosterChild || o.Programs.Find(p => p.Selected) != null))
+                    else if (application.Children.All(o => !o.IsStudent || o.IsFosterChild || o.Programs.Find(p => p.Selected) != null))
                     {
                         candidatePageIndex = allPages.Where(o => o.ID == 8).FirstOrDefault().Order;
                     }
@@ -270,7 +270,7 @@ namespace Student360Mobile.Pages
                     }
                     break;
                 case 9:
-                    var appliedForFreeReducedBenefits = false;
+                    var appliedForFreeReducedBenefits = application.Children.All(o => (!o.IsStudent || o.IsFosterChild || o.Programs.Any(p => p.Selected)));
 
                     foreach (var prog in frmaProgram)
                     {
