@@ -410,7 +410,7 @@ namespace Student360Mobile.Pages
 
                 if (!application.NoSSN)
                 {
-                    if (application.LastFourSSN!=null && application.LastFourSSN < 1000)
+                    if (application.LastFourSSN!=null && application.LastFourSSN > 9999)
                     {
                         await DisplayAlert("Error", "Last Four Digits : Please provide only last four digits of the Social Security number.", "OK");
                         return false;
