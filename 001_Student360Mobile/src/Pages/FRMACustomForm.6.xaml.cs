@@ -83,7 +83,7 @@ namespace Student360Mobile.Pages
         {
             int weekMultiple = 52;
             int monthMultiple = 12;
-            int multiple = 1;
+            decimal multiple = 1;
             switch (frequency.ToLower())
             {
                 case "yearly":
@@ -104,11 +104,11 @@ namespace Student360Mobile.Pages
                 case "hourly":
                     if (per.ToLower() == "week")
                     {
-                        multiple = (int)(weekMultiple * (hours ?? 0));
+                        multiple = weekMultiple * (hours ?? 0);
                     }
                     else
                     {
-                        multiple = (int)(monthMultiple * (hours ?? 0));
+                        multiple = monthMultiple * (hours ?? 0);
                     }
                     break;
                 default:
@@ -131,35 +131,35 @@ namespace Student360Mobile.Pages
             {
                 adultIndex = application.Adults.FindIndex(o => o == currentAdult) + 1;
             }
-            if (currentAdult.IncomeTypeIds == null)
+            if (currentAdult != null && currentAdult.IncomeTypeIds == null)
             {
                 currentAdult.IncomeTypeIds = new List<int>();
             }
-            if (currentPageIndex < allPages.FindIndex(o => o.ID == 14) && currentAdult.IncomeTypeIds.Contains(1))
+            if (currentPageIndex < allPages.FindIndex(o => o.ID == 14) && currentAdult != null && currentAdult.IncomeTypeIds.Contains(1))
             {
                 nextPageIndex = allPages.FindIndex(o => o.ID == 14);
             }
-            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 15) && currentAdult.IncomeTypeIds.Contains(2))
+            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 15) && currentAdult != null && currentAdult.IncomeTypeIds.Contains(2))
             {
                 nextPageIndex = allPages.FindIndex(o => o.ID == 15);
             }
-            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 16) && currentAdult.IncomeTypeIds.Contains(3))
+            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 16) && currentAdult != null && currentAdult.IncomeTypeIds.Contains(3))
             {
                 nextPageIndex = allPages.FindIndex(o => o.ID == 16);
             }
-            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 17) && currentAdult.IncomeTypeIds.Contains(4))
+            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 17) && currentAdult != null && currentAdult.IncomeTypeIds.Contains(4))
             {
                 nextPageIndex = allPages.FindIndex(o => o.ID == 17);
             }
-            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 18) && currentAdult.IncomeTypeIds.Contains(5))
+            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 18) && currentAdult != null && currentAdult.IncomeTypeIds.Contains(5))
             {
                 nextPageIndex = allPages.FindIndex(o => o.ID == 18);
             }
-            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 19) && currentAdult.IncomeTypeIds.Contains(6))
+            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 19) && currentAdult != null && currentAdult.IncomeTypeIds.Contains(6))
             {
                 nextPageIndex = allPages.FindIndex(o => o.ID == 19);
             }
-            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 20) && currentAdult.IncomeTypeIds.Contains(7))
+            else if (currentPageIndex < allPages.FindIndex(o => o.ID == 20) && currentAdult != null && currentAdult.IncomeTypeIds.Contains(7))
             {
                 nextPageIndex = allPages.FindIndex(o => o.ID == 20);
             }
