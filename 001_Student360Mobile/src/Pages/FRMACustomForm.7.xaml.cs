@@ -353,6 +353,10 @@ namespace Student360Mobile.Pages
                 changePage(25);
                 DisplayPage();
             }
+            else
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         private async void NextButton_Tapped(object sender, EventArgs e)
