@@ -115,6 +115,7 @@ namespace Student360Mobile.Pages
                     student.IsFosterChild = cbox.IsChecked;
                     this.IsDirty = true;
                 };
+                yesButton.Clicked += (sender, e) => student.IsFosterChild = cbox.IsChecked;
 
                 cBoxGrid.Children.Add(cbox, 0, i);
                 cBoxGrid.Children.Add(new Label
@@ -171,9 +172,15 @@ namespace Student360Mobile.Pages
 
                     foreach (var student in application.Children.Where(o => !o.IsFosterChild && o.IsStudent))
                     {
-                        if (!application.Children.Where(o => o.IsStudent).FirstOrDefault(o => o.Programs.Any(p => p.ProgramID == x)).Programs.FirstOrDefault(p => p.ProgramID == x).Selected)
+                        var program = student.Programs.FirstOrDefault(p => p.ProgramID == x);
+                        if (program == null)
                         {
-                            application.Children.Where(o => o.IsStudent).FirstOrDefault(o => o == student).Programs.FirstOrDefault(p => p.ProgramID == x).Selected = true;
+                            program = new FreeReducedMealAppChildProgram { ChildID = student.ID, ProgramID = x };
+                            student.Programs.Add(program);
+                        }
+                        if (!program.Selected)
+                        {
+                            program.Selected = true;
                         }
                     }
 
@@ -196,9 +203,10 @@ namespace Student360Mobile.Pages
 
                     foreach (var student in application.Children.Where(o => !o.IsFosterChild && o.IsStudent))
                     {
-                        if (application.Children.Where(o => o.IsStudent).FirstOrDefault(o => o.Programs.Any(p => p.ProgramID == x)).Programs.FirstOrDefault(p => p.ProgramID == x).Selected)
+                        var program = student.Programs?.FirstOrDefault(p => p.ProgramID == x);
+                        if (program != null && program.Selected)
                         {
-                            application.Children.Where(o => o.IsStudent).FirstOrDefault(o => o == student).Programs.FirstOrDefault(p => p.ProgramID == x).Selected = false;
+                            program.Selected = false;
                         }
                     }
                 };
