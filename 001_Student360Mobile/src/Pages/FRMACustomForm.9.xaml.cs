@@ -44,19 +44,21 @@ namespace Student360Mobile.Pages
             };
             rbt1.Value = "Continue";
             rbt2.Value = "Submit";
+            rbt1.IsChecked = !string.IsNullOrEmpty(application.continueOrSubmit) && application.continueOrSubmit.ToLower() == "continue";
+            rbt2.IsChecked = !string.IsNullOrEmpty(application.continueOrSubmit) && application.continueOrSubmit.ToLower() == "submit";
+
             rbt1.CheckedChanged += (s, e) =>
             {
+                if (!e.Value) return;
                 application.continueOrSubmit = "Continue";
                 IsDirty = true;
             };
             rbt2.CheckedChanged += (s, e) =>
             {
+                if (!e.Value) return;
                 application.continueOrSubmit = "Submit";
                 IsDirty = true;
             };
-
-            rbt1.IsChecked = !string.IsNullOrEmpty(application.continueOrSubmit) && application.continueOrSubmit.ToLower() == "continue";
-            rbt2.IsChecked = !string.IsNullOrEmpty(application.continueOrSubmit) && application.continueOrSubmit.ToLower() == "submit";
 
             stackContiue.Children.Add(rbt1);
             stackSubmit.Children.Add(rbt2);
@@ -181,7 +183,7 @@ namespace Student360Mobile.Pages
                     student.HasIncome = false;
                     yesButton.Style = (Style)Application.Current.Resources["chipButton"];
                     ((Button)bo).Style = (Style)Application.Current.Resources["chipButtonSelected"];
-                    if (application.Children.Any(o => o.FreeReducedMealAppChildrenIncomes.Any()) || pageHasBeenCompleted(student))
+                    if (student.FreeReducedMealAppChildrenIncomes.Any() || pageHasBeenCompleted(student))
                     {
                         ReusableMethods.DisplayMessageBox(ref message, grdMessage, new MessageBox
                         {
