@@ -129,9 +129,10 @@ namespace Student360Mobile.Pages
                         // unchecking the first checkbox should toggle off all the boxes
                         if (cBoxOtherStudent == ((CheckBox)((Grid)((View)sender).Parent).Children[0]))
                         {
+                            student.IsSelected = cBoxOtherStudent.IsChecked;
                             foreach (var vw in ((Grid)((View)sender).Parent).Children)
                             {
-                                if (vw.GetType() == typeof(CheckBox))
+                                if (vw.GetType() == typeof(CheckBox) && !cBoxOtherStudent.IsChecked)
                                 {
                                     ((CheckBox)vw).IsChecked = cBoxOtherStudent.IsChecked;
                                 }
@@ -148,11 +149,11 @@ namespace Student360Mobile.Pages
                             else
                             {
                                 // if the current box is unchecked and this is the only one checked, also uncheck the first box
-                                if (((Grid)((View)sender).Parent).Children.Cast<CheckBox>().Count(o => o.IsChecked).Equals(0))
+                                if (((Grid)((View)sender).Parent).Children.OfType<CheckBox>().Count(o => o.IsChecked).Equals(0))
                                 {
                                     ((CheckBox)((Grid)((View)sender).Parent).Children[0]).IsChecked = false;
-                                    student.IsSelected = false;
                                 }
+                                student.IsSelected = false;
                             }
                         }
                         IsDirty = true;
