@@ -321,6 +321,7 @@ namespace Student360Mobile.Pages
                 appssorted = apps.OrderBy(apl => apl.applicationDate).ToList();
 
                 appssorted = appssorted.Where(apl => apl.applicationStatus != null).ToList();
+                NoApplicationLabel.IsVisible = appssorted.Count == 0;
             }
             else
             {
