@@ -23,6 +23,7 @@ namespace Student360Mobile.Pages
         private bool displayYearChangePopup = false;
         private List<Year> frmaYears = new List<Year>();
         private FreeReducedMealApp applicationNew;
+        private Task<bool> householdCheck;
 
         public FRMAStudentSummaryPage(FreeReducedMealAppFamilies selectedFamily)
         {
@@ -30,7 +31,7 @@ namespace Student360Mobile.Pages
 
             if (selectedFamily == null)
             {
-                Task.Run(async () => await CheckAndSelectMultipleHousehold()).GetAwaiter().GetResult();
+                householdCheck = CheckAndSelectMultipleHousehold();
             }
             AddNewMetarialIcon.Text = "\ue145";
             displayYearChangePopup = false;
@@ -58,6 +59,10 @@ namespace Student360Mobile.Pages
                 await DisplayAlert("Academic Year Changed", message, "OK");
             }
             isBusy = true;
+            if (householdCheck != null)
+            {
+                await householdCheck;
+            }
             await CheckFamily();
             isBusy = false;
         }
@@ -89,6 +94,7 @@ namespace Student360Mobile.Pages
                 }
             }
 
+            MessagingCenter.Unsubscribe<FRMASelectFamily>(this, "FRMAFamilyChange");
             MessagingCenter.Subscribe<FRMASelectFamily>(this, "FRMAFamilyChange", async (sender) =>
             {
                 await CheckFamily();
@@ -204,24 +210,24 @@ namespace Student360Mobile.Pages
             StudentStatusList.HeightRequest = data.Count() * 100 + 15;
         }
 
-        private Task<bool> CheckAndSelectMultipleHousehold()
+        private async Task<bool> CheckAndSelectMultipleHousehold()
         {
             Redirecting = false;
 
-            List<FreeReducedMealAppFamilies> families = Task.Run(async () => await GetFRMAFamies()).GetAwaiter().GetResult();
+            List<FreeReducedMealAppFamilies> families = await GetFRMAFamies();
 
             if (families.Count() > 1)
             {
                 ToolbarItems.Clear();
                 Redirecting = true;
-                Navigation.PushModalAsync(new FRMASelectFamily(families));
+                await Navigation.PushModalAsync(new FRMASelectFamily(families));
 
             }
             else if (families.Count == 1)
             {
                 Globals.FRMAFamily = families.FirstOrDefault();
             }
-            return Task.FromResult(Redirecting);
+            return Redirecting;
         }
 
         private async void StartNewApplication_Clicked(object sender, EventArgs e)
