@@ -65,6 +65,9 @@ namespace Student360Mobile.Pages
 
 				foreach (var course in _grades)
 				{
+					if (course.ReportCardGradesStandards == null)
+						continue;
+
 					foreach (var std in course.ReportCardGradesStandards)
 					{
 						if (std.ReportCardGradesTerms.Any(t => t.GradingTerm.ToString() == termDesc && (!string.IsNullOrEmpty(t.DisplayGrade) || !string.IsNullOrEmpty(t.Grade))))
