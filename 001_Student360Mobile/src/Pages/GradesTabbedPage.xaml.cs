@@ -48,9 +48,15 @@ namespace Student360Mobile.Pages {
 
 				_oldStuId = Globals.SelectedStudent.Id;
 				UserDialogs.Instance.ShowLoading ();
-				await GetGrades ();
-				CreateTabs ();
-				UserDialogs.Instance.HideLoading ();
+				try {
+					await GetGrades ();
+					CreateTabs ();
+				} catch (Exception ex) {
+					_firstTime = true;
+					System.Diagnostics.Debug.WriteLine (ex);
+				} finally {
+					UserDialogs.Instance.HideLoading ();
+				}
 
 				if (Children == null) {
 					await Navigation.PopAsync ();
