@@ -52,6 +52,23 @@ namespace Student360Mobile.Pages
             MakePage();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC",
+                                         (sender) =>
+                                         {
+                                             DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+                                         }, null);
+        }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            base.OnDisappearing();
+        }
+
         private void MakePage()
         {
             GradesListView.On<iOS>().SetSeparatorStyle(SeparatorStyle.FullWidth);
