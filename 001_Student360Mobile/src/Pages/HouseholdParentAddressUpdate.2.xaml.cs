@@ -379,7 +379,7 @@ namespace Student360Mobile.Pages
                 else
                 {
                     if (!this.AddressLine3.IsVisible)
-                        this.rowCity1.Height = 0;
+                        this.rowAddressLine3.Height = 0;
 
                 }
 
@@ -485,7 +485,7 @@ namespace Student360Mobile.Pages
                         this.rowSendMailing.Height = 0;
                 }
 
-                if (!Globals.DistrictLogin.V10 && !AddressLine1Label.IsVisible && !AddressLine2Label.IsVisible && !AddressLine3Label.IsVisible && !CityLabel1.IsVisible && !StateLabel1.IsVisible && !ZipLabel.IsVisible)
+                if (!Globals.DistrictLogin.V10 && !AddressLine1Label.IsVisible && !AddressLine2Label.IsVisible && !AddressLine3Label.IsVisible && !CityLabel1.IsVisible && !StateLabel1.IsVisible && !ZipLabel1.IsVisible)
                 {
                     this.Header2_Line1.IsVisible = false;
                     this.Header2_Line2.IsVisible = false;
