@@ -27,6 +27,7 @@ namespace Student360Mobile.Pages
                     if (ControlId == Guid.Empty || ControlId == StreetDirectionPicker.Id)
                     {
                         StreetDirectionPicker.BackgroundColor = Color.Transparent;
+                        if (StreetDirectionPicker.SelectedItem != null)
                         if (Globals.DistrictLogin.V10)
                         {
                             addressData_left.DirectionNew = ((Models.LookUpData)StreetDirectionPicker.SelectedItem).Code;
@@ -47,6 +48,7 @@ namespace Student360Mobile.Pages
                 if (ControlId == Guid.Empty || ControlId == StreetTypePicker.Id)
                 {
                     StreetTypePicker.BackgroundColor = Color.Transparent;
+                    if (StreetTypePicker.SelectedItem != null)
                     if (Globals.DistrictLogin.V10)
                     {
                         addressData_left.StreetTypeNew = ((Models.LookUpData)StreetTypePicker.SelectedItem).Code;
