@@ -114,7 +114,8 @@ namespace Student360Mobile.Pages
             {
                 if (Globals.DistrictLogin.V10)
                 {
-                    addressData_left.DirectionNew = (StreetDirectionPicker.SelectedItem as LookUpData).Code;
+                    if (StreetDirectionPicker.SelectedItem != null)
+                        addressData_left.DirectionNew = (StreetDirectionPicker.SelectedItem as LookUpData).Code;
 
                     if (StreetDirectionPicker1.SelectedItem != null)
                         addressData_right.DirectionNew = (StreetDirectionPicker1.SelectedItem as LookUpData).Code;
@@ -136,7 +137,8 @@ namespace Student360Mobile.Pages
                 }
                 else
                 {
-                    addressData_left.DirectionNew = (StreetDirectionPicker.SelectedItem as LookUpData).Id;
+                    if (StreetDirectionPicker.SelectedItem != null)
+                        addressData_left.DirectionNew = (StreetDirectionPicker.SelectedItem as LookUpData).Id;
                     addressData_left.StreetTypeNew = (StreetTypePicker.SelectedItem as LookUpData).Id;
                     addressData_left.LanguageAtHomeNew = (LanguageSpokenPicker.SelectedItem as LookUpData).Id;
                     addressData_left.SameAsPrimaryResidence = Unlisted.IsToggled;
