@@ -20,30 +20,45 @@ namespace Student360Mobile.Pages
                 AddContact.IsVisible = false;
             }
             PageHeader = Header;
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            }, null);
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
             IsNavigating = false;
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            }, null);
 
             await MakePage();
             
         }
 
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+        }
+
         private async System.Threading.Tasks.Task MakePage()
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
+            try
+            {
+                await bindDataToPage();
 
-            await bindDataToPage();
-
-            this.Title = PageHeader;
-
-            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                this.Title = PageHeader;
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            }
         }
 
         private async System.Threading.Tasks.Task bindDataToPage()
