@@ -326,6 +326,8 @@ namespace Student360Mobile.Pages
             if (await IsValidInput())
             {
                 UserDialogs.Instance.ShowLoading();
+                try
+                {
                 if (Globals.ParentContactData.ParentPortalDataUpdateHouseholdParentContacts.Where(o => o.PeopleId == peopleId).Count() == 0)
                 {
                     var list = new List<ParentPortalDataUpdateHouseholdParentLinkedStudentsDTO>();
@@ -377,8 +379,11 @@ namespace Student360Mobile.Pages
                     await Navigation.PopModalAsync();
 
                 IsDirty = false;
-
-                UserDialogs.Instance.HideLoading();
+                }
+                finally
+                {
+                    UserDialogs.Instance.HideLoading();
+                }
             }
         }
     }
