@@ -216,6 +216,11 @@ namespace Student360Mobile.Pages
             {
                 RelationshipPicker.BackgroundColor = IxroliaColors.IxroliaOrange;
             }
+            if (_StudentId == 0 && StudentListPicker.SelectedItem == null)
+            {
+                StudentListPicker.BackgroundColor = IxroliaColors.IxroliaRed;
+                IsValid = false;
+            }
             if (!IsValid)
             {
                 await DisplayAlert(AppResources.Error, AppResources.RequiredRedField, "OK");
