@@ -22,7 +22,10 @@ namespace Student360Mobile.Pages
                 {
                     if (ControlId.CompareTo(Guid.Empty) == 0 || ControlId.CompareTo(this.RelationshipPicker.Id) == 0)
                     {
-                        this.pageData.RelationshipNew = ((LookUpData)this.RelationshipPicker.SelectedItem).Id;
+                        if (this.RelationshipPicker.SelectedItem is LookUpData relationshipItem)
+                        {
+                            this.pageData.RelationshipNew = relationshipItem.Id;
+                        }
                         this.RelationshipPicker.BackgroundColor = Color.Transparent;
                         if (this.pageData.Relationship != this.pageData.RelationshipNew)
                         {
@@ -76,7 +79,10 @@ namespace Student360Mobile.Pages
                 {
                     if (ControlId.CompareTo(Guid.Empty) == 0 || ControlId.CompareTo(this.CallingOrderPicker.Id) == 0)
                     {
-                        this.pageData.CallingSequenceNew = ((LookUpData)this.CallingOrderPicker.SelectedItem).Id;
+                        if (this.CallingOrderPicker.SelectedItem is LookUpData callingOrderItem)
+                        {
+                            this.pageData.CallingSequenceNew = callingOrderItem.Id;
+                        }
                         this.CallingOrderPicker.BackgroundColor = Color.Transparent;
 
                         if (this.pageData.CallingSequence != this.pageData.CallingSequenceNew)
