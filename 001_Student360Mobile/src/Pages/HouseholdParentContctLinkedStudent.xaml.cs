@@ -23,6 +23,7 @@ namespace Student360Mobile.Pages
         private bool PageIsBusy = false;
         private bool InitialLoad = true;
         private bool IsDirty;
+        private bool ClosePageOnAppearing = false;
         private string portalArea = "Parent/Contact Demographics";
 
         public HouseholdParentContctLinkedStudent(int StudentId, int PeopleId)
@@ -50,7 +51,7 @@ namespace Student360Mobile.Pages
                         .Where(o => o.PeopleId == PeopleId).FirstOrDefault()
                         .ParentPortalDataUpdateHouseholdParentLinkedStudents.Count())
                     {
-                        Navigation.PopModalAsync();
+                        ClosePageOnAppearing = true;
                     }
                 }
 
@@ -106,8 +107,11 @@ namespace Student360Mobile.Pages
                 pageData.Sequence = 0;
 
 
-                pageData.StudentId = Convert.ToInt32(((LookUpData)StudentListPicker.SelectedItem).Id);
-                pageData.PID_ID = Convert.ToInt32(((LookUpData)StudentListPicker.SelectedItem).Code);
+                if (StudentListPicker.SelectedItem != null)
+                {
+                    pageData.StudentId = Convert.ToInt32(((LookUpData)StudentListPicker.SelectedItem).Id);
+                    pageData.PID_ID = Convert.ToInt32(((LookUpData)StudentListPicker.SelectedItem).Code);
+                }
                 UserDialogs.Instance.HideLoading();
             }
             else
@@ -156,6 +160,11 @@ namespace Student360Mobile.Pages
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            if (ClosePageOnAppearing)
+            {
+                await Navigation.PopModalAsync();
+                return;
+            }
             UserDialogs.Instance.ShowLoading();
             var RelationTypeTask = Globals.SisService.GetRelationshipLookup("", true);
             await Task.WhenAll(RelationTypeTask);
