@@ -55,8 +55,21 @@ namespace Student360Mobile.Pages
 
             base.OnAppearing();
 
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
+
             // Making Page
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async Task MakePage()
@@ -157,7 +170,7 @@ namespace Student360Mobile.Pages
                     Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().CurrentConditionNew = CurrentConditionSwitch.IsToggled;
 
                     Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().ConditionCodeId = pageData.ConditionCodeId;
-                    Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().OrangeColor = true;
+                    Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().OrangeColor = Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().OrangeColor || pageData.Condition != ConditionOriginal;
 
                     try
                     {
