@@ -26,6 +26,7 @@ namespace Student360Mobile.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            IsDirty = true;
             MakePage();
         }
         private void MakePage()
@@ -63,11 +64,20 @@ namespace Student360Mobile.Pages
             {
                 PageIsBusy = true;
                 Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
-                await Globals.SisService.SaveParentPortalDataUpdateHealthMedicalData(Globals.MedicalData);
-
-                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
-                IsDirty = false;
-                PageIsBusy = false;
+                try
+                {
+                    await Globals.SisService.SaveParentPortalDataUpdateHealthMedicalData(Globals.MedicalData);
+                    IsDirty = false;
+                }
+                catch (Exception ex)
+                {
+                    Utilities.DebugTrace(ex.Message);
+                }
+                finally
+                {
+                    Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                    PageIsBusy = false;
+                }
             }
         }
         protected async void ToolbarResetButton_Clicked(object sender, EventArgs e)
