@@ -22,25 +22,44 @@ namespace Student360Mobile.Pages
             pageData = new ParentPortalDataUpdateEmergencyContactsDTO();
 
             AddContact.Text = Resx.AppResources.AddContact;
-
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            await MakePage();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
+            try
+            {
+                await MakePage();
+            }
+            catch (Exception ex)
+            {
+                Utilities.DebugTrace(ex.Message);
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            base.OnDisappearing();
         }
 
         private async Task MakePage()
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
-            await bindDataToPage();
-            Title = PageHeader;
-            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            try
+            {
+                await bindDataToPage();
+                Title = PageHeader;
+            }
+            finally
+            {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            }
         }
 
         private async Task bindDataToPage()
