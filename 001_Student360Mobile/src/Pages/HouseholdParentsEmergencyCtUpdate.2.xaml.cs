@@ -197,8 +197,11 @@ namespace Student360Mobile.Pages
                 {
                     if (ControlId == Guid.Empty || ControlId == RelationshipPicker.Id)
                     {
-                        EmergencyData.RelationshipNew = (RelationshipPicker.SelectedItem as LookUpData).Id;
-                        EmergencyData.RelationshipDescription = (RelationshipPicker.SelectedItem as LookUpData).CodeDescription;
+                        if (RelationshipPicker.SelectedItem is LookUpData)
+                        {
+                            EmergencyData.RelationshipNew = (RelationshipPicker.SelectedItem as LookUpData).Id;
+                            EmergencyData.RelationshipDescription = (RelationshipPicker.SelectedItem as LookUpData).CodeDescription;
+                        }
 
                         RelationshipPicker.BackgroundColor = Color.Transparent;
                         if (EmergencyData.RelationshipNew != EmergencyData.Relationship)
@@ -377,15 +380,21 @@ namespace Student360Mobile.Pages
         {
             PageIsBusy = true;
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading(null);
-            var HouseholdParentsTask = Globals.SisService.GetParentPortalDataUpdateEmergencyContacts(Globals.FamilyIdUHD);
-            await Task.WhenAll(new[] { HouseholdParentsTask });
-            PageData = await HouseholdParentsTask;
+            try
+            {
+                var HouseholdParentsTask = Globals.SisService.GetParentPortalDataUpdateEmergencyContacts(Globals.FamilyIdUHD);
+                await Task.WhenAll(new[] { HouseholdParentsTask });
+                PageData = await HouseholdParentsTask;
 
-            EmergencyData = PageData.ParentPortalDataUpdateEmergencyContactDetail.Where(o => o.PeopleId == _PeopleId).FirstOrDefault();
-            await MakePage();
-            IsDirty = false;
-            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
-            PageIsBusy = false;
+                EmergencyData = PageData.ParentPortalDataUpdateEmergencyContactDetail.Where(o => o.PeopleId == _PeopleId).FirstOrDefault();
+                await MakePage();
+                IsDirty = false;
+            }
+            finally
+            {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                PageIsBusy = false;
+            }
         }
         void CheckBox_CheckedChanged(System.Object sender, Xamarin.Forms.CheckedChangedEventArgs ev)
         {
