@@ -81,9 +81,9 @@ namespace Student360Mobile.Pages
                 {
                     if (PageData.ParentPortalDataUpdateEmergencyContactDetail.Any())
                     {
-                        if (PageData.ParentPortalDataUpdateEmergencyContactDetail.Where(o => o.AssociatedStudents.Any()).Any())
+                        if (PageData.ParentPortalDataUpdateEmergencyContactDetail.Where(o => o.AssociatedStudents != null && o.AssociatedStudents.Any()).Any())
                         {
-                            foreach (HouseholdDataEmergencyContactToStudentDTO AS in PageData.ParentPortalDataUpdateEmergencyContactDetail.Where(o => o.AssociatedStudents.Any()).FirstOrDefault().AssociatedStudents)
+                            foreach (HouseholdDataEmergencyContactToStudentDTO AS in PageData.ParentPortalDataUpdateEmergencyContactDetail.Where(o => o.AssociatedStudents != null && o.AssociatedStudents.Any()).FirstOrDefault().AssociatedStudents)
                             {
                                 HouseholdDataEmergencyContactToStudentDTO tmp = new HouseholdDataEmergencyContactToStudentDTO();
                                 tmp.StudentName = AS.StudentName;
@@ -124,17 +124,22 @@ namespace Student360Mobile.Pages
 
             _PeopleId = PeopleId;
             SetControlsState();
-
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Student360Mobile.Resx.AppResources.NOTC, Student360Mobile.Resx.AppResources.NOTCMessage, "OK");
-            });
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Student360Mobile.Resx.AppResources.NOTC, Student360Mobile.Resx.AppResources.NOTCMessage, "OK");
+            });
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async Task MakePage()
