@@ -22,18 +22,27 @@ namespace Student360Mobile.Pages
             AddContact.Text = "Add Student";
 
 
+		}
+
+		private bool showBackHeader;
+
+		protected override async void OnAppearing()
+		{
+			base.OnAppearing();
+
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
             MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
             {
                 DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
             });
 
-
+            await MakePage();
 		}
 
-		protected override async void OnAppearing()
+		protected override void OnDisappearing()
 		{
-			base.OnAppearing();
-            await MakePage();
+			MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+			base.OnDisappearing();
 		}
 
 		private async Task MakePage()
@@ -54,6 +63,9 @@ namespace Student360Mobile.Pages
 
 
             if (Globals.SomeTempWork != 0)
+                showBackHeader = true;
+
+            if (showBackHeader)
             {
                 Globals.SomeTempWork = 0;
 
@@ -162,15 +174,15 @@ namespace Student360Mobile.Pages
                 else if (Globals.DistrictLogin.V10 == true && ORYears.Count == 1)
                 {
                     var message = "";
-                    if (Globals.SelectedYear.Status == 1) //current year
-                        message = "Students registered using this process will be registered in the school year currently in progress: " + Globals.SelectedYear.Description + ".";
-                    else if (Globals.SelectedYear.Status == 3) //prior to current year
-                        message = "Students registered using this process will be registered in the " + Globals.SelectedYear.Description + " school year, which begins on " + Globals.SelectedYear.ORStartDate.ToString("MM/dd/yy") + ".";
-                    else if (Globals.SelectedYear.Status == 2) //next year
-                        message = "Students registered using this process will be registered in the upcoming " + Globals.SelectedYear.Description + " school year, which begins on " + Globals.SelectedYear.ORStartDate.ToString("MM/dd/yy") + ".";
+                    selectedYear = ORYears.FirstOrDefault();
+                    if (selectedYear.Status == 1) //current year
+                        message = "Students registered using this process will be registered in the school year currently in progress: " + selectedYear.Description + ".";
+                    else if (selectedYear.Status == 3) //prior to current year
+                        message = "Students registered using this process will be registered in the " + selectedYear.Description + " school year, which begins on " + selectedYear.ORStartDate.ToString("MM/dd/yy") + ".";
+                    else if (selectedYear.Status == 2) //next year
+                        message = "Students registered using this process will be registered in the upcoming " + selectedYear.Description + " school year, which begins on " + selectedYear.ORStartDate.ToString("MM/dd/yy") + ".";
 
                     await DisplayAlert("Add New Student", message, "OK");
-                    selectedYear = ORYears.FirstOrDefault();
                     success = true;
                 }
             }
