@@ -260,7 +260,8 @@ namespace Student360Mobile.Pages
 		{
 			PageIsBusy = true;
 			UserDialogs.Instance.ShowLoading();
-
+			try
+			{
 			Task<ParentPortalDataUpdateStudentDTO> StudentInfoTask = Globals.SisService.GetParentPortalDataUpdateStudent(Globals.FamilyIdUHD);
 			await Task.WhenAll(StudentInfoTask);
 
@@ -270,8 +271,12 @@ namespace Student360Mobile.Pages
 			await MakePage();
 
 			IsDirty = false;
+			}
+			finally
+			{
 			UserDialogs.Instance.HideLoading();
 			PageIsBusy = false;
+			}
 		}
 	}
 }
