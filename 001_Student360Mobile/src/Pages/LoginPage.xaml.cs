@@ -47,11 +47,6 @@ namespace Student360Mobile.Pages
                 Navigation.PushAsync(new SettingsPage());
             }));
 
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            }, null);
-
 
             if (Globals.RegisterNewFamily && !string.IsNullOrEmpty(username))
             {
@@ -70,6 +65,12 @@ namespace Student360Mobile.Pages
 
         protected override async void OnAppearing()
         {
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            }, null);
+
             await SetupLoginPage();
             base.OnAppearing();
 
@@ -77,6 +78,12 @@ namespace Student360Mobile.Pages
             {
                 OnLoginClicked(null, null);
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
+            base.OnDisappearing();
         }
 
         private async Task SetupLoginPage()
@@ -88,6 +95,7 @@ namespace Student360Mobile.Pages
                 {
                     await DisplayAlert(Resx.AppResources.NoResponse, Resx.AppResources.NoResponseLoginMessage, Resx.AppResources.Retry);
                     await Utilities.GoToLogin(Globals.CurrentHost);
+                    return;
                 }
 
                 UserDialogs.Instance.ShowLoading();
@@ -197,12 +205,12 @@ namespace Student360Mobile.Pages
             if (Globals.CurrentVersion != null)
             {
                 var mobileVersion = Utilities.GetVersionString();
-                if (mobileVersion.CompareTo(Globals.CurrentVersion.LastRelease) < 0)
+                if (CompareVersionText(mobileVersion, Globals.CurrentVersion.LastRelease) < 0)
                 {
                     switch (Device.RuntimePlatform)
                     {
                         case Device.iOS:
-                            if (Globals.CurrentVersion.BlockLoginForBelowMinimumIos && Globals.CurrentVersion.MinimumIos.CompareTo(DeviceInfo.Version.ToString()) > 0)
+                            if (Globals.CurrentVersion.BlockLoginForBelowMinimumIos && CompareVersionText(Globals.CurrentVersion.MinimumIos, DeviceInfo.Version.ToString()) > 0)
                             {
                                 await DisplayAlert(
                                     Resx.AppResources.DeviceBelowMinimum + " " + Device.iOS,
@@ -215,7 +223,7 @@ namespace Student360Mobile.Pages
                             break;
 
                         case Device.Android:
-                            var result = Globals.CurrentVersion.MinimumAndroid.CompareTo(DeviceInfo.Version.ToString());
+                            var result = CompareVersionText(Globals.CurrentVersion.MinimumAndroid, DeviceInfo.Version.ToString());
                             if (Globals.CurrentVersion.BlockLoginForBelowMinimumAndroid && result > 0)
                             {
                                 await DisplayAlert(
@@ -229,7 +237,7 @@ namespace Student360Mobile.Pages
                             break;
                     }
 
-                    if (mobileVersion.CompareTo(Globals.CurrentVersion.BlockLoginFor) <= 0)
+                    if (CompareVersionText(mobileVersion, Globals.CurrentVersion.BlockLoginFor) <= 0)
                     {
                         _proceed = false;
                         var updateNow = await DisplayAlert(Globals.CurrentVersion.LastRelease + " " + Resx.AppResources.Available, mobileVersion + " " + Resx.AppResources.UpdateMandatory, Resx.AppResources.UpdateNow, "OK");
@@ -253,6 +261,21 @@ namespace Student360Mobile.Pages
                     LoginButton.IsEnabled = _proceed;
                 }
             }
+        }
+
+        private static int CompareVersionText(string left, string right)
+        {
+            var a = (left ?? string.Empty).Split('.');
+            var b = (right ?? string.Empty).Split('.');
+            for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
+            {
+                int x = 0, y = 0;
+                if ((i < a.Length && !int.TryParse(a[i], out x)) || (i < b.Length && !int.TryParse(b[i], out y)))
+                    return string.Compare(left, right);
+                if (x != y)
+                    return x.CompareTo(y);
+            }
+            return 0;
         }
 
         private void FocusPassword(object sender, EventArgs e)
@@ -362,8 +385,10 @@ namespace Student360Mobile.Pages
                                 else if (Globals.DistrictLogin.ForceSDMADMINAudit && _username == "sdmadmin")
                                 {
                                     LoginButton.IsEnabled = false;
+                                    MessagingCenter.Unsubscribe<SDMADMINAuditLogPage>(this, "AdminLogComplete");
                                     MessagingCenter.Subscribe<SDMADMINAuditLogPage>(this, "AdminLogComplete", async (sender) =>
                                     {
+                                        MessagingCenter.Unsubscribe<SDMADMINAuditLogPage>(this, "AdminLogComplete");
                                         Device.BeginInvokeOnMainThread(() => { UserDialogs.Instance.ShowLoading(); });
                                         await LoginForStaff();
                                     }, null);
@@ -730,6 +755,10 @@ namespace Student360Mobile.Pages
 
             private async void DistrictPicker_SelectedIndexChanged(object sender, EventArgs e)
             {
+                var previousHost = Globals.CurrentHost;
+                var previousService = Globals.SisService;
+                var previousSettingsHost = Helpers.Settings.CurrentHost;
+                var previousDistrictLogin = Globals.DistrictLogin;
                 try
                 {
                     if (DistrictPicker.SelectedItem == null)
@@ -770,6 +799,12 @@ namespace Student360Mobile.Pages
                 }
                 catch (Exception)
                 {
+                    Globals.CurrentHost = previousHost;
+                    Globals.SisService = previousService;
+                    Helpers.Settings.CurrentHost = previousSettingsHost;
+                    Globals.DistrictLogin = previousDistrictLogin;
+                    UserDialogs.Instance.HideLoading();
+                    await DisplayAlert(Resx.AppResources.Error, Resx.AppResources.Offline, "OK");
                 }
 
                 UserDialogs.Instance.HideLoading();
