@@ -23,7 +23,11 @@ namespace Student360Mobile.Pages
 
             MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
             {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+                Element p = Parent;
+                while (p != null && !(p is TabbedPage))
+                    p = p.Parent;
+                if (p == null)
+                    DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
             });
 
 
