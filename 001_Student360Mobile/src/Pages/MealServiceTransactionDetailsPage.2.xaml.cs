@@ -36,7 +36,7 @@ namespace Student360Mobile.Pages
             I.Page.SetUseSafeArea(this.On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
 
             this.SetDynamicResource(StyleProperty, "backgroundGrid");
-            Content = PageGrid;
+            Content = PageGrid.Parent as View ?? PageGrid;
         }
 
         private void InitializeComponent()
