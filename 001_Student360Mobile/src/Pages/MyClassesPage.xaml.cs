@@ -108,6 +108,10 @@ namespace Student360Mobile.Pages
                     pageService.SetDetailPage(new NavigationPage(new EFormsListPage(0, Enumerations.NavigationType.StaffEforms)));
                 });
             }
+            else
+            {
+                RequiredEFormHeadLine.IsVisible = false;
+            }
 
             if (checkEForms.OptionalEFormAvailable > 0 && Globals.CurrentHost.EnableEForms)
             {
