@@ -134,22 +134,22 @@ namespace Student360Mobile.Pages
                     return;
                 }
 
-                if (!string.IsNullOrWhiteSpace(absentPicker.SelectedItem.ToString()))
+                if (!string.IsNullOrWhiteSpace(absentPicker.SelectedItem?.ToString()))
                 {
                     _pref.AttendanceEmailFrequency = absentPicker.SelectedItem.ToString().Substring(0, 1);
                 }
                 _pref.AssignmentScoreAboveFilter = assignmentHigherEntry.Text;
                 _pref.AssignmentScoreBelowFilter = assignmentLowerEntry.Text;
-                if (!string.IsNullOrWhiteSpace(assignmentHigherPicker.SelectedItem.ToString()))
+                if (!string.IsNullOrWhiteSpace(assignmentHigherPicker.SelectedItem?.ToString()))
                 {
                     _pref.AssignmentScoreAboveEmailFrequency = assignmentHigherPicker.SelectedItem.ToString().Substring(0, 1);
                 }
-                _pref.AssignmentScoreBelowEmailFrequency = assignmentLowerPicker.SelectedItem.ToString().Substring(0, 1);
-                _pref.MissingAssignmentScoreFrequency = assignmentMissingPicker.SelectedItem.ToString().Substring(0, 1);
+                _pref.AssignmentScoreBelowEmailFrequency = assignmentLowerPicker.SelectedItem?.ToString().Substring(0, 1) ?? _pref.AssignmentScoreBelowEmailFrequency;
+                _pref.MissingAssignmentScoreFrequency = assignmentMissingPicker.SelectedItem?.ToString().Substring(0, 1) ?? _pref.MissingAssignmentScoreFrequency;
                 _pref.MarkingPeriodScoreBelowFilter = markingPeriodEntry.Text;
-                _pref.MarkingPeriodScoreBelowEmailFrequency = markingPeriodPicker.SelectedItem.ToString().Substring(0, 1);
-                _pref.HealthOfficeVisitEmailFrequency = healthPicker.SelectedItem.ToString().Substring(0, 1);
-                _pref.DisciplineEmailFrequency = disciplinePicker.SelectedItem.ToString().Substring(0, 1);
+                _pref.MarkingPeriodScoreBelowEmailFrequency = markingPeriodPicker.SelectedItem?.ToString().Substring(0, 1) ?? _pref.MarkingPeriodScoreBelowEmailFrequency;
+                _pref.HealthOfficeVisitEmailFrequency = healthPicker.SelectedItem?.ToString().Substring(0, 1) ?? _pref.HealthOfficeVisitEmailFrequency;
+                _pref.DisciplineEmailFrequency = disciplinePicker.SelectedItem?.ToString().Substring(0, 1) ?? _pref.DisciplineEmailFrequency;
                 _pref.Offender = offenderSwitch.IsToggled;
                 _pref.Witness = witnessSwitch.IsToggled;
                 _pref.Victim = victimSwitch.IsToggled;
