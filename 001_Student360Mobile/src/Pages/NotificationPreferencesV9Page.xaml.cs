@@ -47,6 +47,10 @@ namespace Student360Mobile.Pages
         private async Task MakePage()
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
+            _notificationPrefs.Clear();
+            _attendanceList = "";
+            _disciplineList = "";
+            _gradebookList = "";
             if (Globals.StudentList?.Count > 0)
             {
                 _primaryContacts = await Globals.SisService.GetStudentPrimaryContacts(Globals.StudentList[0].Id);
@@ -57,6 +61,10 @@ namespace Student360Mobile.Pages
                         Globals.StudentList.ForEach(student =>
                         {
                             var notificationPreferences = Globals.SisService.GetStudentNotificationPrefernces(student.Id).Result;
+                            if (notificationPreferences == null)
+                            {
+                                return;
+                            }
                             notificationPreferences.V9StudentId = student.Id;
                             lock (_notificationPrefs)
                             {
@@ -66,8 +74,15 @@ namespace Student360Mobile.Pages
                         });
                     });
                     
-                    BindingContext = _notificationPrefs.ElementAt(0);
-                    ShowNotificationPreferences();
+                    if (_notificationPrefs.Count > 0)
+                    {
+                        BindingContext = _notificationPrefs.ElementAt(0);
+                        ShowNotificationPreferences();
+                    }
+                    else
+                    {
+                        await DisplayAlert("Notification options not available", "Error retrieving notification settings. Please try again later", "OK");
+                    }
                 }
                 else
                 {
