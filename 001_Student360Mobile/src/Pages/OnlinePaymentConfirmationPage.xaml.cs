@@ -8,6 +8,7 @@ using Xamarin.Essentials;
 using Student360Mobile.Models;
 using Acr.UserDialogs;
 using System.Threading.Tasks;
+using System.Globalization;
 
 namespace Student360Mobile.Pages
 {
@@ -354,7 +355,7 @@ namespace Student360Mobile.Pages
             var hefd = new HexeaFormData()
             {
                 pcctId = _config.Hexea_PCCTID,
-                amount = _transTotal.ToString("F2"),
+                amount = _transTotal.ToString("F2", CultureInfo.InvariantCulture),
                 serviceFee = _serviceCharge.ToString("F2"),
                 invoiceReference = _invoiceId.ToString(),
                 items = _hexeaItemList
@@ -374,8 +375,9 @@ namespace Student360Mobile.Pages
                           "\"productCode\": \"" + JsEscape(Convert.ToString(item.productCode)) + "\",\n" +
                           "\"accountCode\": \"" + JsEscape(Convert.ToString(item.accountCode)) + "\",\n" +
                           "\"description\": \"" + JsEscape(Convert.ToString(item.description)) + "\",\n" +
-                          "\"extendedPrice\": \"" + item.extendedPrice.ToString() + "\",   \n" +
-                          "\"serviceFee\": \"" + item.extendedTax.ToString() + "\",\n" +
+                          "\"extendedPrice\": \"" + item.extendedPrice.ToString(CultureInfo.InvariantCulture) + "\",   \n" +
+                          "\"serviceFee\": \"" + item.extendedTax.ToString(CultureInfo.InvariantCulture) + 
+"\",\n" +
                           "\"payeeID\": \"" + JsEscape(Convert.ToString(item.payeeID)) + "\",\n" +
                           "\"payeeName\": \"" + JsEscape(Convert.ToString(item.payeeName)) + "\"\n" +
                          "}";
@@ -495,7 +497,7 @@ namespace Student360Mobile.Pages
             var fd = new FormData()
             {
                 business = _config.ReceiverEmail,
-                amount = _transTotal.ToString(),
+                amount = _transTotal.ToString("F2", CultureInfo.InvariantCulture),
                 notify_url = Globals.SisService.SERVICEURI + "/Student/GetOnlinePaymentRequest",
                 invoice = _invoiceId.ToString(),
                 item_name = Globals.DistrictLogin.DistrictName + " - Online Payment",
