@@ -33,6 +33,7 @@ namespace Student360Mobile.Pages
         {
             base.OnAppearing();
 
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
             MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
             {
                 DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
@@ -49,6 +50,12 @@ namespace Student360Mobile.Pages
                     await DrawPage();
                 }
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async System.Threading.Tasks.Task DrawPage()
@@ -151,7 +158,11 @@ namespace Student360Mobile.Pages
                 return;
 
             if (depositEntry.Text == string.Empty)
-                return; 
+            {
+                account.DepositAmount = 0;
+                UpdateTotals();
+                return;
+            }
 
             if (double.TryParse(depositEntry.Text, out double depositAmount))
             {
@@ -330,6 +341,7 @@ namespace Student360Mobile.Pages
                 {
                     try
                     {
+                        _serviceCharge = 0.00;
                         var tax = _config.OnlinePaymentServiceCharges
                                     .FirstOrDefault(c => c.StartingValue <= _depositTotalForTaxCalc && c.EndingValue >= _depositTotalForTaxCalc);
                         if (tax != null)
@@ -357,7 +369,7 @@ namespace Student360Mobile.Pages
                     {
                         var tax = _config.OnlinePaymentServiceCharges
                                     .FirstOrDefault(c => c.StartingValue <= _depositTotal && c.EndingValue >= _depositTotal);
-                        _serviceCharge_hexea = tax.ServiceCharge;
+                        _serviceCharge_hexea = tax?.ServiceCharge ?? 0.00;
                         _serviceCharge = 0.00;
                         if (tax != null)
                         {
