@@ -9,6 +9,7 @@ namespace Student360Mobile.Pages
     public partial class OnlinePaymentTransactionHistoryDetailPage : ContentPage
     {
         private readonly OnlinePaymentTransactionHistory _transaction;
+        private bool _gridDrawn;
 
         public OnlinePaymentTransactionHistoryDetailPage(OnlinePaymentTransactionHistory transaction)
         {
@@ -23,7 +24,11 @@ namespace Student360Mobile.Pages
             ToolbarItems.Clear();
             
             DrawLabels();
-            DrawGrid();
+            if (!_gridDrawn)
+            {
+                DrawGrid();
+                _gridDrawn = true;
+            }
         }
 
         private void DrawLabels()
