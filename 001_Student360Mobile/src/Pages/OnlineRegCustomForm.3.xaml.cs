@@ -50,7 +50,7 @@ namespace Student360Mobile.Pages
                 {
                     try
                     {
-                        Launcher.TryOpenAsync(new Uri(control.FieldDescription));
+                        await Launcher.TryOpenAsync(new Uri(control.FieldDescription));
                     }
                     catch (Exception ex)
                     {
@@ -195,14 +195,13 @@ namespace Student360Mobile.Pages
             };
             entry.Unfocused += async (sender, e) =>
             {
-                if (control.EndRange > default(decimal) && control.StartRange > default(decimal))
+                if (control.EndRange > default(decimal))
                 {
                     var text = ((CustomControls.BaseEntry)sender).Text;
                     decimal decimalValue;
-                    decimal.TryParse(text, out decimalValue);
-                    if (text != null && decimalValue > decimal.Zero && (decimalValue > control.EndRange || decimalValue < control.StartRange))
+                    if (decimal.TryParse(text, out decimalValue) && (decimalValue > control.EndRange || decimalValue < control.StartRange))
                     {
-                        await DisplayAlert("Invalid Input", "The valid range is " + ((float)control.StartRange).ToString() + " to " + ((float)control.EndRange).ToString(), "OK");
+                        await DisplayAlert("Invalid Input", "The valid range is " + ((float)(control.StartRange ?? 0)).ToString() + " to " + ((float)control.EndRange).ToString(), "OK");
                         ((CustomControls.BaseEntry)sender).Text = "";
                     }
                 }
