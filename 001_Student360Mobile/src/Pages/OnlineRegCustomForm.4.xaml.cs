@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Plugin.FilePicker;
 using Student360Mobile.CustomControls;
@@ -61,7 +62,7 @@ namespace Student360Mobile.Pages
             }
             else
             {
-                dateBox.Date = Convert.ToDateTime(control.FieldValue);
+                dateBox.Date = Convert.ToDateTime(control.FieldValue, CultureInfo.InvariantCulture);
                 BaseEntryBox.IsVisible = false;
                 dateBox.IsVisible = true;
 
@@ -99,7 +100,7 @@ namespace Student360Mobile.Pages
             BaseEntryBox.WidthRequest = control.Width > 150 ? control.Width : 150;
             BaseEntryBox.Keyboard = Keyboard.Numeric;
             BaseEntryBox.Text = "";
-            BaseEntryBox.IsEnabled = true;
+            BaseEntryBox.IsEnabled = FieldDisabled == true ? false : true;
             BaseEntryBox.Focused += (s, e) =>
             {
                 BaseEntryBox.IsVisible = false;
@@ -296,7 +297,7 @@ namespace Student360Mobile.Pages
                     item.FieldValue2 = string.Empty;
                     if (item.ObjectType != 6)
                     {
-                        control.FieldValue2 = string.Empty;
+                        item.FieldValue2 = string.Empty;
                     }                    
                 }
                 ShowHideChildItems(item);
