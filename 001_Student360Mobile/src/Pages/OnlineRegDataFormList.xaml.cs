@@ -372,7 +372,8 @@ namespace Student360Mobile.Pages
                         };
                         mf.GestureRecognizers.Add(tapGestureRecognizer);
 
-                        mainStack.Children.Add(defaultItems);
+                        if (!mainStack.Children.Contains(defaultItems))
+                            mainStack.Children.Add(defaultItems);
 
                         rowcount++;
 
