@@ -397,6 +397,7 @@ namespace Student360Mobile.Pages
                             if (!await DisplayAlert(AppResources.Warning, AppResources.NoEmergencyAssociatedMessage + "\n\n" + StuErrMsg, "Continue", "Cancel"))
                             {
                                 Procceed = false;
+                                IsValid = false;
                             }
                         }
                     }
