@@ -106,7 +106,7 @@ namespace Student360Mobile.Pages {
 				if (!this.FieldIsVisible("Household Data", "Mailing Address Line 1") &&
 					!this.FieldIsVisible("Household Data", "Mailing Address Line 2") &&
 					!this.FieldIsVisible("Household Data", "Mailing Address Line 3") &&
-					!this.FieldIsVisible("Household Data", "Mailing Address Line 1") &&
+					!this.FieldIsVisible("Household Data", "Mailing Address City") &&
 					!this.FieldIsVisible("Household Data", "Mailing Address State") &&
 					!this.FieldIsVisible("Household Data", "Mailing Address Zip")) {
 					anySubFieldVisble = false;
@@ -287,6 +287,7 @@ namespace Student360Mobile.Pages {
 		async void ResetButton_Tapped(object sender, EventArgs e) {
 			Utilities.DebugTrace("ResetButton_Tapped");
 			if (IsPageBusy == false) {// One http call is going on, then can't be move to next one
+				IsPageBusy = true;
 				if (!Globals.ORUserPackets.Status) {
 					if (await DisplayAlert(Resx.AppResources.Warning, Resx.AppResources.ORWarningMessage, "OK", Resx.AppResources.Cancel)) {
 						try {
@@ -302,7 +303,9 @@ namespace Student360Mobile.Pages {
 							UserDialogs.Instance.HideLoading();
 							#endregion On Iam Agree click
 						} catch (Exception ex) {
+							InitialLoad = false;
 							UserDialogs.Instance.HideLoading();
+							await DisplayAlert(Resx.AppResources.Warning, ex.Message, "OK");
 						}
 					}
 				}
