@@ -35,7 +35,7 @@ namespace Student360Mobile.Pages
                     {
                         Int32 TotalActivePrimaryContact = CurrentUser.OnlineRegistrationHouseholdParentLinkedStudents.Where(o => o.PrimaryContact == true).Count();
 
-                        vm.formData.FirstOrDefault().LinkStudentDisabled = false;
+                        vm.formData.FirstOrDefault().LinkStudentDisabled = Globals.ORUserPackets.Status;
                         if (TotalActivePrimaryContact == NumberStudents)
                         {
                             vm.formData.FirstOrDefault().LinkStudentDisabled = true;
