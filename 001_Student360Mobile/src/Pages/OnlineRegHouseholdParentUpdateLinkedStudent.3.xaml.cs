@@ -130,6 +130,12 @@ namespace Student360Mobile.Pages
 
 
 
+            if (_StudentId == 0 && StudentListPicker.SelectedItem == null)
+            {
+                StudentListPicker.BackgroundColor = IxroliaColors.IxroliaRed;
+                IsValid = false;
+            }
+
             if (IsValid == false)
             {
                 await DisplayAlert(
