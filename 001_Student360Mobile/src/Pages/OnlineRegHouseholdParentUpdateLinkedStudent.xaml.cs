@@ -94,8 +94,8 @@ namespace Student360Mobile.Pages
                     _linkedStudentData.HasCustodyNew = false;
                     _linkedStudentData.RestrictedNew = false;
                     _linkedStudentData.Sequence = 0;
-                    _linkedStudentData.StudentId = Convert.ToInt32((StudentListPicker.SelectedItem as LookUpData).Id);
-                    _linkedStudentData.PID_ID = Convert.ToInt32((StudentListPicker.SelectedItem as LookUpData).Code);
+                    _linkedStudentData.StudentId = Convert.ToInt32((StudentListPicker.SelectedItem as LookUpData)?.Id);
+                    _linkedStudentData.PID_ID = Convert.ToInt32((StudentListPicker.SelectedItem as LookUpData)?.Code);
                 }
                 UserDialogs.Instance.HideLoading();
             }
