@@ -62,6 +62,7 @@ namespace Student360Mobile.Pages
                 RightMetarialIcon.TextColor = Color.Black;
             }
             RightMetarialIcon.TextColor = Color.Black;
+            MessagingCenter.Unsubscribe<OnlineRegNonResidentParentDetailUpdate>(this, "ParentsDetailUpdated");
             MessagingCenter.Subscribe<OnlineRegNonResidentParentDetailUpdate>(this, "ParentsDetailUpdated", (sender) =>
             {
                 vm.RefreshParentNames();
@@ -124,7 +125,7 @@ namespace Student360Mobile.Pages
                 }
                 foreach (var StudentId in StudentIdList)
                 {
-                    var StudentName = Globals.ORUserPackets.OnlineRegistrationActiveStudents.Where(o => o.Id == StudentId).FirstOrDefault().StudentName;
+                    var StudentName = Globals.ORUserPackets.OnlineRegistrationActiveStudents.Where(o => o.Id == StudentId).FirstOrDefault()?.StudentName;
                     if (StudentName != null)
                     {
                         bool StudentChecked = false;
@@ -132,7 +133,7 @@ namespace Student360Mobile.Pages
                         var StudentCheckbox = new CheckBox
                         {
                             Margin = new Thickness(10, 10, 0, 0),
-                            IsChecked = false,
+                            IsChecked = StudentChecked,
                             ClassId = rowGridStudent.ToString(),
                             IsEnabled = true,
                             IsVisible = true,
