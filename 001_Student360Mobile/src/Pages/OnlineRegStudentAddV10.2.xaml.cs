@@ -43,6 +43,8 @@ namespace Student360Mobile.Pages
                 if (IsValid)
                 {
                     Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
+                    try
+                    {
                     var studentList = new List<FamilyRegistrationStudentDTO>();
                     foreach (OnlineRegistrationStudentDetailDTO ord in vm.PageData.OnlineRegistrationStudentDetail)
                     {
@@ -158,6 +160,11 @@ namespace Student360Mobile.Pages
                                 await DisplayAlert("Possible Duplicate Entry", Msg, "OK");
                             }
                         }
+                    }
+                    }
+                    finally
+                    {
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                     }
                 }
             }
