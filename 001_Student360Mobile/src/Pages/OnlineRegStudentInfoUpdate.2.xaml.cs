@@ -59,7 +59,7 @@ namespace Student360Mobile.Pages
                     UserDialogs.Instance.ShowLoading();
                     IsValid = await vm.SaveData(cBoxIAgree.IsChecked); // #85227
 
-                    if (!IsValid) return IsValid;
+                    if (!IsValid) { UserDialogs.Instance.HideLoading(); return IsValid; }
 
                     // Update user packet was check.
                     if (cBoxIAgree.IsChecked)
@@ -107,6 +107,7 @@ namespace Student360Mobile.Pages
                             vm.IsDirty = false;
                             InitialLoad = false;
                             OnlineRegStudentLinkedContactAdd page = new OnlineRegStudentLinkedContactAdd(AdditionalParents);
+                            UserDialogs.Instance.HideLoading();
                             await Navigation.PushModalAsync(page);
                             return false;
                         }
