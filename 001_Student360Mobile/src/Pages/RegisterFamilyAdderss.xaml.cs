@@ -309,7 +309,7 @@ namespace Student360Mobile.Pages
                     Globals.FamilyRegistration.HomeCity = vm.CityListItem.Id.ToString();
 
 
-                if(vm.CityListItem != null)
+                if(vm.CityListItem != null && vm.CityStateZipLookup.Any(o => o.ZipCode == Globals.FamilyRegistration.HomeZipCode))
                 Globals.FamilyRegistration.HomeState =
                         vm.CityStateZipLookup.Where(o => o.ZipCode == Globals.FamilyRegistration.HomeZipCode).FirstOrDefault()
                         .State;
