@@ -124,7 +124,7 @@ namespace Student360Mobile.Pages
                 return false;
             }
 
-            if (PasswordRequiresSpecial && !Regex.IsMatch(PasswordText.Text, @"(?=.*[^\da-zA-Z]).{8,15}$"))
+            if (PasswordRequiresSpecial && !Regex.IsMatch(PasswordText.Text, @"^(?=.*[^\da-zA-Z])"))
             {
                 ErrorMessage = AppResources.PasswordRequiresSpecial;
                 return false;
