@@ -16,7 +16,7 @@ namespace Student360Mobile.Pages
         private async void RegistrationCodeVerify_Next_Tapped(object sender, EventArgs e)
         {
             if (IsBusy) return; IsBusy = true;
-            if (RegistrationCodeVerify_EnterCode.Text.Trim() == "")
+            if (string.IsNullOrWhiteSpace(RegistrationCodeVerify_EnterCode.Text))
             {
                 await this.DisplayAlert(AppResources.Required, AppResources.AllFieldsRequired, AppResources.Close);
             }
