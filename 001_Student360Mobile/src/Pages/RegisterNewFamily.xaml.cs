@@ -158,7 +158,7 @@ namespace Student360Mobile.Pages
                             return true;
                         }
                     }
-                    else
+                    else if (Globals.YearList.Count > 0)
                     {
                         Globals.FamilyRegistration.AyIdentifier = !Globals.DistrictLogin.V10 ? Globals.YearList.FirstOrDefault().Description : Globals.YearList.FirstOrDefault().AYIdentifier;
                         Globals.FamilyRegistration.YearId = Globals.YearList.FirstOrDefault().Id;
@@ -218,7 +218,7 @@ namespace Student360Mobile.Pages
             {
                 Globals.UserLanguage = "fr";
                 languageId = 2;
-                ci = new CultureInfo("pt-PT");
+                ci = new CultureInfo("fr-FR");
             }
             DependencyService.Get<ILocalize>().SetLocale(ci);
             AppResources.Culture = ci;
