@@ -17,7 +17,7 @@ namespace Student360Mobile.Pages
         private async void ToolbarSaveButton_Clicked(object sender, EventArgs e)
         {
             string CheckSlist = "";
-            if (NameEditor.Text.Trim() == "")
+            if ((NameEditor.Text ?? "").Trim() == "")
             {
                 CheckSlist = CheckSlist + "\n\tName";
             }
@@ -25,7 +25,7 @@ namespace Student360Mobile.Pages
             {
                 CheckSlist = CheckSlist + "\n\tType";
             }
-            if (DescriptionEditor.Text.Trim() == "")
+            if ((DescriptionEditor.Text ?? "").Trim() == "")
             {
                 CheckSlist = CheckSlist + "\n\tDescription";
             }
@@ -47,10 +47,11 @@ namespace Student360Mobile.Pages
                 {
                     SaveCalled = true;
                     await Globals.SisService.SaveIxroliaAccessHistory(SaveAadmin);
-                }
 
-                MessagingCenter.Send(this, "AdminLogComplete");
-                await Navigation.PopModalAsync();
+
+                    MessagingCenter.Send(this, "AdminLogComplete");
+                    await Navigation.PopModalAsync();
+                }
 
             }
             else
