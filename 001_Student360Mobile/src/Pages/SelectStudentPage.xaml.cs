@@ -205,6 +205,8 @@ namespace Student360Mobile.Pages
             {
                 var oldYearId = Globals.SelectedYear.Id;
 
+                ResetYearSchoolSubscriptions();
+
                 MessagingCenter.Subscribe(this, "NEWYEAR", async (SelectYearPage sender) =>
                 {
                     _returning = oldYearId == Globals.SelectedYear.Id;
@@ -304,7 +306,7 @@ namespace Student360Mobile.Pages
 
                 if (int.TryParse(_prefs.DefaultSchoolId, out int schoolId))
                 {
-                    SitePicker.SelectedItem = _schools.FirstOrDefault(s => s.SchoolId == schoolId);
+                    SitePicker.SelectedItem = _schools.FirstOrDefault(s => s.SchoolId == schoolId) ?? _schools.FirstOrDefault();
                 }
                 else
                 {
@@ -455,6 +457,8 @@ namespace Student360Mobile.Pages
                     var oldYearId = Globals.SelectedYear.Id;
                     var oldSchoolId = Globals.SelectedSchool.Id;
 
+                    ResetYearSchoolSubscriptions();
+
                     MessagingCenter.Subscribe(this, "NEWYEAR", (SelectYearPage sender) =>
                     {
                         if (oldYearId != Globals.SelectedYear.Id)
@@ -490,12 +494,20 @@ namespace Student360Mobile.Pages
             Application.Current.MainPage = new StudentMasterDetailPage();
         }
 
+        private void ResetYearSchoolSubscriptions()
+        {
+            MessagingCenter.Unsubscribe<SelectYearPage>(this, "NEWYEAR");
+            MessagingCenter.Unsubscribe<SelectSchoolPage>(this, "NEWSCHOOL");
+            MessagingCenter.Subscribe(this, "NEWYEAR", (SelectYearPage sender) => { _returning = false; });
+            MessagingCenter.Subscribe(this, "NEWSCHOOL", (SelectSchoolPage sender) => { _returning = false; });
+        }
+
         async void OnSearchButtonClicked(object sender, EventArgs e)
         {
             if ((string.IsNullOrWhiteSpace(StudentNumberEntry.Text)) &&
                 (string.IsNullOrWhiteSpace(LastNameEntry.Text)) &&
                 (string.IsNullOrWhiteSpace(FirstNameEntry.Text)) &&
-                (SitePicker.SelectedItem.ToString().ToUpper() == "ALL"))
+                (SitePicker.SelectedItem?.ToString().ToUpper() == "ALL"))
             {
                 UserDialogs.Instance.HideLoading();
                 await DisplayAlert(AppResources.SearchCriteriaEmpty, AppResources.SearchCriteriaEmptyMessage, "OK");
@@ -534,6 +546,8 @@ namespace Student360Mobile.Pages
 
             var oldYearId = Globals.SelectedYear.Id;
             var oldSchoolId = Globals.SelectedSchool.Id;
+
+            ResetYearSchoolSubscriptions();
 
             MessagingCenter.Subscribe(this, "NEWYEAR", async (SelectYearPage sender) =>
             {
