@@ -48,6 +48,10 @@ namespace Student360Mobile.Pages
         {
             base.OnAppearing();
 
+            AlertsDetails.Children.Clear();
+            AlertsDetails.RowDefinitions.Clear();
+            _rowNumber = 0;
+
             ShowIEPStatus();
 
             foreach (var alert in _alerts)
