@@ -75,6 +75,8 @@ namespace Student360Mobile.Pages
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
+                    try
+                    {
 
                     using (var client = new HttpClient())
                     {
@@ -106,6 +108,10 @@ namespace Student360Mobile.Pages
                             MessagingCenter.Send(App.Instance, "HuddleCreated");
                         }
 
+                    }
+                    }
+                    catch (Exception)
+                    {
                     }
 
                 });
@@ -153,6 +159,8 @@ namespace Student360Mobile.Pages
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
+                    try
+                    {
 
                     using (var client = new HttpClient())
                     {
@@ -188,6 +196,12 @@ namespace Student360Mobile.Pages
 
                         UserDialogs.Instance.HideLoading();
 
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        testLbl.Text = "Error !!!";
+                        UserDialogs.Instance.HideLoading();
                     }
 
 
