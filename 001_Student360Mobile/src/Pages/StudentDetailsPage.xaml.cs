@@ -73,7 +73,7 @@ namespace Student360Mobile.Pages
                 }
                 else
                 {
-                    PortalPassword.Text = new string('*', vm.Details.StudentPassword.Length);
+                    PortalPassword.Text = new string('*', vm.Details.StudentPassword?.Length ?? 0);
                     PortalPasswordMetarial.Text = vm.VisibleMetarialIcon;
                 }
             }
@@ -86,7 +86,7 @@ namespace Student360Mobile.Pages
                 }
                 else
                 {
-                    PortalId.Text = new string('*', vm.Details.StudentLogin.Length);
+                    PortalId.Text = new string('*', vm.Details.StudentLogin?.Length ?? 0);
                     PortalIdMetarial.Text = vm.VisibleMetarialIcon;
                 }
             }
@@ -99,7 +99,7 @@ namespace Student360Mobile.Pages
                 }
                 else
                 {
-                    LockerCombination.Text = new string('*', vm.Details.LockerCombination.Length);
+                    LockerCombination.Text = new string('*', vm.Details.LockerCombination?.Length ?? 0);
                     LockerCombinationMetarial.Text = "\ue8f4";
                 }
             }
