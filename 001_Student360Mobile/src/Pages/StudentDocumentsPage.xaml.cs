@@ -15,6 +15,7 @@ namespace Student360Mobile.Pages
     {
         bool _firstTime;
         int _oldStuId;
+        View _header;
         
         public StudentDocumentsPage()
         {
@@ -40,7 +41,12 @@ namespace Student360Mobile.Pages
                 await Navigation.PopAsync(false);
             }
 
-            PageGrid.Children.Add(Utilities.SmallHeader(), 0, 0);
+            if (_header != null)
+            {
+                PageGrid.Children.Remove(_header);
+            }
+            _header = Utilities.SmallHeader();
+            PageGrid.Children.Add(_header, 0, 0);
 
             if ((_firstTime == false) && (_oldStuId == Globals.SelectedStudent.Id))
             {
@@ -57,10 +63,21 @@ namespace Student360Mobile.Pages
         async Task MakePage()
         {
             UserDialogs.Instance.ShowLoading();
-            _documents = await Globals.SisService.GetStudentDocuments(false);
-            _documents.Sort();
-            DocumentsListView.ItemsSource = GroupCollections.GroupDocuments(_documents);
-            UserDialogs.Instance.HideLoading();
+            try
+            {
+                _documents = await Globals.SisService.GetStudentDocuments(false);
+                _documents.Sort();
+                DocumentsListView.ItemsSource = GroupCollections.GroupDocuments(_documents);
+            }
+            catch (Exception ex)
+            {
+                _firstTime = true;
+                Utilities.DebugTrace(ex.Message);
+            }
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         async void OnDocumentsListViewItemSelected(object sender, SelectedItemChangedEventArgs e)
