@@ -49,16 +49,21 @@ namespace Student360Mobile.Pages
 			}
 
 
-			MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) => {
-				DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-			});
-
 		}
 
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
 
+			MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) => {
+				DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+			});
+		}
+
+		protected override void OnDisappearing()
+		{
+			MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
+			base.OnDisappearing();
 		}
 	}
 }
