@@ -441,7 +441,7 @@ namespace Student360Mobile.Pages {
 							Globals.SomeTempWork = 0;
 							Globals.ORParentType = "Household Parent";
 							try {
-								Globals.ORParentType = Globals.onlineRegistrationFamilies.Where(o => o.FamilyId == Globals.FamilyIdUHD).FirstOrDefault()?.ParentType;
+								Globals.ORParentType = Globals.onlineRegistrationFamilies.Where(o => o.FamilyId == Globals.FamilyIdUHD).FirstOrDefault()?.ParentType ?? Globals.ORParentType;
 							} catch(Exception) {
 
 							}
