@@ -19,6 +19,7 @@ namespace Student360Mobile.Pages
         private bool _firstTime;
         private int _oldStuId;
         private List<Portfolio> _portfolios;
+        private View _header;
 
         #endregion
 
@@ -43,7 +44,10 @@ namespace Student360Mobile.Pages
             if(Globals.StaffHomePressed)
                 await Navigation.PopAsync(false);
 
-            PageGrid.Children.Add(Utilities.SmallHeader(), 0, 0);
+            if (_header != null)
+                PageGrid.Children.Remove(_header);
+            _header = Utilities.SmallHeader();
+            PageGrid.Children.Add(_header, 0, 0);
 
             if(!_firstTime && _oldStuId == Globals.SelectedStudent.Id)
                 return;
