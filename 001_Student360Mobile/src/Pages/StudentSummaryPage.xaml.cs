@@ -11,6 +11,7 @@ namespace Student360Mobile.Pages
     public partial class StudentSummaryPage : ContentPage
     {
         private bool _showedChangePass;
+        private bool _openedSettings;
         private string[] _colors = { "#b4bede", "#cfcfcf", "#d1d8e2", "#f0f0f0", "#d1d8e2", "#cfcfcf", "#FFFF99" };
 
         public StudentSummaryPage()
@@ -33,12 +34,8 @@ namespace Student360Mobile.Pages
 
             ToolbarItems.Add(new ToolbarItem(AppResources.Settings, "gear.png", async () =>
             {
+                _openedSettings = true;
                 await Navigation.PushAsync(new UserPreferencesPage(""));
-                if (viewModel.ShouldChangeYear)
-                {
-                    await DisplayAlert(viewModel.SelectedYear.Description + " Disabled", "The Academic Year " + viewModel.SelectedYear.Description + " is disabled for " + Globals.SelectedStudent.FirstName + ". You must pick a new year.", "OK");
-                    await Navigation.PushAsync(new SelectYearPage(false, "NEWYEAR"));
-                }
             }));            
         }
 
@@ -50,6 +47,17 @@ namespace Student360Mobile.Pages
             {
                 await viewModel.GetData(_colors);
                 ShowProgServAlerts();
+            }
+
+            if (_openedSettings)
+            {
+                _openedSettings = false;
+                if (viewModel.ShouldChangeYear)
+                {
+                    await DisplayAlert(viewModel.SelectedYear.Description + " Disabled", "The Academic Year " + viewModel.SelectedYear.Description + " is disabled for " + Globals.SelectedStudent.FirstName + ". You must pick a new year.", "OK");
+                    await Navigation.PushAsync(new SelectYearPage(false, "NEWYEAR"));
+                    return;
+                }
             }
 
             if ((Globals.User.ForceChangeExpiredPass || Globals.User.ForceChangePassword) && !_showedChangePass)
