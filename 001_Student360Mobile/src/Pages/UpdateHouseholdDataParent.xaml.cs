@@ -55,6 +55,7 @@ namespace Student360Mobile.Pages
             if (householdDataFormsListView.SelectedItem == null)
                 return;
             var selectedResult = householdDataFormsListView.SelectedItem as ParentPortalDataUpdateForms;
+            householdDataFormsListView.SelectedItem = null;
             switch (selectedResult.ScreenName.ToString().ToLower())
             {
                 case "household parents":
