@@ -34,6 +34,7 @@ namespace Student360Mobile.Pages
     protected async override void OnAppearing()
     {
       bool boolCancelEvent = false;
+      MessagingCenter.Unsubscribe<ChangePasswordPage>(this, "PopAsync");
       MessagingCenter.Subscribe<ChangePasswordPage>(this, "PopAsync", (sender) =>
       {
         if (redirectFromPage == "StudentMasterDetailPage")
@@ -194,7 +195,7 @@ namespace Student360Mobile.Pages
       bool confirmLogout = await this.DisplayAlert(AppResources.LogOutTitle, AppResources.LogOutQuestion, AppResources.Yes, AppResources.No);
       if (confirmLogout)
       {
-        using (UserDialogs.Instance.Toast(AppResources.LogoutConfirmed, TimeSpan.FromMilliseconds(1500)))
+        UserDialogs.Instance.Toast(AppResources.LogoutConfirmed, TimeSpan.FromMilliseconds(1500));
         {
           Globals.Clear();
           Application.Current.MainPage = new KickstartPage();
@@ -208,6 +209,11 @@ namespace Student360Mobile.Pages
 
     private async void OnFingerprintToggled(object sender, ToggledEventArgs e)
     {
+      if (this.fingerprintToggle.IsToggled && Settings.UseFingerprint)
+      {
+        return;
+      }
+
       try
       {
         if (this.fingerprintToggle.IsToggled)
