@@ -84,7 +84,7 @@ namespace Student360Mobile.Services
                 // parse result
                 await Task.Run(() =>
                 {
-                    sisHosts = JsonConvert.DeserializeObject<List<HostType>>(responseString);
+                    sisHosts = JsonConvert.DeserializeObject<List<HostType>>(responseString) ?? throw new InvalidOperationException("Empty hosts response.");
                 });
             }
             catch (Exception e)
@@ -138,7 +138,7 @@ namespace Student360Mobile.Services
                 // parse result
                 await Task.Run(() =>
                 {
-                    currentVersion = JsonConvert.DeserializeObject<CurrentVersion>(responseString);
+                    currentVersion = JsonConvert.DeserializeObject<CurrentVersion>(responseString) ?? new CurrentVersion();
                 });
             }
             catch
