@@ -120,7 +120,7 @@ namespace Student360Mobile.Services
             var returnData = false;
             try
             {
-                var uri = SERVICEURI + CLASSROOM + "/GetStudentIsValidForUse?yearId=" + Globals.SelectedYear.Id.ToString() + "&schoolId=" + Globals.SelectedSchool.Id.ToString() + "&studentId =" + studentId.ToString();
+                var uri = SERVICEURI + CLASSROOM + "/GetStudentIsValidForUse?yearId=" + Globals.SelectedYear.Id.ToString() + "&schoolId=" + Globals.SelectedSchool.Id.ToString() + "&studentId=" + studentId.ToString();
                 string responseString = await this.ServiceCall(uri, null, true);
                 if (!string.IsNullOrEmpty(responseString))
                 {
@@ -362,7 +362,7 @@ namespace Student360Mobile.Services
 
             try
             {
-                var uri = SERVICEURI + "Student/SaveClientTierError?instanceName=Mobile-" + Globals.CurrentHost.name + "&methodName=" + methodName + "&message=" + message.Replace("&", "$");// urls will truncate at &
+                var uri = SERVICEURI + "Student/SaveClientTierError?instanceName=Mobile-" + Globals.CurrentHost.name + "&methodName=" + methodName + "&message=" + DoUrlEncoding(message.Replace("&", "$"));// urls will truncate at &
                 await this.ServiceCall(uri, null, true);
             }
             catch (Exception ex)
