@@ -5,6 +5,7 @@ using Student360Mobile.Models;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -190,8 +191,8 @@ namespace Student360Mobile.Services
             try
             {
                 var url = SERVICEURI + ADMIN + string.Format("/GetSchoolDaysBetweenDates?siteYearId={0}", siteYearId) +
-                                        string.Format("&startDate={0:MM/dd/yyyy}", startDate) +
-                                        string.Format("&endDate={0:MM/dd/yyyy}", endDate) +
+                                        string.Format(CultureInfo.InvariantCulture, "&startDate={0:MM/dd/yyyy}", startDate) +
+                                        string.Format(CultureInfo.InvariantCulture, "&endDate={0:MM/dd/yyyy}", endDate) +
                                         string.Format("&studentId={0}", Globals.SelectedStudent.Id);
                 responseString = await ServiceCall(url);
                 if (!string.IsNullOrEmpty(responseString))
