@@ -298,7 +298,7 @@ namespace Student360Mobile.Services
 
         public async Task<List<Announcement>> GetStudentAnnouncements(DateTime currentDate)
         {
-            const string methodList = "/GetStudentAnnouncements?studentId={0}&yearId={1}&userId={2}&currentDate={3:M/d/yy}&isMobile=false";
+            const string methodList = "/GetStudentAnnouncements?studentId={0}&yearId={1}&userId={2}&currentDate={3:M'/'d'/'yy}&isMobile=false";
 
             string responseString;
             var announcements = new List<Announcement>();
@@ -583,7 +583,7 @@ namespace Student360Mobile.Services
             {
                 var methodLocation = SERVICEURI + STUDENT + String.Format("/GetMothlyLunchMenu?studentId={0}", Globals.SelectedStudent.Id) + 
                                      String.Format("&siteYearId={0}", Globals.SelectedStudent.CurrentEnrollment.SiteYearId) +
-                                     String.Format("&startDate={0:yyyy-MM-ddThh:mm:ss}", Globals.SelectedYear.StartDate) + String.Format("&endDate={0:yyyy-MM-ddThh:mm:ss}", Globals.SelectedYear.EndDate);
+                                     String.Format("&startDate={0:yyyy-MM-ddTHH:mm:ss}", Globals.SelectedYear.StartDate) + String.Format("&endDate={0:yyyy-MM-ddTHH:mm:ss}", Globals.SelectedYear.EndDate);
                 responseString = await ServiceCall(methodLocation);
 
                 if (!string.IsNullOrEmpty(responseString))
