@@ -141,7 +141,7 @@ namespace Student360Mobile.Services
 
             try
             {
-                string url = SERVICEURI + STUDENT + string.Format("/SaveUserEmail?userId={0}", Globals.User.Id) + "&email=" + emailAddress;
+                string url = SERVICEURI + STUDENT + string.Format("/SaveUserEmail?userId={0}", Globals.User.Id) + "&email=" + Uri.EscapeDataString(emailAddress);
 
                 string responseString = await ServiceCall(url, null);
 
@@ -162,7 +162,7 @@ namespace Student360Mobile.Services
             bool success = false;
             try
             {
-                string url = SERVICEURI + "Student/EmailAlreadyExists?email=" + email;
+                string url = SERVICEURI + "Student/EmailAlreadyExists?email=" + Uri.EscapeDataString(email);
 
                 string responseString = await ServiceCall(url, null);
 
@@ -650,7 +650,7 @@ namespace Student360Mobile.Services
                     householdParent.FullDisplayName = householdParent.FirstName + " " +
                         (householdParent.MiddleName == null || string.IsNullOrEmpty(householdParent.MiddleName) ? "" : householdParent.MiddleName + " ") + householdParent.LastName;
 
-                    householdParent.RelationshipDescription = RelationshipList.Where(o => o.Id == householdParent.Relationship).FirstOrDefault().CodeDescription;
+                    householdParent.RelationshipDescription = RelationshipList.Where(o => o.Id == householdParent.Relationship).FirstOrDefault()?.CodeDescription ?? householdParent.RelationshipDescription;
 
                 }
             }
