@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Net.Http;
 using System.Net.Security;
 using System.Net.Http.Headers;
@@ -416,8 +417,8 @@ namespace Student360Mobile.Services
                                         string.Format("&schoolDomain={0}", Globals.SelectedStudent.CurrentEnrollment?.SchoolId ?? 0) +
                                         "&AYIdentifier=" + Globals.SelectedYear.AYIdentifier +
                                         string.Format("&userType={0}", Globals.User.UserType) +
-                                        string.Format("&startDate={0:MM/dd/yyyy}", startDate) +
-                                        string.Format("&endDate={0:MM/dd/yyyy}", endDate) +
+                                        string.Format(CultureInfo.InvariantCulture, "&startDate={0:MM/dd/yyyy}", startDate) +
+                                        string.Format(CultureInfo.InvariantCulture, "&endDate={0:MM/dd/yyyy}", endDate) +
                                         string.Format("&yearId={0}", Globals.SelectedYear.Id);
                 var response = await ServiceCall(requestUrl);
                 var responseString = response;
@@ -592,7 +593,7 @@ namespace Student360Mobile.Services
                     }
                 }
 
-                if (OnlineRegistrationUserPackes != null)
+                if (OnlineRegistrationUserPackes?.OnlineRegistrationForms?.Any() == true)
                 {
                     OnlineRegistrationUserPackes.MaxForm = OnlineRegistrationUserPackes.OnlineRegistrationForms.OrderByDescending(o => o.Sequence).FirstOrDefault().Sequence;
                 }
