@@ -136,7 +136,7 @@ namespace Student360Mobile.Services
 
             return OnlineRegistrationUserPackes;
         }
-        public async Task SaveOnlineRegistrationHouseholdParentData(OnlineRegistrationHouseholdParentsDTO data, int NewContact)
+        public async Task<bool> SaveOnlineRegistrationHouseholdParentData(OnlineRegistrationHouseholdParentsDTO data, int NewContact)
         {
             bool success = false;
 
@@ -159,6 +159,7 @@ namespace Student360Mobile.Services
             {
                 Utilities.DebugTrace($"SaveOnlineRegistrationHouseholdParentData: {ex.Message}");
             }
+            return success;
         }
         public async Task<bool> DeleteOnlineRegistrationHouseholdParentData(int onlineRegistrationLinkScreenId)
         {
@@ -194,10 +195,13 @@ namespace Student360Mobile.Services
 
             try
             {
+                String stringLanguageId = "1";
+                if (Globals.UserLanguage == "fr") { stringLanguageId = "2"; } else if (Globals.UserLanguage == "es") { stringLanguageId = "3"; } else if (Globals.UserLanguage == "pt") { stringLanguageId = "4"; }
+
                 string restOfUri = SERVICEURI + "Student/GetOnlineRegistrationHouseholdAddresses?familyId=" + Globals.FamilyIdUHD.ToString() +
                     $"&yearId={Globals.ORUserPackets.YearId}" +
                     $"&onlineRegistrationLinkScreenId=" + onlineRegistrationLinkScreenId.ToString() +
-                    "&currentUserMemberId=" + Globals.User.MemberId.ToString() + "&languageId=1" + $"&ayIdentifier={Globals.ORUserPackets.YearDescription}";
+                    "&currentUserMemberId=" + Globals.User.MemberId.ToString() + "&languageId=" + stringLanguageId + $"&ayIdentifier={Globals.ORUserPackets.YearDescription}";
 
                 string responseString = await ServiceCall(restOfUri);
 

@@ -514,8 +514,8 @@ namespace Student360Mobile.ViewModels
 
 
 
-                await Globals.SisService.SaveOnlineRegistrationHouseholdParentData(PageData, NewParentAdded);
-                IsDirty = false;
+                IsDirty = !await Globals.SisService.SaveOnlineRegistrationHouseholdParentData(PageData, NewParentAdded);
+
                 IsBusy = false;
             }
 
