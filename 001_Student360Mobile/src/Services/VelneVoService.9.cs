@@ -367,7 +367,7 @@ namespace Student360Mobile.Services
             try
             {
                 string postData = JsonConvert.SerializeObject(eformDTO);
-                string url = SERVICEURI + $"Student/SaveEform?comment={comment}&" +
+                string url = SERVICEURI + $"Student/SaveEform?comment={DoUrlEncoding(comment ?? string.Empty)}&" +
                     $"updatePDF={updatePDF}&" +
                     $"templateProcessType={templateProcessType}&" +
                     $"categoryType={categoryType}&" +
