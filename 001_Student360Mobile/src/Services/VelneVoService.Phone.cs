@@ -54,7 +54,7 @@ namespace Student360Mobile.Services
                     EmergencyParent.FullDisplayName = EmergencyParent.FirstName + " " +
                     ((EmergencyParent.MiddleName == null || String.IsNullOrEmpty(EmergencyParent.MiddleName)) ? "" : EmergencyParent.MiddleName + " ") +
                     EmergencyParent.LastName;
-                    EmergencyParent.RelationshipDescription = RelationshipLookupList.FirstOrDefault(o => o.Id == EmergencyParent.RelationshipNew).CodeDescription;
+                    EmergencyParent.RelationshipDescription = RelationshipLookupList.FirstOrDefault(o => o.Id == EmergencyParent.RelationshipNew)?.CodeDescription;
 
                     foreach (var student in EmergencyParent.AssociatedStudents)
                     {
