@@ -735,7 +735,7 @@ namespace Student360Mobile.Services
                 {
                     await Task.Run(() =>
                     {
-                        portals = JsonConvert.DeserializeObject<List<AssignedPortal>>(responseString, jsonSettings);
+                        portals = JsonConvert.DeserializeObject<List<AssignedPortal>>(responseString, jsonSettings) ?? new List<AssignedPortal>();
                     });
                 }
 
