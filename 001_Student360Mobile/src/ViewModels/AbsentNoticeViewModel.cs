@@ -154,7 +154,8 @@ namespace Student360Mobile.ViewModels
                 }
                 catch (Exception)
                 {
-
+                    NoSchoolDay.Clear();
+                    strError = "Unable to verify school days for the selected dates. Please try again later.";
                 }
             }
 
