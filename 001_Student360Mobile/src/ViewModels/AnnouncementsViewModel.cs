@@ -79,6 +79,8 @@ namespace Student360Mobile.ViewModels
         private async Task GetAnnouncements()
         {
             UserDialogs.Instance.ShowLoading();
+            try
+            {
 
             if (IsStaffAnnouncements)
                 announcements = await Globals.SisService.GetStaffAnnouncements(CurrentDate).ConfigureAwait(true);
@@ -89,8 +91,11 @@ namespace Student360Mobile.ViewModels
             ListAnnouncements = GroupCollections.GroupAnnouncements(announcements);
             // True when grouping produced no groups at all.
             NoDataVisible = ListAnnouncements.Count() == 0;
-
-            UserDialogs.Instance.HideLoading();
+            }
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         #region Implementation of INotifyPropertyChanged
