@@ -343,8 +343,6 @@ namespace Student360Mobile.ViewModels
                 // a side effect. The tabs are filled only when it returns true.
                 this.ShowSchedules = this.GetShowSchedules(ref scheduleParam);
 
-                this.GetTabTitles();
-
                 if (this.ShowSchedules)
                 {
 
@@ -378,6 +376,8 @@ namespace Student360Mobile.ViewModels
 
                 }
 
+                this.GetTabTitles();
+
                 // Does nothing while the card is disabled.
                 this.GoToSchedule = new Command(() =>
                 {
@@ -408,11 +408,16 @@ namespace Student360Mobile.ViewModels
         }
 
         /// <summary>
-        /// Reads the first entry of TabOneSchedule, so the list must hold at least one item. Dates
+        /// Reads the first entry of TabOneSchedule; an empty list gives the device date. Dates
         /// use "ddd MM/dd", e.g. "Mon 09/02" in an English culture.
         /// </summary>
         private string GetTabOneDate()
         {
+            if (this.TabOneSchedule.Count == 0)
+            {
+                return DateTime.Now.ToString("ddd MM/dd");
+            }
+
             // For V10, a TODAY title uses the device clock, while the first and last day titles
             // use the server's date.
             if (Globals.DistrictLogin.V10)
@@ -588,11 +593,11 @@ namespace Student360Mobile.ViewModels
         }
 
         /// <summary>
-        /// Reads currentSchedule, so the title follows whichever list is bound when this is called.
+        /// Reads tabTwoSchedule, so the title follows the next school day's list.
         /// </summary>
         private string GetTabTwoTitle()
         {
-            if (currentSchedule?.FirstOrDefault()?.CourseName == "No Next School Day" && currentSchedule?.FirstOrDefault()?.MeetsNextSchoolDay == true)
+            if (tabTwoSchedule?.FirstOrDefault()?.CourseName == "No Next School Day" && tabTwoSchedule?.FirstOrDefault()?.MeetsNextSchoolDay == true)
             {
                 return "SCHOOL YEAR END";
             }
