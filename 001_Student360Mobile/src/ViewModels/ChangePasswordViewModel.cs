@@ -126,7 +126,7 @@ namespace Student360Mobile.ViewModels
 
             if (PasswordRequiresSpecial)
             {
-                if (!Regex.IsMatch(_passwordText, @"(?=.*[^\da-zA-Z]).{8,15}$"))
+                if (!Regex.IsMatch(_passwordText, @"^(?=.*[^\da-zA-Z])"))
                 {
                     ErrorMessage = "New password must contain special character";
                     return false;
