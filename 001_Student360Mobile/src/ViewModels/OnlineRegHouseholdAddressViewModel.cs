@@ -78,8 +78,19 @@ namespace Student360Mobile.ViewModels
                 _pageService.ShowLoading();
                 initilLoad = false;
                 IsDirty = false;
-                PageData = await Globals.SisService.GetOnlineRegistrationHouseholdAddresses(this.LinkScreenId);
-                _pageService.HideLoading();
+                try
+                {
+                    PageData = await Globals.SisService.GetOnlineRegistrationHouseholdAddresses(this.LinkScreenId);
+                }
+                catch
+                {
+                    initilLoad = true;
+                    throw;
+                }
+                finally
+                {
+                    _pageService.HideLoading();
+                }
             }
         }
         #endregion
