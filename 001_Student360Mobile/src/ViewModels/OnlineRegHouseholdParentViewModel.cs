@@ -226,7 +226,8 @@ namespace Student360Mobile.ViewModels
 
         /// <summary>
         /// New contacts all have PeopleId 0, so passing "0" checks every one of them. IsValid is
-        /// never reset inside the loop, so one failing contact keeps the result false.
+        /// reset for each contact and then combined with the earlier result, so one failing
+        /// contact keeps the result false.
         /// </summary>
         public async Task<bool> IsValidData(string PeopleId)
         {
@@ -234,6 +235,8 @@ namespace Student360Mobile.ViewModels
 
             foreach (var parentData in PageData.OnlineRegistrationHouseholdParentContacts.Where(o => o.PeopleId.ToString() == PeopleId))
             {
+                bool PriorValid = IsValid;
+                IsValid = true;
                 // For example, Sequence 2 gives "Household Parent 2". V10 districts use one area
                 // name for all contacts instead.
                 string strPortalArea = "Household Parent " + parentData.Sequence;
@@ -315,7 +318,7 @@ namespace Student360Mobile.ViewModels
 
                 if (!Globals.DistrictLogin.V10)
                 {
-                    if (FieldIsVisible(strPortalArea, "Work Email") && string.IsNullOrEmpty(parentData.EmailAddressNew.Trim()) && parentData.Sequence == 1)
+                    if (FieldIsVisible(strPortalArea, "Email Address") && string.IsNullOrEmpty(parentData.EmailAddressNew.Trim()) && parentData.Sequence == 1)
                     {
                         parentData.EmailBGColor = IxroliaColors.IxroliaRed;
                         IsValid = false;
@@ -419,6 +422,8 @@ namespace Student360Mobile.ViewModels
 
                 }
 
+                IsValid = IsValid && PriorValid;
+
             }
 
             return IsValid;
@@ -446,13 +451,12 @@ namespace Student360Mobile.ViewModels
                     OnlineRegistrationHouseholdParentContactsDTO LoggedInUserData = PageData.OnlineRegistrationHouseholdParentContacts.Where(o => o.PeopleId == PageData.CurrentUserMemberId).FirstOrDefault();
                     if (LoggedInUserData != null)
                     {
-                        List<OnlineRegistrationHouseholdParentLinkedStudentsDTO> LoggedInParentLinkedStudents = new List<OnlineRegistrationHouseholdParentLinkedStudentsDTO>();
-
                         // In V10 districts, each new contact (PeopleId <= 0) that has no links yet
                         // gets copies of the logged-in user's primary-contact student links.
                         // NewParentAdded is then sent as 1.
                         foreach (var itemparents in PageData.OnlineRegistrationHouseholdParentContacts.Where(o => o.PeopleId <= 0 && o.OnlineRegistrationHouseholdParentLinkedStudents == null))
                         {
+                            List<OnlineRegistrationHouseholdParentLinkedStudentsDTO> LoggedInParentLinkedStudents = new List<OnlineRegistrationHouseholdParentLinkedStudentsDTO>();
                             foreach (var Item in LoggedInUserData.OnlineRegistrationHouseholdParentLinkedStudents.Where(o => o.PrimaryContact))
                             {
                                 NewParentAdded = 1;
@@ -515,7 +519,6 @@ namespace Student360Mobile.ViewModels
 
 
                 IsDirty = !await Globals.SisService.SaveOnlineRegistrationHouseholdParentData(PageData, NewParentAdded);
-
                 IsBusy = false;
             }
 
@@ -540,7 +543,7 @@ namespace Student360Mobile.ViewModels
 
             // Keeps the counter strictly below PageData.MinPeopleId. For example, MinPeopleId -3
             // with the counter at -1 gives -4.
-            if (PageData.MinPeopleId < Globals.TempID) Globals.TempID = PageData.MinPeopleId - 1;
+            if (PageData.MinPeopleId <= Globals.TempID) Globals.TempID = PageData.MinPeopleId - 1;
 
 
             // PeopleId 0 and Id 0 mark a contact that has not been saved yet. SaveData picks these
