@@ -56,35 +56,41 @@ namespace Student360Mobile.ViewModels
             {
                 IsBusy = true;
                 _pageService.ShowLoading();
-                initilLoad = false;
-                _IsDirty = false;
-                // LinkScreenId must be set before this call.
-                PageData = await Globals.SisService.GetOnlineRegistrationNonResidentParents(LinkScreenId);
-
-                //Load up the picker 
-                int i = 1;
-                // Picker labels are numbered in load order over households not marked removed, so
-                // three active households give "Nonresident Household 1" to "3".
-                foreach (OnlineRegistrationNonResidentParentDetailDTO gifted in PageData.OnlineRegistrationNonResidentParentDetail.Where(o => o.RemoveContact == false))
+                try
                 {
-                    _DataItemPicker.Add(new LookUpData()
-                    {
-                        Code = gifted.AlternateParentId.ToString(),
-                        CodeDescription = "Nonresident Household " + i,
-                        Id = gifted.Id.ToString(),
-                        Sequence = i
-                    });
-                    i++;
-                    // The first active household is shown by default. formData is filled only if
-                    // the user has not already picked one.
-                    if (formData.Count == 0)
-                    {
-                        formData.Add(gifted);
-                    }
+                    _IsDirty = false;
+                    // LinkScreenId must be set before this call.
+                    PageData = await Globals.SisService.GetOnlineRegistrationNonResidentParents(LinkScreenId);
+                    initilLoad = false;
 
+                    //Load up the picker 
+                    int i = 1;
+                    // Picker labels are numbered in load order over households not marked removed, so
+                    // three active households give "Nonresident Household 1" to "3".
+                    foreach (OnlineRegistrationNonResidentParentDetailDTO gifted in PageData.OnlineRegistrationNonResidentParentDetail.Where(o => o.RemoveContact == false))
+                    {
+                        _DataItemPicker.Add(new LookUpData()
+                        {
+                            Code = gifted.AlternateParentId.ToString(),
+                            CodeDescription = "Nonresident Household " + i,
+                            Id = gifted.Id.ToString(),
+                            Sequence = i
+                        });
+                        i++;
+                        // The first active household is shown by default. formData is filled only if
+                        // the user has not already picked one.
+                        if (formData.Count == 0)
+                        {
+                            formData.Add(gifted);
+                        }
+
+                    }
                 }
-                _pageService.HideLoading();
-                IsBusy = false;
+                finally
+                {
+                    _pageService.HideLoading();
+                    IsBusy = false;
+                }
             }
         }
 
@@ -159,20 +165,32 @@ namespace Student360Mobile.ViewModels
 
             // Skips the save when nothing changed or another load or save is running. ShowLoading
             // and HideLoading stay paired on every path.
-            if (_IsDirty && !IsBusy)
+            try
             {
-                if (Globals.ORUserPackets.Status == false)
+                if (_IsDirty && !IsBusy)
                 {
-                    IsBusy = true;
-                    // MarkCompleted is sent as the packet status, so a save in the middle of the
-                    // form can leave it unfinished.
-                    PageData.Status = MarkCompleted;
-                    await Globals.SisService.SaveOnlineRegistrationNonResidentParent(PageData);
-                    _IsDirty = false;
-                    IsBusy = false;
+                    if (Globals.ORUserPackets.Status == false)
+                    {
+                        IsBusy = true;
+                        try
+                        {
+                            // MarkCompleted is sent as the packet status, so a save in the middle of the
+                            // form can leave it unfinished.
+                            PageData.Status = MarkCompleted;
+                            await Globals.SisService.SaveOnlineRegistrationNonResidentParent(PageData);
+                            _IsDirty = false;
+                        }
+                        finally
+                        {
+                            IsBusy = false;
+                        }
+                    }
                 }
             }
-            _pageService.HideLoading();
+            finally
+            {
+                _pageService.HideLoading();
+            }
         }
 
         public void RemoveNonResidentParent(string AlternateParentId)
