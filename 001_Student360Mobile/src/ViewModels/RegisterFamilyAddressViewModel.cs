@@ -503,7 +503,7 @@ namespace Student360Mobile.ViewModels
             if (!Globals.DistrictLogin.V10 && string.IsNullOrEmpty(Globals.FamilyRegistration.HomeState))
             {
                 // A missing state is taken from the first row carrying the saved zip.
-                Globals.FamilyRegistration.HomeState = CityStateZipLookup.Where(o => o.ZipCode == Globals.FamilyRegistration.HomeZipCode).FirstOrDefault().State;
+                Globals.FamilyRegistration.HomeState = CityStateZipLookup.Where(o => o.ZipCode == Globals.FamilyRegistration.HomeZipCode).FirstOrDefault()?.State;
             }
 
 
@@ -546,7 +546,7 @@ namespace Student360Mobile.ViewModels
                 if (!FieldIsVisible("Household Data", "Mailing Address Line 1") 
                     && !FieldIsVisible("Household Data", "Mailing Address Line 2")
                     && !FieldIsVisible("Household Data", "Mailing Address Line 3")
-                    && !FieldIsVisible("Household Data", "Mailing Address Line 1")
+                    && !FieldIsVisible("Household Data", "Mailing Address City")
                     && !FieldIsVisible("Household Data", "Mailing Address State")
                     && !FieldIsVisible("Household Data", "Mailing Address Zip"))
                 {
