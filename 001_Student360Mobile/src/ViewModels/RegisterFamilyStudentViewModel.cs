@@ -260,11 +260,11 @@ namespace Student360Mobile.ViewModels
                 var StreetTask = Globals.SisService.GetStreetTypeLookup(true, ayIdentifier, false);
                 var StateTask = Globals.SisService.GetStateLookup(ayIdentifier, false);
                 var CountyTask = Globals.SisService.GetCountyLookup(false, ayIdentifier, false);
-                Task.WhenAll(DirectionTask, StreetTask, StateTask, CountyTask);
-                await StateTask;
-                await CountyTask;
-                await DirectionTask;
-                await StreetTask;
+                await Task.WhenAll(DirectionTask, StreetTask, StateTask, CountyTask);
+                StateList = await StateTask;
+                CountyList = await CountyTask;
+                DirectionList = await DirectionTask;
+                StreetList = await StreetTask;
             }
             return true;
         }
@@ -373,7 +373,7 @@ namespace Student360Mobile.ViewModels
                 }
                 // The selected race values come first and "0" placeholders fill the rest, so Race
                 // keeps a fixed shape whatever the number of selections.
-                while (Counter <= MaxRace)
+                while (Counter < MaxRace)
                 {
                     TempRace.Add("0");
                     Counter++;
