@@ -673,7 +673,7 @@ namespace Student360Mobile.ViewModels
                 .ConfigureAwait(true);
             var eFormsHeadlineTask = Globals.SisService.CheckForAvailableEForms();
 
-            Alerts = await alertTask;
+            Alerts = await alertTask ?? new List<StudentAlert>();
             CardAnnouncements = await cardAnnouncementsTask;
             CardAssignments = await cardAssignmentsTask;
             CardAttendances = await cardAttendanceTask;
@@ -681,7 +681,7 @@ namespace Student360Mobile.ViewModels
             CardFeesAndBilling = await cardFeesAndBillingTask;
             CardGrades = await cardGradeTask;
             CardMealServices = await cardMealServiceTask;
-            CardPreferences = await cardPrefsTask;
+            CardPreferences = await cardPrefsTask ?? new List<StudentSummaryCard>();
             CardStudentSchedules = await cardStudentScheduleTask;
             CardUpcomingEvents = await cardUpcomingEventsTask;
             Links = await linkTask;
@@ -778,7 +778,7 @@ namespace Student360Mobile.ViewModels
             // Every "submitted" is stripped from the lower-cased status, and the message shows if
             // anything remains. "Submitted" gives "" and is hidden. On V10, "Online Registration
             // Submitted" gives "online registration " (length 20), so it is shown.
-            ShowOnlineRegMessage = OnlineRegistrationStatus.ToLower().Replace("submitted", "").Length > 0;
+            ShowOnlineRegMessage = (OnlineRegistrationStatus ?? string.Empty).ToLower().Replace("submitted", "").Length > 0;
 
             // Only the first returned year decides the re-enroll button.
             if (Globals.DistrictLogin.V10 == false && ORyears.Any())
@@ -806,7 +806,7 @@ namespace Student360Mobile.ViewModels
             if (string.IsNullOrEmpty(WithdrawalText))
                 ProjectedText = SelectedStudent.CurrentEnrollment?.EnrollmentStatus == 0 ? "Projected" : string.Empty;
 
-            var portals = await portalTask;
+            var portals = await portalTask ?? new List<AssignedPortal>();
             // SetupCards removes cards from CardPreferences, so it must run before the columns are
             // split. Otherwise removed cards would still appear.
             SetupCards(portals);
