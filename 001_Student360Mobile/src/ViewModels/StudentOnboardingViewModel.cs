@@ -48,19 +48,19 @@ namespace Student360Mobile.ViewModels
                 new OnboardingItem { TopText="Tap the Menu For More", 
                     BottomText="Swipe right or tap the menu icon in the \nupper-left to see all available options.", 
                     Image="studentonboarding2.jpg",
-                    ShowLeftArrow=true, ShowRightArrow=Globals.User.UserType!=UserType.PARENT},
+                    ShowLeftArrow=true, ShowRightArrow=Globals.User.UserType==UserType.PARENT || Globals.User.UserType==UserType.STUDENT},
             };
 
-            // Only accounts other than PARENT get the third slide. The second slide's
+            // Only PARENT and STUDENT accounts get the third slide. The second slide's
             // ShowRightArrow uses the same test, so its right arrow shows exactly when a slide
             // follows; change both together.
-            if (Globals.User.UserType != UserType.PARENT)
+            if (Globals.User.UserType == UserType.PARENT || Globals.User.UserType == UserType.STUDENT)
             {
                 string studentText = "To switch students, open the menu and pick \nSelect Student option at the bottom";
                 string parentText = "Parents with more than one student can \nswitch between students using the Student Picker \non the menu page";
                 // Adding to the list raises no change notification. That is harmless here because
                 // this runs inside the constructor, before anything can subscribe. STUDENT gets
-                // studentText and image 4; every other type reaching here gets parentText and
+                // studentText and image 4; PARENT gets parentText and
                 // image 3.
                 OnboardingItems.Add(new OnboardingItem
                 {
