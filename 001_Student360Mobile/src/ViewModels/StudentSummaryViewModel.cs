@@ -487,7 +487,7 @@ namespace Student360Mobile.ViewModels
                 await Task.WhenAll(alertTask, summaryTask, portalTask, yearTask, onlineRegTask, StaffPortalTask);
                 // A null alert list skips the IEP check. An IEP alert marks the selected student,
                 // and SetupAlerts reads that flag afterward.
-                Alerts = await alertTask;
+                Alerts = await alertTask ?? new List<StudentAlert>();
                 if (Alerts != null)
                 {
                     if (Alerts.Any(o => o.AlertType == "IEP"))
@@ -513,7 +513,7 @@ namespace Student360Mobile.ViewModels
             // True when anything is left after removing "submitted", ignoring case. "Submitted"
             // gives "" and hides the message, but "Pending" shows it. On V10 the prefix added
             // above always leaves text, so any non-empty status shows the message.
-            ShowOnlineRegMessage = (OnlineRegistrationStatus.ToLower().Replace("submitted","").Length > 0);
+            ShowOnlineRegMessage = ((OnlineRegistrationStatus ?? "").ToLower().Replace("submitted","").Length > 0);
 
             // update our the globals with most current information
             var tempSelectedYear = Years.FirstOrDefault(p => p.Id == Globals.SelectedYear.Id);
