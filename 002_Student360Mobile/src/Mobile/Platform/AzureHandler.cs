@@ -32,15 +32,20 @@ namespace Mobile.Platform
 
                     var hub = new NotificationHub(NotificationConstants.NotificationHubName, NotificationConstants.ListenConnectionString, global::Android.App.Application.Context);
 
-                    // register for standard notifications 
-                    hub.UnregisterAll(token);
-                    // UnregisterAll above clears this token's old registrations, so a new user or
-                    // district replaces the old tags instead of adding to them.
-                    hub.Register(token, tags);
+                    try
+                    {
+                        // register for standard notifications 
+                        hub.UnregisterAll(token);
+                        // UnregisterAll above clears this token's old registrations, so a new user or
+                        // district replaces the old tags instead of adding to them.
+                        hub.Register(token, tags);
 
-                    hub.RegisterTemplate(token, NotificationConstants.TemplateName, NotificationConstants.FCMTemplateBody, tags);
-
-                    hub.Dispose();
+                        hub.RegisterTemplate(token, NotificationConstants.TemplateName, NotificationConstants.FCMTemplateBody, tags);
+                    }
+                    finally
+                    {
+                        hub.Dispose();
+                    }
 
                     Log.Debug(NotificationConstants.DebugTag, "Saved token to Azure");
                 }
