@@ -35,9 +35,9 @@ namespace Student360Mobile.Droid
             _xwebView = e.NewElement as ExtendedWebView;
             _webView = Control;
 
-            // The client is attached only on first attach, so it stays bound to the first
-            // ExtendedWebView.
-            if (e.OldElement == null)
+            // The client is attached whenever a new element arrives, so it stays bound to the
+            // current ExtendedWebView.
+            if (e.NewElement != null)
             {
                 _webView.SetWebViewClient(new ExtendedWebViewClient(_xwebView));
                 _webView.RequestLayout();
@@ -71,10 +71,16 @@ namespace Student360Mobile.Droid
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        var size = await xwebView.EvaluateJavaScriptAsync("(function(){return document.body.scrollHeight;})()");
-                        // The script returns the body's scroll height as a string, which becomes
-                        // the requested height.
-                        xwebView.HeightRequest = Convert.ToDouble(size);
+                        try
+                        {
+                            var size = await xwebView.EvaluateJavaScriptAsync("(function(){return document.body.scrollHeight;})()");
+                            // The script returns the body's scroll height as a string, which becomes
+                            // the requested height.
+                            xwebView.HeightRequest = Convert.ToDouble(size);
+                        }
+                        catch (Exception)
+                        {
+                        }
                     });
                 }
                 catch (Exception ex)
