@@ -42,15 +42,19 @@ namespace Student360Mobile.Droid.Renderers
 
                 // With Next, focus stays so the next field can take it; any other key drops focus.
                 // Completed fires for every editor action.
-                Control.EditorAction += (sender, args) =>
-                {
-                    if(base_entry?.ReturnKeyType != CustomControls.ReturnKeyType.Next)
-                    {
-                        base_entry?.Unfocus();
-                    }
-                    base_entry?.InvokeCompleted();
-                };
+                Control.EditorAction -= OnEditorAction;
+                Control.EditorAction += OnEditorAction;
             }
+        }
+
+        void OnEditorAction(object sender, TextView.EditorActionEventArgs args)
+        {
+            var base_entry = Element as BaseEntry;
+            if(base_entry?.ReturnKeyType != CustomControls.ReturnKeyType.Next)
+            {
+                base_entry?.Unfocus();
+            }
+            base_entry?.InvokeCompleted();
         }
 
         /// <summary>
