@@ -30,10 +30,10 @@ namespace Student360Mobile.Droid
             }
             catch (System.Exception)
             {
-                // If the first write fails, the ticks become the name and the text between the
-                // first and second dot the extension: "a b.csv" gives "<ticks>.csv". A name with
-                // no dot throws here.
-                path = CreatePathToFile(DateTime.Now.Ticks.ToString() + "." + filename.Split(".")[1]);
+                // If the first write fails, the ticks become the name and the text after the
+                // last dot the extension: "a b.csv" gives "<ticks>.csv". A name with
+                // no dot gets no extension.
+                path = CreatePathToFile(DateTime.Now.Ticks.ToString() + Path.GetExtension(filename));
                 Utilities.DebugTrace("Exporting file to " + path);
 
                 using (FileStream sw = File.Create(path))
