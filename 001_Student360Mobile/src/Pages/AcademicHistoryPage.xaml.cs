@@ -19,15 +19,15 @@ namespace Student360Mobile.Pages
         {
             InitializeComponent();
             _firstTime = true;
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                this.DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                this.DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
             if (_oldStuId != Globals.SelectedStudent.Id || _firstTime)
             {
                 _oldStuId = Globals.SelectedStudent.Id;
@@ -41,6 +41,12 @@ namespace Student360Mobile.Pages
                 if (!switchChanges)
                     await MakePage();
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async Task MakePage()

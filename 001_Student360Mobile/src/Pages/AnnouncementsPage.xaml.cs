@@ -16,10 +16,6 @@ namespace Student360Mobile.Pages
             InitializeComponent();
             currentDatePicker.Date = DateTime.Now;
             _isStaffAnnouncements = false;
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", sender => {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
         }
 
         public AnnouncementsPage(bool isStaffAnnouncements = false)
@@ -27,16 +23,15 @@ namespace Student360Mobile.Pages
             InitializeComponent();
             _isStaffAnnouncements = isStaffAnnouncements;
             currentDatePicker.Date = DateTime.Now;
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", sender => {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
         }
 
 
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", sender => {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
             AnnouncementList.On<iOS>().SetSeparatorStyle(SeparatorStyle.FullWidth);
             vm.IsStaffAnnouncements = _isStaffAnnouncements;
             vm.CurrentDate = currentDatePicker.Date;
@@ -57,6 +52,12 @@ namespace Student360Mobile.Pages
             {
                 vm.SetupNewViewModel();
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
 
         private async void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -50,16 +50,16 @@ namespace Student360Mobile.Pages
             _firstTime = true;
             _courseName = courseName;
             ShowAllCodesStack.IsVisible = !Globals.DistrictLogin.V10;
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+
+            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
 
             DateAttendanceListView.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetSeparatorStyle(Xamarin.Forms.PlatformConfiguration.iOSSpecific.SeparatorStyle.FullWidth);
 
@@ -74,6 +74,12 @@ namespace Student360Mobile.Pages
             _oldStuId = Globals.SelectedStudent.Id;
             HeaderStack.Children.Clear();
             HeaderStack.Children.Add(Utilities.SmallHeader());
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
 
         private async Task MakePage()

@@ -51,10 +51,6 @@ namespace Student360Mobile.Pages
             {
                 await SaveAttendance();
             }));
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) => {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
         }
 
         protected override bool OnBackButtonPressed()
@@ -81,6 +77,10 @@ namespace Student360Mobile.Pages
         {
             base.OnAppearing();
 
+            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) => {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
+
             if (_firstLoad) // make sure we don't get data every time on appearing
             {
                 _firstLoad = false;
@@ -88,6 +88,12 @@ namespace Student360Mobile.Pages
             }
 
             MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
 
         private async Task GetAttendanceData()

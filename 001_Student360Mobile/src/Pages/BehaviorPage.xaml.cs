@@ -24,11 +24,6 @@ namespace Student360Mobile.Pages
 
             _firstTime = true;
             _oldStuId = Globals.SelectedStudent.Id;
-
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (obj) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
         }
         #endregion
 
@@ -37,12 +32,23 @@ namespace Student360Mobile.Pages
         {
             base.OnAppearing();
 
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (obj) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
+
             if (Globals.StaffHomePressed)
             {
                 await Navigation.PopAsync(false);
             }
 
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
         #endregion
 

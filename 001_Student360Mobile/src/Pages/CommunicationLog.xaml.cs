@@ -58,11 +58,6 @@ namespace Student360Mobile.Pages
 
             IsBusy = false;
 
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
-
             Globals.StaffHomePressed = false;
 
             MessagingCenter.Subscribe<CommunicationLogDetail>(this, "COMMUNICATIONLOGSAVED", async (sender) =>
@@ -73,6 +68,10 @@ namespace Student360Mobile.Pages
 
         protected override async void OnAppearing()
         {
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
             if (StudentId > 0 && RedirectToAddNewLog)
             {
                 int StudId = StudentId;
@@ -92,6 +91,12 @@ namespace Student360Mobile.Pages
 
                 await GetDataAsync();
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         public async Task RedirectToLogDetail(int StudentId)

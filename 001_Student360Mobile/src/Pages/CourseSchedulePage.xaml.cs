@@ -27,7 +27,6 @@ namespace Student360Mobile.Pages
         public CourseSchedulePage()
         {
             InitializeComponent();
-            NOTC();
         }
 
         /* UI METHODS */
@@ -35,6 +34,7 @@ namespace Student360Mobile.Pages
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            NOTC();
 
             CoursesListView.On<iOS>().SetSeparatorStyle(SeparatorStyle.FullWidth);
 
@@ -43,6 +43,12 @@ namespace Student360Mobile.Pages
 
             await MakePage();
             _oldStuId = Globals.SelectedStudent.Id;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         async Task MakePage()

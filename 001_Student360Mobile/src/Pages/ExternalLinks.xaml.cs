@@ -26,17 +26,17 @@ namespace Student360Mobile.Pages
             Title = Resx.AppResources.ExternalLinks;
             _isStaff = isStaff;
             _oldStuId = 0;
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
 
             //Create an anonymous event handling delegate to display an alert notifying the user of SIS NOTC
             MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
             {
                 DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
             });
-        }
-
-        protected override async void OnAppearing()
-        {
-            base.OnAppearing();
 
             if (_isStaff)
                 await MakePage(); //refresh the user context
@@ -47,6 +47,12 @@ namespace Student360Mobile.Pages
 
                 _oldStuId = Globals.SelectedStudent?.Id ?? 0; //remember in case they change in the burger
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
 
         async Task MakePage()

@@ -35,10 +35,6 @@ namespace Student360Mobile.Pages
             }
             AddNewMetarialIcon.Text = "\ue145";
             displayYearChangePopup = false;
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
         }
 
         private async Task<List<FreeReducedMealAppFamilies>> GetFRMAFamies()
@@ -52,6 +48,10 @@ namespace Student360Mobile.Pages
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
             if (displayYearChangePopup)
             {
                 displayYearChangePopup = false;
@@ -65,6 +65,12 @@ namespace Student360Mobile.Pages
             }
             await CheckFamily();
             isBusy = false;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async Task CheckFamily()

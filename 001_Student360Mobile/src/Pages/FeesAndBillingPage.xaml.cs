@@ -22,9 +22,6 @@ namespace Student360Mobile.Pages {
             InitializeComponent();
             _firstTime = true;
             _oldStuId = Globals.SelectedStudent.Id;
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", _ => {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
         }
 
         /*
@@ -34,11 +31,19 @@ namespace Student360Mobile.Pages {
         //Things to do when the page appears
         protected override async void OnAppearing() {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", _ => {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
             if (Globals.StaffHomePressed) {
                 await Navigation.PopAsync(false);
             }
 
             await MakePage();
+        }
+
+        protected override void OnDisappearing() {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         //Make the page

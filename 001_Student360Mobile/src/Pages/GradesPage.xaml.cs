@@ -17,14 +17,6 @@ namespace Student360Mobile.Pages
         {
             InitializeComponent();
 
-            // Alerts on each "NOTC" message from VelneVoService while subscribed; the sender
-            // is ignored.
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                base.DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
-
-
             // Only user type 1 gets this button, which pops back to the navigation root.
             if (Globals.User.UserType == 1)
             {
@@ -50,6 +42,23 @@ namespace Student360Mobile.Pages
             SelectedTabColor = Color.White;
             UnselectedTabColor = IxroliaColors.SelectedMenuBackgroundColor;
             BarBackgroundColor = IxroliaColors.IxroliaBlue;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Alerts on each "NOTC" message from VelneVoService while subscribed; the sender
+            // is ignored.
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                base.DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
     }
 }

@@ -25,9 +25,6 @@ namespace Student360Mobile.Pages {
 
 			_oldStuId = Globals.SelectedStudent.Id;
 			_firstTime = true;
-			MessagingCenter.Subscribe<VelneVoService> (this, "NOTC", (sender) => {
-				DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-			});
 
 			SelectedTabColor = Color.White;
 			UnselectedTabColor = IxroliaColors.SelectedMenuBackgroundColor;
@@ -36,6 +33,10 @@ namespace Student360Mobile.Pages {
 
 		protected override async void OnAppearing (){
 			base.OnAppearing ();
+
+			MessagingCenter.Subscribe<VelneVoService> (this, "NOTC", (sender) => {
+				DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+			});
 
 			if (Globals.StaffHomePressed) {
 				await Navigation.PopAsync (false);
@@ -62,6 +63,11 @@ namespace Student360Mobile.Pages {
 					await Navigation.PopAsync ();
 				}
 			}
+		}
+
+		protected override void OnDisappearing (){
+			base.OnDisappearing ();
+			MessagingCenter.Unsubscribe<VelneVoService> (this, "NOTC");
 		}
 
 		void CreateTabs(){

@@ -149,17 +149,15 @@ namespace Student360Mobile.Pages
 
             ToolbarResetButton.IsVisible = false;
             SetControlsState();
-
-
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            }, null);
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            }, null);
             if (ClosePageOnAppearing)
             {
                 await Navigation.PopModalAsync();
@@ -172,6 +170,12 @@ namespace Student360Mobile.Pages
             RelationshipPicker.ItemsSource = RelationshipLookup;
             UserDialogs.Instance.HideLoading();
             MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private void MakePage()

@@ -39,7 +39,11 @@ namespace Student360Mobile.Pages
             }
 
             SetControlsState();
+        }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             MessagingCenter
                .Subscribe<VelneVoService>(this, "NOTC", (VelneVoService sender) =>
                {
@@ -47,12 +51,13 @@ namespace Student360Mobile.Pages
                        "OK");
                    return;
                });
+            MakePage();
         }
 
-        protected override void OnAppearing()
+        protected override void OnDisappearing()
         {
-            base.OnAppearing();
-            MakePage();
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private void MakePage()

@@ -20,17 +20,22 @@ namespace Student360Mobile.Pages
 			InitializeComponent ();
 
             Title = AppResources.HealthMedical;
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC",
-            (sender) => {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
 		}
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC",
+            (sender) => {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
 
         async Task MakePage()

@@ -33,15 +33,21 @@ namespace Student360Mobile.Pages
                 DeleteRestriction.IsVisible = false;
 
             SetControlsState();
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) => {
-                this.DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
         }
         protected override void OnAppearing()
         {
             base.OnAppearing();
 
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) => {
+                this.DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
+
             MakePage();
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
         private void MakePage()
         {

@@ -20,7 +20,13 @@ namespace Student360Mobile.Pages
             InitializeComponent();
 
             HeaderStack.Children.Add(Utilities.SmallHeader());
+        }
 
+
+
+        protected async override void OnAppearing()
+        {
+            base.OnAppearing();
             MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
             {
                 Element p = Parent;
@@ -29,16 +35,13 @@ namespace Student360Mobile.Pages
                 if (p == null)
                     DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
             });
-
-
+            await MakePage();
         }
 
-
-
-        protected async override void OnAppearing()
+        protected override void OnDisappearing()
         {
-            base.OnAppearing();
-            await MakePage();
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async Task MakePage()

@@ -11,10 +11,6 @@ namespace Student360Mobile.Pages
         public MealServiceTabbedPage()
         {
             InitializeComponent();
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            }, null);
 
             SelectedTabColor = Color.White;
             UnselectedTabColor = IxroliaColors.SelectedMenuBackgroundColor;
@@ -24,6 +20,10 @@ namespace Student360Mobile.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            }, null);
             // Tabs are rebuilt only when the selected student differs from the one shown at the
             // last appearance, so returning to this page keeps the existing tabs.
             if(_oldStuId!= Globals.SelectedStudent.Id)
@@ -31,6 +31,12 @@ namespace Student360Mobile.Pages
                 CreateChildren();
             }
             _oldStuId = Globals.SelectedStudent.Id;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         void CreateChildren()

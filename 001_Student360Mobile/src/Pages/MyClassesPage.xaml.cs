@@ -30,13 +30,6 @@ namespace Student360Mobile.Pages
         {
             InitializeComponent();
 
-            // The alert appears whenever VelneVoService sends "NOTC"; the message name must
-            // match the sender.
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
-
             // Private-use code points shown as the headline icons.
             ExclamationString = "\uE645";
             BellString = "\uE7F4";
@@ -54,7 +47,19 @@ namespace Student360Mobile.Pages
         protected async override void OnAppearing()
         {
             base.OnAppearing();
+            // The alert appears whenever VelneVoService sends "NOTC"; the message name must
+            // match the sender.
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         async System.Threading.Tasks.Task MakePage()

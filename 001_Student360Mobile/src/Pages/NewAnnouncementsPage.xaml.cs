@@ -16,11 +16,6 @@ namespace Student360Mobile.Pages
     {
       InitializeComponent ();
 
-      MessagingCenter.Subscribe<VelneVoService> (this, "NOTC", (sender) =>
-      {
-        DisplayAlert (AppResources.NOTC, AppResources.NOTCMessage, "OK");
-      });
-
       ToolbarItems.Add (new ToolbarItem ("Done", "", () =>
         {
           Navigation.PopModalAsync ();
@@ -31,6 +26,11 @@ namespace Student360Mobile.Pages
     {
       base.OnAppearing ();
 
+      MessagingCenter.Subscribe<VelneVoService> (this, "NOTC", (sender) =>
+      {
+        DisplayAlert (AppResources.NOTC, AppResources.NOTCMessage, "OK");
+      });
+
       Globals.ShowNewAnnouncements = false;
 
       // Grab the announcements
@@ -38,6 +38,12 @@ namespace Student360Mobile.Pages
 
       // Grab a list of the announcements
       AnnouncementsListView.ItemsSource = GroupCollections.GroupAnnouncements (announcementDst);
+    }
+
+    protected override void OnDisappearing ()
+    {
+      base.OnDisappearing ();
+      MessagingCenter.Unsubscribe<VelneVoService> (this, "NOTC");
     }
 
     async void OnAnnouncementTapped ( object sender, SelectedItemChangedEventArgs e )

@@ -26,10 +26,21 @@ namespace Student360Mobile.Pages
             InitializeComponent();
             _pref = pref;
             _stuId = stuId;
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-                { DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK"); });
             Bind();
             PageGrid.Children.Add(SmallHeader(), 0, 0);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+                { DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK"); });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private void Bind()

@@ -31,17 +31,22 @@ namespace Student360Mobile.Pages
                 _save = false;
                 await OnToolbarItemClicked();
             }));
-
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
         }
         
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async Task MakePage()

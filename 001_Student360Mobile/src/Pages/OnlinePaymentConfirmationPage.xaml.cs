@@ -37,16 +37,16 @@ namespace Student360Mobile.Pages
             _transTotal = _deposit + _serviceCharge;
             _config = config;
             _hexeaItemList = hexeaItemList;
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
         }
 
         protected override void OnAppearing()
         {
             base.OnAppearing();
+
+            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
 
             if (_invoiceId == 0)
             {
@@ -67,6 +67,12 @@ namespace Student360Mobile.Pages
                 btnPayPal.IsVisible = false;
                 btnRevTrak.IsVisible = true;
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
 
         private void ProceedClicked(object sender, EventArgs e)

@@ -128,15 +128,15 @@ namespace Student360Mobile.Pages
             }
             CallingOrderPicker.ItemsSource = CallingSequenceList;
             SetControlsState();
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
             {
                 DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
                 return;
             });
-        }
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
             UserDialogs.Instance.ShowLoading();
             RelationshipPicker.ItemsSource = RelationshipLookUp;
             UserDialogs.Instance.HideLoading();
@@ -154,6 +154,11 @@ namespace Student360Mobile.Pages
                 HasCustody.IsEnabled = false;
                 ToolbarSaveButton.IsEnabled = false;
             }
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
         private void MakePage()
         {

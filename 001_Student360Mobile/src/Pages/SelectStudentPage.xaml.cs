@@ -136,12 +136,6 @@ namespace Student360Mobile.Pages
 
             StudentList.On<iOS>().SetSeparatorStyle(SeparatorStyle.FullWidth);
 
-            MessagingCenter.Subscribe(this, "NOTC", (VelneVoService sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
-
-
             MessagingCenter.Subscribe(this, "NEWYEAR", (SelectYearPage sender) =>
             {
                 _returning = false;
@@ -227,7 +221,18 @@ namespace Student360Mobile.Pages
         {
             base.OnAppearing();
 
+            MessagingCenter.Subscribe(this, "NOTC", (VelneVoService sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            });
+
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         async Task MakePage()

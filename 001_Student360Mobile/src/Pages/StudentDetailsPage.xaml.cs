@@ -14,16 +14,16 @@ namespace Student360Mobile.Pages
         {
             InitializeComponent();
             Parents.ItemTemplate = CreateContactTemplate();
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC",
-              (sender) =>
-              {
-                  DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-              });
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC",
+              (sender) =>
+              {
+                  DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+              });
             if (_oldStuId != Globals.SelectedStudent.Id)
             {
                 await vm.GetData();
@@ -54,6 +54,12 @@ namespace Student360Mobile.Pages
             }
 
             PrimaryContactStar.Text = "\ue838";
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)

@@ -25,16 +25,16 @@ namespace Student360Mobile.Pages
             {
                 DisplayAlert(Resx.AppResources.NoViewer, Resx.AppResources.NoViewerMessage, "OK");
             });
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+
+            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
+            });
 
             if (Globals.StaffHomePressed)
             {
@@ -57,6 +57,12 @@ namespace Student360Mobile.Pages
             _oldStuId = Globals.SelectedStudent.Id;
 
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Services.VelneVoService>(this, "NOTC");
         }
 
         List<StudentDocument> _documents;

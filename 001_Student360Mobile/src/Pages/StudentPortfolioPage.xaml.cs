@@ -30,8 +30,6 @@ namespace Student360Mobile.Pages
             InitializeComponent();
             _firstTime = true;
 
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", sender => { DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK"); });
-
             MessagingCenter.Subscribe<string>(this, "NOVIEWER", sender => { DisplayAlert(AppResources.NoViewer, AppResources.NoViewerMessage, "OK"); });
         } 
 
@@ -40,6 +38,8 @@ namespace Student360Mobile.Pages
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", sender => { DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK"); });
 
             if(Globals.StaffHomePressed)
                 await Navigation.PopAsync(false);
@@ -56,6 +56,12 @@ namespace Student360Mobile.Pages
             _oldStuId = Globals.SelectedStudent.Id;
 
             await MakePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         private async Task MakePage()

@@ -20,10 +20,6 @@ namespace Student360Mobile.Pages
         public TransportationPage()
         {
             InitializeComponent();
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            }, null);
         }
 
         void InitializeComponent()
@@ -57,6 +53,10 @@ namespace Student360Mobile.Pages
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
+            {
+                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
+            }, null);
             if (_oldStuId != Globals.SelectedStudent.Id)
             {
                 _oldStuId = Globals.SelectedStudent.Id;
@@ -65,6 +65,12 @@ namespace Student360Mobile.Pages
 
                 await MakePageAsync();
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<VelneVoService>(this, "NOTC");
         }
 
         async Task MakePageAsync()
