@@ -150,8 +150,14 @@ namespace Student360Mobile.Pages
             if (!PageIsBusy)
             {
                 PageIsBusy = true;
-                await SaveData();
-                PageIsBusy = false;
+                try
+                {
+                    await SaveData();
+                }
+                finally
+                {
+                    PageIsBusy = false;
+                }
             }
         }
 
