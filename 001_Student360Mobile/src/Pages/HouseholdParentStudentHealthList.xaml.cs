@@ -41,8 +41,18 @@ namespace Student360Mobile.Pages
         async Task MakePage()
         {
             UserDialogs.Instance.ShowLoading();
-            await bindDataToPage();
-            UserDialogs.Instance.HideLoading();
+            try
+            {
+                await bindDataToPage();
+            }
+            catch (Exception ex)
+            {
+                Utilities.DebugTrace(ex.Message);
+            }
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         async Task bindDataToPage()
