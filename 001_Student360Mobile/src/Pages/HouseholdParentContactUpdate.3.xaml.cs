@@ -308,8 +308,11 @@ namespace Student360Mobile.Pages
                 {
                     if (ControlId == Guid.Empty || ControlId == RelationshipPicker.Id)
                     {
-                        parentsData.RelationshipNew = ((LookUpData)RelationshipPicker.SelectedItem).Id;
-                        parentsData.RelationshipDescription = ((LookUpData)RelationshipPicker.SelectedItem).CodeDescription;
+                        if (RelationshipPicker.SelectedItem is LookUpData)
+                        {
+                            parentsData.RelationshipNew = ((LookUpData)RelationshipPicker.SelectedItem).Id;
+                            parentsData.RelationshipDescription = ((LookUpData)RelationshipPicker.SelectedItem).CodeDescription;
+                        }
                         RelationshipPicker.BackgroundColor = Color.Transparent;
                         if (parentsData.RelationshipNew.Trim() != parentsData.Relationship.Trim())
                         {

@@ -214,7 +214,10 @@ namespace Student360Mobile.Pages
                     if (ControlId == Guid.Empty ||
                         ControlId == RelationshipPicker.Id)
                     {
-                        _linkedStudentData.RelationshipNew = (RelationshipPicker.SelectedItem as LookUpData).Id;
+                        if (RelationshipPicker.SelectedItem != null)
+                        {
+                            _linkedStudentData.RelationshipNew = (RelationshipPicker.SelectedItem as LookUpData).Id;
+                        }
                         RelationshipPicker.BackgroundColor = Color.Transparent;
                         if (_linkedStudentData.Relationship != _linkedStudentData.RelationshipNew)
                         {
