@@ -125,6 +125,10 @@ namespace Student360Mobile.Pages
 			UserDialogs.Instance.ShowLoading();
 			var i = (Attachment)((TappedEventArgs)e).Parameter;
 			blnRedirectFromAttachment = true;
+			if (i.Id <= 0)
+			{
+				UserDialogs.Instance.HideLoading();
+			}
 			if (i.Id <= 0 && !string.IsNullOrEmpty(i.DocumentBase64))
 			{
 				await Utilities.ShowDocument(i.FileName, i.DocumentBase64, i.DocumentMimeType);
