@@ -89,6 +89,7 @@ namespace Student360Mobile.Pages
 
             if (!string.IsNullOrEmpty(_course.TeacherEmail))
             {
+                TeacherEmailLabel.Effects.Clear();
                 TeacherEmailLabel.Effects.Add(Effect.Resolve("Student360Mobile.UnderlineEffect"));
             }
             else
