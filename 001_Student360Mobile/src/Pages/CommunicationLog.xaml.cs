@@ -109,6 +109,8 @@ namespace Student360Mobile.Pages
             IsBusy = false; // for some reason beginning of this method might be reached time after time and we don't want it NOT to run
 
             UserDialogs.Instance.ShowLoading();
+            try
+            {
 
             if (blnFirstTimeLoad)
             {
@@ -116,7 +118,6 @@ namespace Student360Mobile.Pages
 
                 await Task.WhenAll(prefTask);
                 Globals.CommLogPreferences = await prefTask;
-                blnFirstTimeLoad = false;
 
                 if (Globals.CommLogPreferences.CommunicationLogsCreatedBy == 0 && HasViewAllPermission)
                 {
@@ -128,6 +129,7 @@ namespace Student360Mobile.Pages
                     ShowEntriesByAllStaffToggle.IsToggled = false;
                     stackAllEntries.IsVisible = false;
                 }
+                blnFirstTimeLoad = false;
             }
 
             if (HasViewAllPermission)
@@ -252,7 +254,15 @@ namespace Student360Mobile.Pages
 
             CommLogList.SelectedItem = null;
 
-            UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception ex)
+            {
+                Utilities.DebugTrace(ex.Message);
+            }
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         public async Task OnAddNewLogClicked()
