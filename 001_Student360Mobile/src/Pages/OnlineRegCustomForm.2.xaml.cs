@@ -321,13 +321,13 @@ namespace Student360Mobile.Pages
             if (control.FieldDescription.ToLower().IndexOf("href") > -1)
             {
                 var tapGestureRecognizer = new TapGestureRecognizer();
-                tapGestureRecognizer.Tapped += (s, e) =>
+                tapGestureRecognizer.Tapped += async (s, e) =>
                 {
                     string docUrl = control.FieldDescription.Substring(control.FieldDescription.ToLower().IndexOf("href=") + 6);
                     docUrl = docUrl.Substring(0, docUrl.IndexOf(">") - 1);
                     try
                     {
-                        Launcher.TryOpenAsync(new Uri(docUrl));
+                        await Launcher.TryOpenAsync(new Uri(docUrl));
                     }
                     catch (Exception ex)
                     {
