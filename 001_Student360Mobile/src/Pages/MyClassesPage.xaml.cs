@@ -138,6 +138,10 @@ namespace Student360Mobile.Pages
                     OptionalEFormHeadLine.IsVisible = !success;
                 });
             }
+            else
+            {
+                OptionalEFormHeadLine.IsVisible = false;
+            }
         }
 
 
