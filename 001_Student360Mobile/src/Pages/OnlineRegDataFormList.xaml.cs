@@ -19,6 +19,7 @@ namespace Student360Mobile.Pages
         bool InitialLoad;
         bool DisplaySubmissionMessage;
         bool blnRedirectFromAttachment;
+        bool showBackHeader;
 
         public OnlineRegDataFormList()
         {
@@ -162,6 +163,9 @@ namespace Student360Mobile.Pages
 
             // Make Header
             if (Globals.SomeTempWork != 0)
+                showBackHeader = true;
+
+            if (showBackHeader)
             {
                 Globals.SomeTempWork = 0;
 
