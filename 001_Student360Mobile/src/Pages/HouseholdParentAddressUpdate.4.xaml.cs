@@ -542,10 +542,16 @@ namespace Student360Mobile.Pages
 		{
 			PageIsBusy = true;
 			UserDialogs.Instance.ShowLoading();
+			try
+			{
             await MakePage();
 			IsDirty = false;
+			}
+			finally
+			{
 			UserDialogs.Instance.HideLoading();
 			PageIsBusy = false;
+			}
 		}
 
     }

@@ -376,7 +376,8 @@ namespace Student360Mobile.Pages
         {
             PageIsBusy = true;
             UserDialogs.Instance.ShowLoading();
-
+            try
+            {
             Task<ParentPortalDataUpdateHouseholdParentsDTO> HouseholdParentsTask = Globals.SisService.GetParentPortalDataUpdateHouseholdParents(Globals.FamilyIdUHD);
             await Task.WhenAll(HouseholdParentsTask);
 
@@ -387,9 +388,12 @@ namespace Student360Mobile.Pages
             MakePage();
 
             IsDirty = false;
-
+            }
+            finally
+            {
             UserDialogs.Instance.HideLoading();
             PageIsBusy = false;
+            }
            
         }
         #endregion

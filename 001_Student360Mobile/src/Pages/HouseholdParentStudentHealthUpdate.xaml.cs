@@ -337,7 +337,8 @@ namespace Student360Mobile.Pages
         {
             PageIsBusy = true;
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading();
-
+            try
+            {
             Task<ParentPortalDataUpdateHealthMedicalDTO> MedicalDataTask = Globals.SisService.GetParentPortalDataUpdateHealthMedical();
 
             await Task.WhenAll(MedicalDataTask);
@@ -361,8 +362,12 @@ namespace Student360Mobile.Pages
 
             MakePage();
             IsDirty = false;
+            }
+            finally
+            {
             Acr.UserDialogs.UserDialogs.Instance.HideLoading();
             PageIsBusy = false;
+            }
         }
     }
 }
