@@ -580,9 +580,9 @@ namespace Student360Mobile.ViewModels
                 try
                 {
                     // If no cached family has this FamilyId, ?. yields null and ORParentType
-                    // becomes null rather than keeping "Household Parent".
+                    // keeps "Household Parent".
                     Globals.ORParentType = Globals.onlineRegistrationFamilies.Where(o => o.FamilyId == Globals.FamilyIdUHD)
-                        .FirstOrDefault()?.ParentType;
+                        .FirstOrDefault()?.ParentType ?? Globals.ORParentType;
                 }
                 catch (Exception)
                 {

@@ -1130,9 +1130,9 @@ namespace Student360Mobile.ViewModels
                         try
                         {
                             // When no family matches FamilyIdUHD, the null-conditional yields
-                            // null, so ORParentType ends up null rather than the default set
+                            // null, so ORParentType keeps the default set
                             // above.
-                            Globals.ORParentType = Globals.onlineRegistrationFamilies.Where(o => o.FamilyId == Globals.FamilyIdUHD).FirstOrDefault()?.ParentType;
+                            Globals.ORParentType = Globals.onlineRegistrationFamilies.Where(o => o.FamilyId == Globals.FamilyIdUHD).FirstOrDefault()?.ParentType ?? Globals.ORParentType;
                         }
                         catch (Exception) { }
                         await pageService.PushAsync(new OnlineRegDataFormList());
