@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -330,7 +331,7 @@ namespace Student360Mobile.Services
 
             try
             {
-                var methodLocation = SERVICEURI + STUDENT + String.Format(methodList, Globals.User.Id, Globals.SelectedSchool.SchoolID, Globals.SelectedYear.Id, currentDate);
+                var methodLocation = SERVICEURI + STUDENT + String.Format(CultureInfo.InvariantCulture, methodList, Globals.User.Id, Globals.SelectedSchool.SchoolID, Globals.SelectedYear.Id, currentDate);
 
                 responseString = await ServiceCall(methodLocation);
 

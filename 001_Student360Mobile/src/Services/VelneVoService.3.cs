@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -80,7 +81,7 @@ namespace Student360Mobile.Services
             {
                 string url = SERVICEURI + STUDENT;
                 url += string.Format("/GetStudentAlerts?yearId={0}", Globals.SelectedYear.Id) +
-                    "&schoolId=0" + string.Format("&currentDate={0:MM/dd/yyyy}", DateTime.Now);
+                    "&schoolId=0" + string.Format(CultureInfo.InvariantCulture, "&currentDate={0:MM/dd/yyyy}", DateTime.Now);
 
                 var serializedArray = string.Format("[{0}]", Globals.SelectedStudent.Id);
 
@@ -485,7 +486,7 @@ namespace Student360Mobile.Services
             {
                 string url = SERVICEURI + CLASSROOM + string.Format("/GetMyClasses?schoolId={0}", Globals.SelectedSchool.SchoolID) +
                     string.Format("&yearId={0}", Globals.SelectedYear.Id) + "&TermId=0&viewId=1" + "&isTeacher=true" + 
-                    "&dateItem=null" + "&includeAllCourses=false" + string.Format("&currentDate={0:M/d/yyyy}", DateTime.Now);
+                    "&dateItem=null" + "&includeAllCourses=false" + string.Format(CultureInfo.InvariantCulture, "&currentDate={0:M/d/yyyy}", DateTime.Now);
 
                 string responseString = await ServiceCall(url, null);
 
@@ -532,7 +533,7 @@ namespace Student360Mobile.Services
             {
                 string url = SERVICEURI + "Classroom/GetStudentsForAttendance?" + string.Format("yearId={0}", Globals.SelectedYear.Id) +
                     string.Format("&schoolId={0}", Globals.SelectedSchool.SchoolID) + "&siteSectionId=" + siteSectionId.ToString() +
-                    string.Format("&currentDate={0:MM/dd/yyyy}", attendanceDate) + "&showStudentPhoto=" + blnShowStudentPhoto.ToString() + "&showSeatingChart=false";
+                    string.Format(CultureInfo.InvariantCulture, "&currentDate={0:MM/dd/yyyy}", attendanceDate) + "&showStudentPhoto=" + blnShowStudentPhoto.ToString() + "&showSeatingChart=false";
 
                 string responseString = await ServiceCall(url, null);
 
@@ -564,7 +565,7 @@ namespace Student360Mobile.Services
             {
                 string url = SERVICEURI + CLASSROOM + string.Format("/UpdateStudentAttendance?schoolId={0}", Globals.SelectedSchool.SchoolID) +
                     string.Format("&yearId={0}", Globals.SelectedYear.Id) + string.Format("&userId={0}", Globals.User.Id) +
-                    "&siteSectionId=" + siteSectionId.ToString() + "&markPerfectAttendance=" + blnMarkPerfectAttendance.ToString() + string.Format("&attDate={0:MM/dd/yyyy}", attendanceDate);
+                    "&siteSectionId=" + siteSectionId.ToString() + "&markPerfectAttendance=" + blnMarkPerfectAttendance.ToString() + string.Format(CultureInfo.InvariantCulture, "&attDate={0:MM/dd/yyyy}", attendanceDate);
 
                 string serializedObject = JsonConvert.SerializeObject(data);
                
