@@ -781,7 +781,7 @@ namespace Student360Mobile.ViewModels
             ShowOnlineRegMessage = (OnlineRegistrationStatus ?? string.Empty).ToLower().Replace("submitted", "").Length > 0;
 
             // Only the first returned year decides the re-enroll button.
-            if (Globals.DistrictLogin.V10 == false && ORyears.Any())
+            if (Globals.DistrictLogin.V10 == false && ORyears?.Any() == true)
             {
                 ShowReEnrollButton = ORyears.FirstOrDefault().ReEnrollStudentEnabled;
             }
