@@ -7,7 +7,7 @@ namespace Student360Mobile.Converters {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
             var concatValue = string.Empty;
             double data;
-            if (Double.TryParse(value.ToString(), out data) && data < 0) {
+            if (Double.TryParse(value?.ToString(), out data) && data < 0) {
                 concatValue = "Overdrawn";
             }
 

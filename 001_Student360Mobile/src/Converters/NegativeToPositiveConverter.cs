@@ -6,7 +6,7 @@ namespace Student360Mobile.Converters {
     public class NegativeToPositiveConverter : IValueConverter {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
             double data;
-            if (Double.TryParse(value.ToString(), out data)) {
+            if (Double.TryParse(value?.ToString(), out data)) {
                 if (data < 0) {
                     data = data * -1;
                 }
