@@ -217,7 +217,7 @@ namespace Student360Mobile
             {
                 foreach (var c in recersiveColumn.Controls.Where(o => o.ObjectId != null))
                 {
-                    if (c.ParentObjectId == 0)
+                    if (c.ParentObjectId == 0 && c.Id == control.ParentObjectId)
                     {
                         var value = c.Value == null ? "" : c.Value;
                         if ((control.Condition == null ? "" : control.Condition).ToLower() != value.ToLower())
