@@ -217,7 +217,7 @@ namespace Student360Mobile
 
             dateBox.DateSelected += (object sender, DateChangedEventArgs e) =>
             {
-                ctrl.Value = e.NewDate.ToString("MM/dd/yyyy");
+                ctrl.Value = e.NewDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 
                 if (dateBox.Date == dateBox.MinimumDate)
                 {
@@ -242,7 +242,7 @@ namespace Student360Mobile
 
             BaseEntryBox.Keyboard = Keyboard.Numeric;
             BaseEntryBox.Text = "";
-            BaseEntryBox.IsEnabled = true;
+            BaseEntryBox.IsEnabled = !FormInReadOnlyMode;
 
             if (!FormInReadOnlyMode)
             {
@@ -250,7 +250,7 @@ namespace Student360Mobile
                 {
                     BaseEntryBox.IsVisible = false;
                     dateBox.Date = DateTime.Now;
-                    ctrl.Value = DateTime.Now.ToString("MM/dd/yyyy");
+                    ctrl.Value = DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
                     dateBox.IsVisible = true;
 
                     if (Device.RuntimePlatform == "iOS")
