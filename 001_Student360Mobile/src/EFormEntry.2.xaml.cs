@@ -25,7 +25,7 @@ namespace Student360Mobile
     {
         async void AddStudentHeader()
         {
-            Utilities.DebugTrace(MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(AddStudentHeader));
             if (eformItem.Student_ID.GetValueOrDefault() > 0 && Globals.StudentList.Where(o=>o.Id == eformItem.Student_ID.GetValueOrDefault()).Any())
             {
                 StudentHeaderGrid.IsVisible = true;

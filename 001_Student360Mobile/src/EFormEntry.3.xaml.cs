@@ -453,7 +453,7 @@ namespace Student360Mobile
 
         private async void AddImage(EFormControl ctrl, int StackNo, StackLayout ParentStack)
         {
-            Utilities.DebugTrace(MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(AddImage));
 
             EFormAttachmentDTO Data = new EFormAttachmentDTO();
 

@@ -178,7 +178,7 @@ namespace Student360Mobile
 
         private async void AddFileUploader(EFormControl ctrl, int StackNo, StackLayout ParentStack)
         {
-            Utilities.DebugTrace(System.Reflection.MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(AddFileUploader));
             var childGrid = GetBlankGrid(GridLength.Star, new GridLength(90));
             childGrid.ClassId = ctrl.Id.ToString();
             childGrid.Margin = new Thickness((double)ctrl.Indent.GetValueOrDefault(), (double)PaddingTopDefault, 0, 0);

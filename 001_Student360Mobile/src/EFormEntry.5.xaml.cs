@@ -22,7 +22,7 @@ namespace Student360Mobile
     {
         async Task GetFileFromDevice(EFormControl control, BaseEntry FileNameBox)
         {
-            Utilities.DebugTrace(MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(GetFileFromDevice));
 
             Student360Mobile.Helpers.FilePickerHelper filePickerHelper = new Helpers.FilePickerHelper();
             var selectedFile = await filePickerHelper.GetFileFromDevice();
@@ -79,7 +79,7 @@ namespace Student360Mobile
 
         private async void CancelButton_Tapped(object sender, EventArgs e)
         {
-            Utilities.DebugTrace(MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(CancelButton_Tapped));
             if (!ShowCriticalMessage)
                 await Navigation.PopModalAsync();
         }
@@ -225,7 +225,7 @@ namespace Student360Mobile
 
         private async Task<bool> SubmitEFormFor()
         {
-            Utilities.DebugTrace(MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(SubmitEFormFor));
 
             var categoryDetail = await Globals.SisService.GetEformCategoryByInstanceId(eformItem.Instance_ID);
             eformItem.Status = eFormStatus.Submitted.ToString();// "Submitted";

@@ -109,7 +109,7 @@ namespace Student360Mobile
 
         async Task GetData()
         {
-            Utilities.DebugTrace(System.Reflection.MethodBase.GetCurrentMethod().Name);
+            Utilities.DebugTrace(nameof(GetData));
 
             formControls = new List<EFormControl>();
             mergeFieldsValues = new List<EFormMergeFieldDTO>();
