@@ -150,6 +150,7 @@ namespace Student360Mobile.Helpers
                 catch (Exception ex)
                 {
                     Utilities.DebugTrace(ex.Message);
+                    UserDialogs.Instance.HideLoading();
                 }
             }
             else
