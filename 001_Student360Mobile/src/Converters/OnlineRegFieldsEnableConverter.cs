@@ -55,7 +55,7 @@ namespace Student360Mobile.Converters
                     if (FieldName == "Phone") FieldName = "Home Phone";//Home Phone
                     if (Globals.ORUserPackets != null && !Globals.ORUserPackets.Status)
                     {
-                        if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6")
+                        if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6" || FieldName == "R7")
                         {
                             if ((FieldName == "R1" && Globals.ORStudent.RaceList.Count >= 1) || (FieldName == "R2" && Globals.ORStudent.RaceList.Count >= 2) ||
                                 (FieldName == "R3" && Globals.ORStudent.RaceList.Count >= 3) || (FieldName == "R4" && Globals.ORStudent.RaceList.Count >= 4) ||
@@ -70,7 +70,7 @@ namespace Student360Mobile.Converters
                         }
                     }
 
-                    if (Globals.ORAddNewStudentFromUHD && (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6"))
+                    if (Globals.ORAddNewStudentFromUHD && (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6" || FieldName == "R7"))
                     {
                         return true;
                     }
@@ -92,7 +92,7 @@ namespace Student360Mobile.Converters
                     if (FieldName == "Email Address") FieldName = "Email";
                     if (FieldName == "Suffixlbl") FieldName = "Suffix";
 
-                    if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6")
+                    if (FieldName == "R1" || FieldName == "R2" || FieldName == "R3" || FieldName == "R4" || FieldName == "R5" || FieldName == "R6" || FieldName == "R7")
                     {
                         var RaceCount = 5;
                         if (Globals.ORUserPackets != null && !Globals.ORUserPackets.Status && Globals.ORStudent != null && Globals.ORStudent.OnlineRegistrationStudentDetail != null && Globals.ORStudent.OnlineRegistrationStudentDetail.Any())
