@@ -105,6 +105,31 @@ namespace Student360Mobile.Tests
             phone.Expect("picker : RD - Road");
         }
 
+        /// <summary>Family 504's address has no street direction, and the lookup has no blank one, so its picker shows none: a change is saved all the same.</summary>
+        [Fact]
+        public void V9AddressWithoutStreetDirectionIsSaved()
+        {
+            var phone = OpenV9("Non-Resident Parent | Daniel Lopez", "Addresses");
+            try
+            {
+                // The district's data, not a copy another test saved with a direction.
+                phone.Tap("button: Reset");
+                phone.Answer("Continue");
+                phone.Expect("picker : -");
+                phone.Type("baseentry: Lake", "Shore");
+                phone.Tap("button: Save");
+                phone.Tap("button: Back");
+                phone.Expect("row: Addresses | Updated");
+                phone.Tap("row: Addresses");
+                phone.Expect("baseentry: Shore");
+            }
+            finally
+            {
+                // The other tests read the street as the district's.
+                Program.LastStore.T("uhdSaved").Where(d => (string)d["_area"] == "addresses" && (int)d["_familyId"] == 504).ToList().ForEach(d => d.Remove());
+            }
+        }
+
         [Fact]
         public void V9StudentAddedFromTheStudentListIsSavedInTheOfferedYearsPacket()
         {
