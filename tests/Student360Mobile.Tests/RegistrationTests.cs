@@ -136,6 +136,17 @@ namespace Student360Mobile.Tests
             phone.Expect("picker : 2");
         }
 
+        /// <summary>Maria is linked to both of the packet's students: Link Student opens with no student left to pick.</summary>
+        [Fact]
+        public void LinkStudentOpensForAParentLinkedToEveryStudent()
+        {
+            var phone = OpenPacket();
+            phone.Tap("Household Parents");
+            phone.Expect("entry: Maria");
+            phone.Tap("tap: Link Student");
+            phone.Expect("== Linked Student ==");
+        }
+
         /// <summary>The packet opened from the V9 menu's "Online Registration".</summary>
         [Fact]
         public void V9NewStudentLinkedToAnEmergencyContactShowsAgainOnReopening()
