@@ -120,6 +120,8 @@ namespace Student360Mobile.Tests
             phone.Type("entry:", "-5");
             phone.Expect("Negative Deposit Error");
             phone.Answer("OK");
+            Assert.Contains("[1] entry: ()", phone.Shows);
+            Assert.Contains("Total Deposit\n    0.00", phone.Shows);
             phone.Screen.Type(phone.Screen.Find("entry:") + 1, "13");
             phone.Expect("Deposit More Than Owed: 12.50");
             while (phone.Screen.Answer("OK")) phone.Screen.WaitIdle();
