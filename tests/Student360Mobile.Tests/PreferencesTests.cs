@@ -83,15 +83,15 @@ namespace Student360Mobile.Tests
             phone.Tap("button: Save");
             phone.Expect("!! alert: Email Exists");
             phone.Answer("OK");
-            phone.Type("parent1@springfield.example", "raj.patel@mail.example");
-            phone.Type("parent1@springfield.example", "raj.patel@mail.example");
+            phone.Type("parent1@springfield.example", "raj.patel+kids@mail.example");
+            phone.Type("parent1@springfield.example", "raj.patel+kids@mail.example");
             phone.Tap("button: Save");
             phone.Expect("button: Notification Preferences");
 
             LogOutAndIn(phone, "prefs2", "Prefs#2026");
             OpenSettings(phone);
             phone.Tap("button: Change Email");
-            phone.Expect("entry: raj.patel@mail.example (disabled)");
+            phone.Expect("entry: raj.patel+kids@mail.example (disabled)");
         }
 
         [Fact]
