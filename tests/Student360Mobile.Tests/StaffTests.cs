@@ -233,9 +233,16 @@ namespace Student360Mobile.Tests
 
             phone.Tap("row: " + DateTime.Today.ToString("MM/dd/yy") + " | Ava Thompson");
             phone.Answer("Edit");
-            phone.Type("editor: Asked about lab safety form", "Lab safety form returned");
+            phone.Type("editor: Asked about lab safety form", "Lab safety form returned\nSigned by a parent");
             phone.Tap("button: Save");
             phone.Expect("| Ava Thompson | EMAIL | Lab safety form returned");
+            string Notes() => (string)Program.LastStore.T("commLogs").Single(l => (int)l["StudentId"] == 70001)["Notes"];
+            Assert.Equal("Lab safety form returned<br>Signed by a parent", Notes());
+            // Opened and saved again unchanged: the break the editor shows is stored as the same <br>.
+            phone.Tap("row: " + DateTime.Today.ToString("MM/dd/yy") + " | Ava Thompson");
+            phone.Answer("Edit");
+            phone.Tap("button: Save");
+            Assert.Equal("Lab safety form returned<br>Signed by a parent", Notes());
 
             phone.Tap("row: " + DateTime.Today.ToString("MM/dd/yy") + " | Ava Thompson");
             phone.Answer("Delete");
