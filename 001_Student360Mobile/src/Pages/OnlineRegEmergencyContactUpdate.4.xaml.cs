@@ -6,9 +6,9 @@ namespace Student360Mobile.Pages
 {
 	public partial class OnlineRegEmergencyContactUpdate
 	{
-        private sealed partial class bab
+        private sealed partial class StudentRows
         {
-            internal sealed partial class bac
+            internal sealed partial class StudentRowTemplate
             {
                 internal OnlineRegEmergencyContactUpdate root;
                 internal object LoadDataTemplate()

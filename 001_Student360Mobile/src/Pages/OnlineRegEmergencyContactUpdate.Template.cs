@@ -4,7 +4,7 @@ namespace Student360Mobile.Pages
 {
     public partial class OnlineRegEmergencyContactUpdate
     {
-        // One emergency contact (OnlineRegistrationEmergencyContactDetailDTO): its own fields, then its students (bab.bac).
+        // One emergency contact (OnlineRegistrationEmergencyContactDetailDTO): its own fields, then its students (StudentRows.StudentRowTemplate).
         private object LoadDataTemplate()
         {
             var stack = new StackLayout { Padding = new Thickness(10, 5) };
@@ -34,7 +34,7 @@ namespace Student360Mobile.Pages
             }
             var students = new StackLayout();
             students.SetBinding(BindableLayout.ItemsSourceProperty, "AssociatedStudents");
-            BindableLayout.SetItemTemplate(students, new DataTemplate(new bab.bac { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(students, new DataTemplate(new StudentRows.StudentRowTemplate { root = this }.LoadDataTemplate));
             stack.Children.Add(students);
             return stack;
         }
