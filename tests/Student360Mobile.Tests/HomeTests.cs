@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Student360Mobile.Tests
 {
-    /// <summary>The parent/student shell and home (issue 4): menu, year, cards, alerts, headlines, re-enrolment, check-in/out, absence notice.</summary>
+    /// <summary>The parent/student shell and home: menu, year, cards, alerts, headlines, re-enrolment, check-in/out, absence notice.</summary>
     public class HomeTests
     {
         /// <summary>Signs in (on the V9 district when v9) and closes the new-announcements pop-up: the home page shows.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Student360Mobile.Tests
 {
-    /// <summary>Update household data (issue 8): each form of the hub edited, saved, and shown again when reopened.
+    /// <summary>Update household data: each form of the hub edited, saved, and shown again when reopened.
     /// The server is shared by the tests of one run, so each test changes fields no other test reads.</summary>
     public class HouseholdTests
     {

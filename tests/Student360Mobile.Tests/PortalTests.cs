@@ -5,7 +5,7 @@ using ZXing.Net.Mobile.Forms;
 
 namespace Student360Mobile.Tests
 {
-    /// <summary>The student portals (issue 5), each opened from the menu as a parent, a student or staff.</summary>
+    /// <summary>The student portals, each opened from the menu as a parent, a student or staff.</summary>
     public class PortalTests
     {
         /// <summary>Signs in, closes the new-announcements pop-up, chooses the student in the menu (parents) and opens a menu entry.</summary>
