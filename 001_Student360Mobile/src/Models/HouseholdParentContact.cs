@@ -1,6 +1,6 @@
 namespace Student360Mobile.Pages
 {
-    // Household records that HouseholdParentContctLinkedStudent.4 reads back from the settings store.
+    // Household records that HouseholdParentContctLinkedStudent.LayoutAndSettingsStore.xaml.cs reads back from the settings store.
     public class HouseholdParentContact
     {
         public int HouseholdParentContactKey { get; set; }

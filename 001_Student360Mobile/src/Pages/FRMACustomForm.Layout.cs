@@ -20,7 +20,7 @@ namespace Student360Mobile.Pages
 {
     public partial class FRMACustomForm : ContentPage
     {
-#if FRMA_OTHER_VERSION // the household-form version of this page (ctor(int, StudentViewModel), its view models and handlers): nothing here calls it; .7.xaml.cs holds the copy the callers fit
+#if FRMA_OTHER_VERSION // the household-form version of this page (ctor(int, StudentViewModel), its view models and handlers): nothing here calls it; FRMACustomForm.Wizard.xaml.cs holds the copy the callers fit
         #region Declaration
         /// <summary>
         /// Holds the meal type of the current

@@ -21,7 +21,7 @@ namespace Student360Mobile
 {
     public partial class EFormEntry : ContentPage
     {
-        // Elements that InitializeComponent (EFormEntry.8) builds in code.
+        // Elements that InitializeComponent (EFormEntry.Layout.xaml.cs) builds in code.
         Grid FormGrid, StudentHeaderGrid;
         RowDefinition TitleRow, StudentHeaderRow, FormDetailsRow, FormFooterRow, RowHeader;
         StackLayout formStack, LeftIconStack, RightIconStack, SaveFinishLaterStack, SubmitButtonStack;
