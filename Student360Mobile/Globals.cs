@@ -66,7 +66,7 @@ namespace Student360Mobile
         /// </summary>
         public static int TempID { get; set; }
         public static int FamilyIdUHD { get; set; }
-        public static int SomeTempWork { get; set; }
+        public static int NavigationCode { get; set; }
         public static OnlineRegistrationDTO ORUserPackets { get; set; }
         public static string UserLanguage { get; set; }
         public static string ORParentType { get; set; }

@@ -36,7 +36,7 @@ namespace Student360Mobile.Pages
 			UserDialogs.Instance.ShowLoading();
 			stackList.IsVisible = false;
 
-			if (Globals.SomeTempWork == 0)
+			if (Globals.NavigationCode == 0)
 			{
 				Application.Current.MainPage = new StudentMasterDetailPage();
 			}
@@ -54,7 +54,7 @@ namespace Student360Mobile.Pages
 					//skip this page and go to next.
 					Globals.FamilyIdUHD = Globals.User.FamilyId;
 
-					Globals.SomeTempWork = 0;
+					Globals.NavigationCode = 0;
 					await Navigation.PushAsync(new UpdateHouseholdDataParent());
 				}
 				else if ((Globals.onlineRegistrationFamilies.Count == 1) && (!_isUHD))
@@ -63,7 +63,7 @@ namespace Student360Mobile.Pages
 					Globals.FamilyIdUHD = Globals.onlineRegistrationFamilies.FirstOrDefault().FamilyId;
 					Globals.ORParentType = Globals.onlineRegistrationFamilies.FirstOrDefault().ParentType;
 
-					Globals.SomeTempWork = 0;
+					Globals.NavigationCode = 0;
 					await Navigation.PushAsync(new OnlineRegDataFormList());
 				}
 				else if ((Globals.onlineRegistrationFamilies.Count == 0) && (!_isUHD))
@@ -71,7 +71,7 @@ namespace Student360Mobile.Pages
 					Globals.FamilyIdUHD = Globals.User.FamilyId;
 					Globals.ORParentType = "";
 
-					Globals.SomeTempWork = 0;
+					Globals.NavigationCode = 0;
 					await Navigation.PushAsync(new OnlineRegDataFormList());
 				}
 
@@ -180,14 +180,14 @@ namespace Student360Mobile.Pages
 					{
 						Globals.FamilyIdUHD = family.FamilyId;
 
-						Globals.SomeTempWork = 0;
+						Globals.NavigationCode = 0;
 						MessagingCenter.Send(this, "GO");
 					}
 					else
 					{
 						Globals.FamilyIdUHD = family.FamilyId;
 
-						Globals.SomeTempWork = 0;
+						Globals.NavigationCode = 0;
 						Globals.ORParentType = family.ParentType;
 						MessagingCenter.Send(this, "PUSH");
 					}

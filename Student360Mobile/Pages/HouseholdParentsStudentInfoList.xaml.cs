@@ -62,12 +62,12 @@ namespace Student360Mobile.Pages
             mainStack.Children.Clear();
 
 
-            if (Globals.SomeTempWork != 0)
+            if (Globals.NavigationCode != 0)
                 showBackHeader = true;
 
             if (showBackHeader)
             {
-                Globals.SomeTempWork = 0;
+                Globals.NavigationCode = 0;
 
                 var backTap = new TapGestureRecognizer();
                 backTap.Tapped += (s, e) =>

@@ -426,7 +426,7 @@ namespace Student360Mobile.Pages
                 default:
                     if (IgnoreRedirectToList == false)
                     {
-                        Globals.SomeTempWork = 1;
+                        Globals.NavigationCode = 1;
                         await Navigation.PushModalAsync(new OnlineRegDataFormList());
                     }
                     break;

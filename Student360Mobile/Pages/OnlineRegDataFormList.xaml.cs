@@ -81,7 +81,7 @@ namespace Student360Mobile.Pages
             UserDialogs.Instance.HideLoading();
 
             // Handle Rejected Forms
-            if (InitialLoad == true && Globals.ORUserPackets.PacketRejected == true && Globals.SomeTempWork == 0)
+            if (InitialLoad == true && Globals.ORUserPackets.PacketRejected == true && Globals.NavigationCode == 0)
             {
                 if (Globals.DistrictLogin.V10 == true || _parentType != "Nonresident Parent" || Globals.ORUserPackets.AssociatedToAllStudents == true)
                 {
@@ -162,12 +162,12 @@ namespace Student360Mobile.Pages
             int OldStudentID = 0;
 
             // Make Header
-            if (Globals.SomeTempWork != 0)
+            if (Globals.NavigationCode != 0)
                 showBackHeader = true;
 
             if (showBackHeader)
             {
-                Globals.SomeTempWork = 0;
+                Globals.NavigationCode = 0;
 
                 StackLayout topStack = new StackLayout()
                 {

@@ -73,7 +73,7 @@ namespace Student360Mobile.Pages
                 default:
                     if (!IgnoreRedirectToList)
                     {
-                        Globals.SomeTempWork = 1;
+                        Globals.NavigationCode = 1;
                         await Navigation.PushModalAsync(new Pages.OnlineRegDataFormList());
                     }
                     break;

@@ -321,7 +321,7 @@ namespace Student360Mobile.Pages {
 				case "OnlineRegNonResidentParentUpdate": await Navigation.PushModalAsync(new OnlineRegNonResidentParentUpdate()); break;
 				case "OnlineRegCustomForm": await Navigation.PushModalAsync(new OnlineRegCustomForm()); break;
 				case "health/medical": break;
-				default: if (!IgnoreRedirectToList) { Globals.SomeTempWork = 1; await Navigation.PushModalAsync(new OnlineRegDataFormList()); } break;
+				default: if (!IgnoreRedirectToList) { Globals.NavigationCode = 1; await Navigation.PushModalAsync(new OnlineRegDataFormList()); } break;
 			}
 		}
 	}

@@ -116,7 +116,7 @@ namespace Student360Mobile.Pages
                 case "health/medical":
                     break;
                 default:
-                    if (!IgnoreRedirectToList) { Globals.SomeTempWork = 1; await Navigation.PushModalAsync(new OnlineRegDataFormList()); }
+                    if (!IgnoreRedirectToList) { Globals.NavigationCode = 1; await Navigation.PushModalAsync(new OnlineRegDataFormList()); }
                     break;
             }
         }

@@ -137,7 +137,7 @@ namespace Student360Mobile.Pages
                                 {
                                     Globals.StudentList = await Globals.SisService.GetParentAssignedStudents(selectedAYId);
                                     Globals.SelectedYear = Globals.ORAddNewStudentFromUHDYearV10;
-                                    Globals.SomeTempWork = 99;
+                                    Globals.NavigationCode = 99;
                                     Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                                     Application.Current.MainPage = new OnlineRegDataFormList();
                                 }

@@ -96,7 +96,7 @@ namespace Student360Mobile.Pages
 
         async void SaveFormClicked(object sender, EventArgs e)
         {
-            Globals.SomeTempWork = 90;
+            Globals.NavigationCode = 90;
             await SaveData();
         }
 
@@ -196,7 +196,7 @@ namespace Student360Mobile.Pages
             Utilities.DebugTrace("NextButtonClicked");
             var CurrentScreenSeq = Globals.ORUserPackets.OnlineRegistrationForms.Where(o => o.Id == Globals.ORCurrentWorkingFormId && o.ScreenName == Globals.ORCurrentWorkingFormName).FirstOrDefault().Sequence;
 
-            Globals.SomeTempWork = CurrentScreenSeq + 1;
+            Globals.NavigationCode = CurrentScreenSeq + 1;
             //Try to save the before we leave, NOT A VALID FORM because we are not passing it up
             if (await SaveData())
             {
@@ -209,7 +209,7 @@ namespace Student360Mobile.Pages
         {
             Utilities.DebugTrace("ReturnToListClicked");
 
-            Globals.SomeTempWork = 99;
+            Globals.NavigationCode = 99;
             if (await SaveData())
             {
                 await RedirectToNextPrevious(string.Empty, false);
@@ -225,7 +225,7 @@ namespace Student360Mobile.Pages
             }
             var CurrentScreenSeq = Globals.ORUserPackets.OnlineRegistrationForms.Where(o => o.Id == Globals.ORCurrentWorkingFormId && o.ScreenName == Globals.ORCurrentWorkingFormName).FirstOrDefault().Sequence;
 
-            Globals.SomeTempWork = CurrentScreenSeq - 1;
+            Globals.NavigationCode = CurrentScreenSeq - 1;
             //Try to save the before we leave, NOT A VALID FORM because we are not passing it up
             if (await SaveData())
             {
@@ -376,7 +376,7 @@ namespace Student360Mobile.Pages
                             await UserPacketListTask;
                             Globals.FamilyDataFieldsList = await FamilyDataFieldListTask;
 
-                            Globals.SomeTempWork = 100;
+                            Globals.NavigationCode = 100;
                             await Navigation.PushModalAsync(new HouseholdParentsStudentInfoList());
                         }
                         else

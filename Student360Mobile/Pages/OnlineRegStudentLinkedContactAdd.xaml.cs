@@ -46,14 +46,14 @@ namespace Student360Mobile.Pages
 
         private async void RedirectBack()
         {
-            if (Globals.SomeTempWork == 90)
+            if (Globals.NavigationCode == 90)
             {
                 MessagingCenter.Send(this, "REFRESHDATA");
                 Navigation.PopModalAsync();
             }
             else
             {
-                string className = (Globals.SomeTempWork == 99) ? string.Empty : Utilities.OnlineRegistrationNavigate(Globals.SomeTempWork);
+                string className = (Globals.NavigationCode == 99) ? string.Empty : Utilities.OnlineRegistrationNavigate(Globals.NavigationCode);
                 await RedirectToNextPrevious(className);
             }
         }
@@ -125,7 +125,7 @@ namespace Student360Mobile.Pages
                 default:
                     if (!IgnoreRedirectToList)
                     {
-                        Globals.SomeTempWork = 1;
+                        Globals.NavigationCode = 1;
                         await Navigation.PushModalAsync(new OnlineRegDataFormList());
                     }
                     break;

@@ -149,7 +149,7 @@ namespace Student360Mobile.Pages
                 studentId = studentId.Substring(0, studentId.Length-1);
                 await Globals.SisService.MarkReEnrolStudentsAsNew(YearId, studentId, gradelevelId);
                 Globals.FamilyIdUHD = familyId;
-                Globals.SomeTempWork = 100;
+                Globals.NavigationCode = 100;
                 if (Globals.onlineRegistrationFamilies == null || !Globals.onlineRegistrationFamilies.Any())
                 {
                     Globals.onlineRegistrationFamilies = await Globals.SisService.GetOnlineRegistrationFamilies(false);

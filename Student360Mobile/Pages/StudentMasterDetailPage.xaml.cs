@@ -190,7 +190,7 @@ namespace Student360Mobile.Pages {
 				Detail = new NavigationPage(new UpdateHouseholdDataParent());
 			});
 			MessagingCenter.Subscribe<HouseholdParentMultipleFamilies>(this, "PUSH", (sender) => {
-				Globals.SomeTempWork = 0;
+				Globals.NavigationCode = 0;
 				Globals.ORParentType = "Household Parent";
 				try {
 					Globals.ORParentType = Globals.onlineRegistrationFamilies.Where(o => o.FamilyId == Globals.FamilyIdUHD).FirstOrDefault().ParentType;
@@ -393,7 +393,7 @@ namespace Student360Mobile.Pages {
 						break;
 					case "/parentportaldataupdate":
 						Globals.FamilyIdUHD = Globals.User.FamilyId;
-						Globals.SomeTempWork = 100;
+						Globals.NavigationCode = 100;
 						if(Globals.onlineRegistrationFamilies == null) { Globals.onlineRegistrationFamilies = new List<OnlineRegistrationFamilies>(); }
 						if (!Globals.DistrictLogin.V10) {
 							if (Globals.onlineRegistrationFamilies?.Count != 1) {
@@ -402,7 +402,7 @@ namespace Student360Mobile.Pages {
 								break;
 							}
 						}
-						Globals.SomeTempWork = 0;
+						Globals.NavigationCode = 0;
 						Detail = new NavigationPage(new UpdateHouseholdDataParent());
 						break;
 					case "/freereducedmealappsummary":
@@ -432,13 +432,13 @@ namespace Student360Mobile.Pages {
 						break;
 					case "/onlineregistration":
 						Globals.FamilyIdUHD = Globals.User.FamilyId;
-						Globals.SomeTempWork = 100;
+						Globals.NavigationCode = 100;
 						if(Globals.onlineRegistrationFamilies == null || Globals.onlineRegistrationFamilies.Any() == false) { Globals.onlineRegistrationFamilies = await Globals.SisService.GetOnlineRegistrationFamilies(true); }
 						if(!Globals.DistrictLogin.V10) {
 							Globals.onlineRegistrationFamilies = new List<OnlineRegistrationFamilies>();
 							Detail = new NavigationPage(new HouseholdParentMultipleFamilies(false));
 						} else {
-							Globals.SomeTempWork = 0;
+							Globals.NavigationCode = 0;
 							Globals.ORParentType = "Household Parent";
 							try {
 								Globals.ORParentType = Globals.onlineRegistrationFamilies.Where(o => o.FamilyId == Globals.FamilyIdUHD).FirstOrDefault()?.ParentType ?? Globals.ORParentType;

@@ -18,7 +18,7 @@ namespace Student360Mobile.Pages
             {
                 this.ToolbarItems.Add(new ToolbarItem("Switch family", "studenticon.png", delegate ()
                 {
-                    Globals.SomeTempWork = 100;
+                    Globals.NavigationCode = 100;
                     MessagingCenter.Send(this, "GO");
                 }));
 

@@ -558,7 +558,7 @@ namespace Student360Mobile.ViewModels
             {
 
                 Globals.FamilyIdUHD = Globals.User.FamilyId;
-                Globals.SomeTempWork = 100;
+                Globals.NavigationCode = 100;
                 // Families are fetched only when the cache is empty. The non-V10 branch below then
                 // clears the cache again before leaving.
                 if (Globals.onlineRegistrationFamilies == null || !Globals.onlineRegistrationFamilies.Any())
@@ -575,7 +575,7 @@ namespace Student360Mobile.ViewModels
                     return;
                 }
 
-                Globals.SomeTempWork = 0;
+                Globals.NavigationCode = 0;
                 Globals.ORParentType = "Household Parent";
                 try
                 {

@@ -1059,7 +1059,7 @@ namespace Student360Mobile.ViewModels
                         break;
                     case "/parentportaldataupdate":
                         Globals.FamilyIdUHD = Globals.User.FamilyId;
-                        Globals.SomeTempWork = 100; // 0 means UpdateHouseholdDataParent   100 means go to family list select
+                        Globals.NavigationCode = 100; // 0 means UpdateHouseholdDataParent   100 means go to family list select
                         if (Globals.onlineRegistrationFamilies == null)
                         {
                             Globals.onlineRegistrationFamilies = new List<OnlineRegistrationFamilies>();
@@ -1074,7 +1074,7 @@ namespace Student360Mobile.ViewModels
                             break;
                         }
                         
-                        Globals.SomeTempWork = 0; // 0 means UpdateHouseholdDataParent   100 means go to family list select
+                        Globals.NavigationCode = 0; // 0 means UpdateHouseholdDataParent   100 means go to family list select
                         await pageService.PushAsync(new UpdateHouseholdDataParent());
                         break;
                     case "/externallinks":
@@ -1111,7 +1111,7 @@ namespace Student360Mobile.ViewModels
                     
                     case "/onlineregistration":
                         Globals.FamilyIdUHD = Globals.User.FamilyId;
-                        Globals.SomeTempWork = 100; // 0 means UpdateHouseholdDataParent   100 means go to family list select
+                        Globals.NavigationCode = 100; // 0 means UpdateHouseholdDataParent   100 means go to family list select
                         // Families are fetched only when none are cached. On non-V10 the cache is
                         // then cleared and the family list page chooses instead.
                         if (Globals.onlineRegistrationFamilies == null || !Globals.onlineRegistrationFamilies.Any())
@@ -1125,7 +1125,7 @@ namespace Student360Mobile.ViewModels
                             break;
                         }
 
-                        Globals.SomeTempWork = 0; // 0 means UpdateHouseholdDataParent   100 means go to family list select
+                        Globals.NavigationCode = 0; // 0 means UpdateHouseholdDataParent   100 means go to family list select
                         Globals.ORParentType = "Household Parent";
                         try
                         {
