@@ -382,8 +382,7 @@ namespace Student360Mobile.Pages
                           "\"accountCode\": \"" + JsEscape(Convert.ToString(item.accountCode)) + "\",\n" +
                           "\"description\": \"" + JsEscape(Convert.ToString(item.description)) + "\",\n" +
                           "\"extendedPrice\": \"" + item.extendedPrice.ToString(CultureInfo.InvariantCulture) + "\",   \n" +
-                          "\"serviceFee\": \"" + item.extendedTax.ToString(CultureInfo.InvariantCulture) + 
-"\",\n" +
+                          "\"serviceFee\": \"" + item.extendedTax.ToString(CultureInfo.InvariantCulture) + "\",\n" +
                           "\"payeeID\": \"" + JsEscape(Convert.ToString(item.payeeID)) + "\",\n" +
                           "\"payeeName\": \"" + JsEscape(Convert.ToString(item.payeeName)) + "\"\n" +
                          "}";

@@ -48,7 +48,6 @@ namespace Student360Mobile.Pages
                     SaveCalled = true;
                     await Globals.SisService.SaveIxroliaAccessHistory(SaveAadmin);
 
-
                     MessagingCenter.Send(this, "AdminLogComplete");
                     await Navigation.PopModalAsync();
                 }
