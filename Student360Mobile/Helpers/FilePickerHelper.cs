@@ -347,7 +347,6 @@ namespace Student360Mobile.Helpers
                 catch (Exception ex)
                 {
                     Utilities.DebugTrace(ex.Message);
-                    UserDialogs.Instance.HideLoading();
                 }
             }
             else

@@ -178,10 +178,7 @@ namespace Student360Mobile.Pages
                             program = new FreeReducedMealAppChildProgram { ChildID = student.ID, ProgramID = x };
                             student.Programs.Add(program);
                         }
-                        if (!program.Selected)
-                        {
-                            program.Selected = true;
-                        }
+                        program.Selected = true;
                     }
 
                     cBoxGrid.IsVisible = true;
@@ -204,7 +201,7 @@ namespace Student360Mobile.Pages
                     foreach (var student in application.Children.Where(o => !o.IsFosterChild && o.IsStudent))
                     {
                         var program = student.Programs?.FirstOrDefault(p => p.ProgramID == x);
-                        if (program != null && program.Selected)
+                        if (program != null)
                         {
                             program.Selected = false;
                         }

@@ -170,7 +170,7 @@ namespace Student360Mobile.Pages
                     Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().CurrentConditionNew = CurrentConditionSwitch.IsToggled;
 
                     Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().ConditionCodeId = pageData.ConditionCodeId;
-                    Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().OrangeColor = Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().OrangeColor || pageData.Condition != ConditionOriginal;
+                    if (pageData.Condition != ConditionOriginal) Globals.MedicalData.ParentPortalDataUpdateStudentsHealthMedical.Where(o => o.StudentName == studentName).FirstOrDefault().ParentPortalDataUpdateStudentMedicalConditions.Where(o => o.HealthAlertId == pageData.HealthAlertId).FirstOrDefault().OrangeColor = true;
 
                     try
                     {

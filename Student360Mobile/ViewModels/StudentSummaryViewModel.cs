@@ -485,15 +485,11 @@ namespace Student360Mobile.ViewModels
             {
                 var alertTask = Globals.SisService.GetStudentAlerts();
                 await Task.WhenAll(alertTask, summaryTask, portalTask, yearTask, onlineRegTask, StaffPortalTask);
-                // A null alert list skips the IEP check. An IEP alert marks the selected student,
-                // and SetupAlerts reads that flag afterward.
+                // An IEP alert marks the selected student, and SetupAlerts reads that flag afterward.
                 Alerts = await alertTask ?? new List<StudentAlert>();
-                if (Alerts != null)
+                if (Alerts.Any(o => o.AlertType == "IEP"))
                 {
-                    if (Alerts.Any(o => o.AlertType == "IEP"))
-                    {
-                        SelectedStudent.IEPStatus = true;
-                    }
+                    SelectedStudent.IEPStatus = true;
                 }
             }
             else
