@@ -34,11 +34,6 @@ namespace Student360Mobile.Pages
 
             viewModel = new AssignmentsViewModel(siteSectionId, termId, courseName);
             SizeChanged += OrientationChanged;
-
-            MessagingCenter.Subscribe<Services.VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(AppResources.NOTC, AppResources.NOTCMessage, "OK");
-            });
         }
 
         void OrientationChanged(object sender, EventArgs e)

@@ -21,12 +21,6 @@ namespace Student360Mobile.Pages
         public OnlinePaymentNewDepositsPage()
         {
             InitializeComponent();
-
-            MessagingCenter.Subscribe<VelneVoService>(this, "NOTC", (sender) =>
-            {
-                DisplayAlert(Resx.AppResources.NOTC, Resx.AppResources.NOTCMessage, "OK");
-            });
-
         }
 
         protected override async void OnAppearing()
