@@ -205,6 +205,9 @@ namespace Student360Mobile
 
             childGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
 
+            // Added before the attachment is fetched, so the controls after it keep their places.
+            ParentStack.Children.Add(childGrid);
+
             EFormAttachmentDTO attachMent = new EFormAttachmentDTO();
 
             if (ctrl.AttachmentId > 0)
@@ -278,8 +281,6 @@ namespace Student360Mobile
 
             childGrid.Children.Add(btnBrowse,1,1);
             Grid.SetColumnSpan(btnBrowse, 2);
-
-            ParentStack.Children.Add(childGrid);
         }
 
         private Grid GetBlankGrid(GridLength firstColWidth, GridLength secondColWidth)

@@ -112,6 +112,13 @@ namespace Student360Mobile.Tests
             phone.Answer("Choose image from Photo Library");
             phone.Answer(photo);
             phone.Expect("baseentry: release.jpg");
+
+            // Saved for later and reopened, the stored slip stays above the controls after it.
+            phone.Tap("| Save And Finish Later");
+            phone.Tap("row: Zoo trip permission");
+            phone.Answer("Continue");
+            phone.Expect("baseentry: release.jpg");
+            Assert.True(phone.Shows.IndexOf("baseentry: release.jpg") < phone.Shows.IndexOf("Phone on the trip day"), phone.Shows);
             phone.Tap("| Submit");
             phone.Answer("OK");
             phone.Expect("row: Zoo trip permission | for Sofia Lopez | No due date | Submitted by Maria Lopez");
