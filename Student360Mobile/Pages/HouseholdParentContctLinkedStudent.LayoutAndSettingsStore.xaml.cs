@@ -317,11 +317,11 @@ namespace Student360Mobile.Pages
                 return;
             }
             
-            HouseholdStudent householdStudent = _householdStudents.Where(a => a.HouseholdStudentKey == (int)StudentListPicker.SelectedItem).First();
+            HouseholdStudent householdStudent = _householdStudents[StudentListPicker.SelectedIndex];
             _householdParentContactlinks.HouseholdStudentKey = householdStudent.HouseholdStudentKey;
             _householdParentContactlinks.Student = householdStudent.Student;
 
-            Code relationshipCode = (Code)RelationshipPicker.SelectedItem;
+            Code relationshipCode = _relationshipList[RelationshipPicker.SelectedIndex];
 
             _householdParentContactlinks.RelationshipCode = relationshipCode.Value;
             _householdParentContactlinks.RelationshipCodeDescription = relationshipCode.Description;
@@ -407,6 +407,9 @@ namespace Student360Mobile.Pages
             int ndx = 0;
             int? studentKey = 0;
 
+            foreach (Code codes in _relationshipList)
+                RelationshipPicker.Items.Add(codes.Description);
+
             foreach (var householdStudent in _householdStudents)
             {
                 StudentListPicker.Items.Add(householdStudent.StudentKey.ToString() + " - " + householdStudent.Student + Environment.NewLine);
@@ -414,17 +417,15 @@ namespace Student360Mobile.Pages
 
                 if (_householdParentContactKey == 0 && householdStudent.StudentKey == DataHelper.SchoolInformation.StudentKey)
                 {
-                    StudentListPicker.SelectedIndex = ndx;
+                    StudentListPicker.SelectedIndex = _householdStudents.IndexOf(householdStudent);
                     RelationshipPicker.SelectedIndex = 0;
                 }else if (householdStudent.StudentKey == _householdParentContactlinks.StudentKey)
                 {
-                    _selectedStudent = ndx;
-                    StudentListPicker.SelectedIndex = ndx;
+                    _selectedStudent = _householdStudents.IndexOf(householdStudent);
+                    StudentListPicker.SelectedIndex = _householdStudents.IndexOf(householdStudent);
 
                     foreach (Code codes in _relationshipList)
                     {
-                        RelationshipPicker.Items.Add(codes.Description);
-
                         if ((int)codes.Value == _householdParentContactlinks.RelationshipCode)
                             RelationshipPicker.SelectedIndex = ndx;
 
