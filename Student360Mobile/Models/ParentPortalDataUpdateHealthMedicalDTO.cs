@@ -70,5 +70,6 @@ namespace Student360Mobile.Models
         public string Frequency { get; set; }
         public DateTime StartDate { get; set; }
         public DateTime EndDate { get; set; }
+        public string SchoolAdminister { get; set; }
     }
 }

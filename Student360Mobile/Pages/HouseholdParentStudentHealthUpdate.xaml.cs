@@ -190,7 +190,7 @@ namespace Student360Mobile.Pages
                         sb.AppendLine(AppResources.Start + "  -  " + doc.StartDate.ToString("MM/dd/yyyy"));
                         sb.AppendLine(AppResources.End + "  -  " + doc.EndDate.ToString("MM/dd/yyyy"));
                         sb.AppendLine(AppResources.Dose + "  -  " + doc.Dose);
-                        if (AppResources.SchoolAdminister == "Y")
+                        if (doc.SchoolAdminister == "Y")
                         {
                             sb.AppendLine(AppResources.SchoolAdminister + "  -  Yes");
                         }

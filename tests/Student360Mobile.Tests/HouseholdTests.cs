@@ -454,6 +454,10 @@ namespace Student360Mobile.Tests
         {
             var phone = Open("Health/Medical");
             phone.Tap("row: Sofia Lopez");
+            // A medication the school gives says so.
+            phone.Tap("tap: Albuterol inhaler");
+            phone.Expect("School Administer  -  Yes");
+            phone.Answer("OK");
             phone.Tap("tap: Dr. Ann Hill");
             phone.Type("baseentry: Dr. Ann Hill", "Dr. Ann Hale");
             phone.Tap("button: Save");
