@@ -480,7 +480,10 @@ namespace Student360Mobile.Pages
 
                 UserDialogs.Instance.HideLoading();
 
-                await DisplayAlert(Resx.AppResources.PaymentSuccessful, Resx.AppResources.TransactionID + " " + hexId.ToString(), Resx.AppResources.ExitRevTrak);
+                if (success)
+                    await DisplayAlert(Resx.AppResources.PaymentSuccessful, Resx.AppResources.TransactionID + " " + hexId.ToString(), Resx.AppResources.ExitRevTrak);
+                else
+                    await DisplayAlert(Resx.AppResources.Error, Resx.AppResources.PayPalError, Resx.AppResources.ExitRevTrak);
 
                 Completed = true;
                 await Navigation.PopModalAsync();

@@ -105,7 +105,7 @@ namespace Student360Mobile.Tests
                 var invoice = System.Text.RegularExpressions.Regex.Match(((HtmlWebViewSource)web.Source).Html, @"tid=(\d+)").Groups[1].Value;
                 web.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, $"file:///android_asset/foo.html?tid={invoice}&hexId=error&amt=UnableToParse"));
             });
-            phone.Expect("!! alert:");
+            phone.Expect("!! alert: Error");
             phone.Answer("1");
             History(phone, "| 3.10");
             phone.Expect("Declined");
