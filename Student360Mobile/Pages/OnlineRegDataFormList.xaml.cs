@@ -129,13 +129,14 @@ namespace Student360Mobile.Pages
 
                 if (blnResult == true)
                 {
-                    await Globals.SisService.SubmitOnlineRegistrationPacket(Globals.ORUserPackets.Id);
-
-                    await DisplayAlert("Congratulations",
-                        "Your forms have been successfully submitted." +
-                        "\n\nThe forms will now be reviewed by the school district. If any changes need to be made, you will receive an email letting you know. Otherwise, you will receive an email telling you the forms have been accepted and the process is complete." +
-                        "\n\n Thank you for using Online Registration.",
-                        "OK");
+                    if (await Globals.SisService.SubmitOnlineRegistrationPacket(Globals.ORUserPackets.Id))
+                        await DisplayAlert("Congratulations",
+                            "Your forms have been successfully submitted." +
+                            "\n\nThe forms will now be reviewed by the school district. If any changes need to be made, you will receive an email letting you know. Otherwise, you will receive an email telling you the forms have been accepted and the process is complete." +
+                            "\n\n Thank you for using Online Registration.",
+                            "OK");
+                    else
+                        await DisplayAlert(Resx.AppResources.Error, "Your forms could not be submitted. Please try again later.", "OK");
 
                     UserDialogs.Instance.ShowLoading(null);
 

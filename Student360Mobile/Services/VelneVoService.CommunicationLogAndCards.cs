@@ -605,7 +605,7 @@ namespace Student360Mobile.Services
             return OnlineRegistrationUserPackes;
         }
 
-        public async Task SubmitOnlineRegistrationPacket(int ORPacketID)
+        public async Task<bool> SubmitOnlineRegistrationPacket(int ORPacketID)
         {
             var success = false;
             try
@@ -643,6 +643,7 @@ namespace Student360Mobile.Services
             {
                 Utilities.DebugTrace("SubmitOnlineRegistrationPacket : " + ex.Message);
             }
+            return success;
         }
 
         public async Task<string> GetUserLanguage()

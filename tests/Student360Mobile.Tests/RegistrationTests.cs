@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Student360Mobile.Stubs.Server;
 using Xunit;
 
 namespace Student360Mobile.Tests
@@ -344,7 +345,19 @@ namespace Student360Mobile.Tests
         [Fact]
         public void PacketWithEveryFormCompleteIsSubmitted()
         {
+            // The server refuses the packet when its form was reopened meanwhile: the app says so, and the next try goes through.
+            var family = (int)Program.LastStore.T("users").Single(u => (string)u["UserName"] == "orfamily2")["FamilyId"];
+            var form = Program.LastStore.T("orPackets").Single(p => (int)p["FamilyId"] == family)["_forms"].Single();
+            var saved = Program.LastStore.T("orSaved").Single(d => (int)d["_formId"] == (int)form["Id"]);
             var phone = OpenPacket("orfamily2", "Family#2026");
+            phone.Expect("!! alert: Submit Forms ?");
+            saved["Status"] = false;
+            phone.Answer("Yes");
+            phone.Expect("!! alert: Error");
+            phone.Answer("OK");
+            saved["Status"] = true;
+
+            phone = OpenPacket("orfamily2", "Family#2026");
             phone.Expect("!! alert: Submit Forms ?");
             phone.Answer("Yes");
             phone.Expect("Congratulations");
