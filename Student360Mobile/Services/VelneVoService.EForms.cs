@@ -570,17 +570,18 @@ namespace Student360Mobile.Services
             return result;
         }
 
-        public async void SaveStudentPortfolio(Portfolio data)
+        public async Task<string> SaveStudentPortfolio(Portfolio data)
         {
             try
             {
                 string postData = JsonConvert.SerializeObject(data);
                 string url = SERVICEURI + "Student/SaveStudentPortfolio";
-                await ServiceCall(url, postData);
+                return await ServiceCall(url, postData);
             }
             catch (Exception ex)
             {
                 Utilities.DebugTrace("SaveStudentPortfolio-" + ex.Message);
+                return "";
             }
         }
 
