@@ -328,7 +328,7 @@ namespace Student360Mobile.Services
             var LookUpDataList = new List<LookUpData>();
             var responseString = "";
 
-            if (Globals.CountyList != null && Globals.CountyList.Any())
+            if (Globals.CountyList != null && Globals.CountyList.Any(o => !string.IsNullOrEmpty(o.Code)))
             {
                 return Globals.CountyList;
             }
@@ -475,10 +475,10 @@ namespace Student360Mobile.Services
 
                 //DE231072: get parent type for this student
                 var parentType = "";
-                if (Globals.onlineRegistrationFamilies.Any(o => o.FamilyId == Globals.User.FamilyId))
+                if (Globals.onlineRegistrationFamilies.Any(o => o.FamilyId == Globals.FamilyIdUHD))
                 {
                     parentType = Globals.onlineRegistrationFamilies
-                        .Where(o => o.FamilyId == familyId)
+                        .Where(o => o.FamilyId == Globals.FamilyIdUHD)
                         .Select(o => o.ParentType)
                         .FirstOrDefault();
                 }
