@@ -325,7 +325,7 @@ namespace Student360Mobile.ViewModels
                 formData.FirstOrDefault().StatusId = status.ToString();
 
                 //4967 - student comment character limit depends on the school level
-                if (formData.FirstOrDefault().Status == "S" && Globals.DistrictLogin.V10)
+                if (formData.FirstOrDefault().StatusId == "2" && Globals.DistrictLogin.V10)
                 {
                     int charLimit = formData.FirstOrDefault().StudentCommentsMaxLength;
                     foreach (var student in formData.FirstOrDefault().Students)
