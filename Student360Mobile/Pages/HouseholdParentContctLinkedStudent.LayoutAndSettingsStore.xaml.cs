@@ -422,7 +422,7 @@ namespace Student360Mobile.Pages
                 }else if (householdStudent.StudentKey == _householdParentContactlinks.StudentKey)
                 {
                     _selectedStudent = _householdStudents.IndexOf(householdStudent);
-                    StudentListPicker.SelectedIndex = _householdStudents.IndexOf(householdStudent);
+                    StudentListPicker.SelectedIndex = _selectedStudent;
 
                     foreach (Code codes in _relationshipList)
                     {
