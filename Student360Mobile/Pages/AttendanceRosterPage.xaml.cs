@@ -173,7 +173,7 @@ namespace Student360Mobile.Pages
                     intStartPeriod = _myClasses.PeriodNumber;
                     while (intStartPeriod <= intEndPeriod)
                     {
-                        AttendancePeriod period = student.AttendancePeriods.Where(o => o.Periods == "P" + intStartPeriod.ToString()).SingleOrDefault();
+                        AttendancePeriod period = student.AttendancePeriods?.Where(o => o.Periods == "P" + intStartPeriod.ToString()).SingleOrDefault();
                         if (period != null)
                         {
                             period.PeriodValue = student.AttendanceCode;
@@ -183,7 +183,7 @@ namespace Student360Mobile.Pages
 
                             if (Globals.DistrictLogin.V10)
                             {
-                                period.PeriodValue = _attendanceCodeLookup.Where(o => o.Code == student.AttendanceCode).FirstOrDefault().Id;
+                                period.PeriodValue = _attendanceCodeLookup.Where(o => o.Code == student.AttendanceCode).FirstOrDefault()?.Id;
                             }
                         }
                         else
@@ -291,7 +291,7 @@ namespace Student360Mobile.Pages
                     att.IsEdit = true;
 
                     // update the attendance class that will be used to save the attendance
-                    foreach (AttendancePeriod period in att.AttendancePeriods)
+                    foreach (AttendancePeriod period in att.AttendancePeriods ?? new List<AttendancePeriod>())
                     {
                         if (period.Periods == "P" + _myClasses.PeriodNumber.ToString())
                         {
@@ -396,7 +396,7 @@ namespace Student360Mobile.Pages
                             student.AttendanceCode = _attendanceCodeLookup.First(o => o.CodeDescription == this._V10DefaultPresentCode).Code;
                         student.IsEdit = true;
 
-                        foreach (AttendancePeriod period in student.AttendancePeriods)
+                        foreach (AttendancePeriod period in student.AttendancePeriods ?? new List<AttendancePeriod>())
                         {
                             if (period.Periods == "P" + _myClasses.PeriodNumber.ToString())
                             {

@@ -30,7 +30,7 @@ namespace Student360Mobile.Stubs.Server
                     ["instanceId"] = string.Join(",", optional.Select(f => (string)f["InstanceId"])) };
             });
 
-            // Class attendance: codes of the school, the roster with today's code per period, saves into "attendance".
+            // Class attendance: codes of the school, the roster with today's code per period (none for a student in the section's _noPeriods), saves into "attendance".
             Get("Counselor/GetAttendanceCodeLookup", r => new JArray(S.T("attendanceCodes").Where(c => ((int?)c["_schoolId"] ?? 0) is var sc && (sc == 0 || sc == r.I("schoolId")))));
             Get("Classroom/GetStudentsForAttendance", r =>
             {
@@ -48,7 +48,7 @@ namespace Student360Mobile.Stubs.Server
                     {
                         ["Id"] = id, ["StudentId"] = id.ToString(), ["StudentNumber"] = st["StudentNumber"], ["FirstName"] = st["FirstName"], ["MiddleName"] = st["MiddleName"],
                         ["LastName"] = st["LastName"], ["NickName"] = st["NickName"], ["Suffix"] = st["Suffix"], ["Grade"] = st["Grade"], ["siteSectionId"] = section["Id"],
-                        ["V10Flag"] = S.V10, ["AttendanceTaken"] = row != null, ["AttendancePeriods"] = new JArray(new JObject
+                        ["V10Flag"] = S.V10, ["AttendanceTaken"] = row != null, ["AttendancePeriods"] = Store.Ints(section["_noPeriods"]).Contains(id) ? null : new JArray(new JObject
                         {
                             ["Id"] = id, ["Periods"] = "P" + period, ["PeriodValue"] = code?["Id"] ?? "", ["PeriodCode"] = code?["Code"] ?? "", ["siteSectionId"] = section["Id"],
                         }),

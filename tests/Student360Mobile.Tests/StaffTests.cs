@@ -149,6 +149,9 @@ namespace Student360Mobile.Tests
             var phone = SignInTeacher();
             Open(phone, "My Classes");
             phone.Tap("row: Chemistry-4");
+            // Ava has no period in this class today: she can be marked, and the class is still saved.
+            phone.Tap("row: Ava Thompson");
+            phone.Answer("A - Absent");
             phone.Tap("row: Noah Patel");
             phone.Expect("answer: 1) P - Present  2) A - Absent  3) T - Tardy");
             phone.Answer("T - Tardy");
