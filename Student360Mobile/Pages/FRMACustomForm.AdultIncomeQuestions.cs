@@ -217,7 +217,7 @@ namespace Student360Mobile.Pages
                         AddIncomeButtonStack.IsVisible = false;
                         AddIncomeSelected(0, null, currentAdult.ID, incomeType, question.ID);
                     }
-                    else if (incomeSelectedList != null && incomeSelectedList.Any(o => o.IncomeTypeId == incomeType && o.QuestionId == question.ID))
+                    else if (incomeSelectedList != null && incomeSelectedList.Any(o => o.IncomeTypeId == incomeType && o.QuestionId == question.ID && o.AdultId == currentAdult.ID))
                     {
                         yesButton.Style = (Style)Xamarin.Forms.Application.Current.Resources["chipButton"];
                         noButton.Style = (Style)Xamarin.Forms.Application.Current.Resources["chipButtonSelected"];

@@ -183,6 +183,32 @@ namespace Student360Mobile.Tests
             phone.Screen.Type(phone.Screen.Find("entry: ()"), "450");
             phone.Tap("| Next");
             phone.Expect("Carlos Lopez");
+            // Both adults earn wages, and Maria has no self-employment income: Carlos still has to answer that question himself.
+            foreach (var adult in new[] { "Maria", "Carlos" })
+            {
+                phone.Tap("| Next");
+                phone.Expect($"Does {adult} Lopez receive other income?");
+                foreach (var tap in new[] { 8, 9, 12, 14, 16, 18, 20 }) // Yes to earnings from work alone
+                {
+                    phone.Screen.Tap(tap);
+                    phone.Screen.WaitIdle();
+                }
+                phone.Tap("| Next");
+                phone.Expect("[10] button: No");
+                phone.Screen.Tap(7);
+                phone.Screen.WaitIdle();
+                phone.Tap("button: Add Income Source");
+                phone.Tap("Frequency *");
+                phone.Answer("Monthly");
+                phone.Screen.Type(phone.Screen.Find("entry: ()"), "2400");
+                if (adult == "Maria")
+                {
+                    phone.Screen.Tap(phone.Screen.Find("button: Add Income Source") + 2);
+                    phone.Screen.WaitIdle();
+                }
+            }
+            phone.Tap("| Next");
+            phone.Expect("Net income from self-employment: is Required");
         }
     }
 }
