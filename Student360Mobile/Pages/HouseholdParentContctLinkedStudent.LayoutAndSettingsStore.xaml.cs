@@ -61,7 +61,7 @@ namespace Student360Mobile.Pages
         Switch HasCustody;
         Label RestrictedLabel;
         Switch Restricted;
-        Switch PrimaryContactNew, LivesWithNew, EmergencyContactNew, IsGuardianNew, CanPickUpNew, HasCustodyNew, RestrictedNew;
+        Switch PrimaryContactNew = new Switch(), LivesWithNew = new Switch(), EmergencyContactNew = new Switch(), IsGuardianNew = new Switch(), CanPickUpNew = new Switch(), HasCustodyNew = new Switch(), RestrictedNew = new Switch();
 
         void InitializeComponent()
         {
@@ -298,6 +298,7 @@ namespace Student360Mobile.Pages
                 LoadRowWithData(_householdParentContactKey);
 
             LoadStudents();
+            SetControlsState();
         }
 
         #region ToolBar
@@ -308,12 +309,14 @@ namespace Student360Mobile.Pages
             if (StudentListPicker.SelectedIndex == -1)
             {
                 await DisplayAlert("Error", "Please select Stude", "OK");
+                ToolbarSaveButton.IsEnabled = true;
                 return;
             }
 
             if (RelationshipPicker.SelectedIndex == -1)
             {
                 await DisplayAlert("Error", "Please select Relationship", "OK");
+                ToolbarSaveButton.IsEnabled = true;
                 return;
             }
             
@@ -340,8 +343,8 @@ namespace Student360Mobile.Pages
         #endregion
         void LoadRowEmpty(HouseholdStudent householdStudent)
         {
-            _householdParentContactlinks.HouseholdStudentKey = householdStudent.HouseholdStudentKey;
-            _householdParentContactlinks.Student = householdStudent.Student;
+            _householdParentContactlinks.HouseholdStudentKey = householdStudent?.HouseholdStudentKey ?? 0;
+            _householdParentContactlinks.Student = householdStudent?.Student;
 
             EmergencyContactLabel.IsVisible = true;
             EmergencyContact.PropertyChanged += Switch_Toggled;
@@ -439,14 +442,15 @@ namespace Student360Mobile.Pages
             if (_householdStudentKey > 0)
             {
                 studentKey = _householdStudents.Where(a => a.HouseholdStudentKey == _householdStudentKey).First().StudentKey;
-            } else
+            }
+            if (_householdStudentKey == 0 || _householdParentContactKey > 0)
             {
                 if (_householdParentContactKey > 0)
                 {
                     ndx = _householdStudents.FindIndex(x => x.HouseholdStudentKey == _householdParentContactlinks.HouseholdStudentKey);
 
                     StudentListPicker.SelectedIndex = ndx;
-                    StudentListPicker.SelectedItem = _householdStudents.FindIndex(x => x.HouseholdStudentKey == _householdParentContactlinks.HouseholdStudentKey);
+                    StudentListPicker.SelectedItem = StudentListPicker.Items.ElementAtOrDefault(ndx);
                     PrimaryContact.IsToggled = _householdParentContactlinks.PrimaryContact;
                     LivesWith.IsToggled = _householdParentContactlinks.LivesWith;
                     EmergencyContact.IsToggled = _householdParentContactlinks.EmergencyContact;
